@@ -24,9 +24,9 @@ public class AppConfigConnect : MonoBehaviour {
 	private static AppConfigConnect instance; 
 	private static GameObject container;
 	
-	private string uploadURL = "http://config.example/balancemenu/";
+	private string uploadURL = "http://127.0.0.1:8099/balancemenu/";
 	
-	private string uploadedFilePath = "http://config.example/balancemenu/upload/"; 
+	private string uploadedFilePath = "http://127.0.0.1:8099/balancemenu/upload/"; 
 	
 	public static AppConfigConnect Instance {
 		get {

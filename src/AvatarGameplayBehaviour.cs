@@ -279,6 +279,11 @@ public class AvatarGameplayBehaviour : MonoBehaviour {
 		SetLookDirection();
 
 		ListenPortal();
+		// An entry asked for with a delay (LightManager) starts once that many frames have passed.
+		if (enterPortalBehaviour != null && --enterPortalDelay < 0) {
+			EnterPortal(enterPortalBehaviour);
+			enterPortalBehaviour = null;
+		}
 
         // Control
 	    if (Input.GetKeyDown(KeyCode.Escape))

@@ -32,7 +32,8 @@ public class GameManager : MonoBehaviour {
         STATE_PLAY,
         STATE_PAUSE,
         STATE_TUTORIAL,
-        STATE_GAME_OVER
+        STATE_GAME_OVER,
+        Menu
     }
     private GameState currState = GameState.STATE_INIT;
     #endregion

@@ -1,0 +1,39 @@
+using System;
+using System.IO;
+using UnityEngine;
+
+/// <summary>
+/// dotnet run --project host -- [script] [--data folder] [--verbose]
+/// Reads commands one a line from the script or from standard input.
+/// The saved progress (PlayerPrefs) lives in --data, else $GAME_DATA_DIR, else ~/.game-data.
+/// </summary>
+public static class Program
+{
+	public static int Main(string[] args)
+	{
+		string script = null;
+		string data = Environment.GetEnvironmentVariable("GAME_DATA_DIR");
+		for (int i = 0; i < args.Length; i++)
+		{
+			if (args[i] == "--data")
+				data = args[++i];
+			else if (args[i] == "--verbose")
+				Debug.Verbose = true;
+			else
+				script = args[i];
+		}
+		if (string.IsNullOrEmpty(data))
+			data = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".game-data");
+		TextReader input = script == null ? Console.In : new StreamReader(script);
+		GameHost.Start(data);
+		string line;
+		while ((line = input.ReadLine()) != null)
+		{
+			if (script != null)
+				Console.WriteLine("> " + line);
+			if (!GameHost.Do(line))
+				break;
+		}
+		return 0;
+	}
+}

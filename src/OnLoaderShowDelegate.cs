@@ -1,0 +1,4 @@
+/// <summary>
+/// Called by Loader when the loading screen shows.
+/// </summary>
+public delegate void OnLoaderShowDelegate();

@@ -1,0 +1,5 @@
+// Stand-in for the social sharing plugin's platform interface (posting a message).
+public interface IMySocialPlatform
+{
+	void Post(string message);
+}

@@ -1,0 +1,76 @@
+// Stand-in for the engine's Social API (UnityEngine.Social and UnityEngine.SocialPlatforms): no social platform here;
+// the user is never signed in and every request calls back failed.
+using System;
+using UnityEngine.SocialPlatforms;
+
+namespace UnityEngine
+{
+	public static class Social
+	{
+		static readonly ILocalUser user = new LocalUser();
+
+		public static ILocalUser localUser { get { return user; } }
+
+		public static void ReportScore(long score, string board, Action<bool> callback) { if (callback != null) callback(false); }
+
+		public static void ReportProgress(string achievementID, double progress, Action<bool> callback) { if (callback != null) callback(false); }
+
+		public static void LoadScores(string leaderboardID, Action<IScore[]> callback) { if (callback != null) callback(new IScore[0]); }
+
+		public static ILeaderboard CreateLeaderboard() { return new Leaderboard(); }
+
+		public static void ShowAchievementsUI() { }
+
+		public static void ShowLeaderboardUI() { }
+
+		class LocalUser : ILocalUser
+		{
+			public string userName { get { return ""; } }
+			public string id { get { return ""; } }
+			public bool authenticated { get { return false; } }
+			public void Authenticate(Action<bool> callback) { if (callback != null) callback(false); }
+		}
+
+		class Leaderboard : ILeaderboard
+		{
+			public string id { get; set; }
+			public IScore localUserScore { get { return null; } }
+			public IScore[] scores { get { return new IScore[0]; } }
+			public void SetUserFilter(string[] userIDs) { }
+			public void LoadScores(Action<bool> callback) { if (callback != null) callback(false); }
+		}
+	}
+}
+
+namespace UnityEngine.SocialPlatforms
+{
+	public interface IUserProfile
+	{
+		string userName { get; }
+		string id { get; }
+	}
+
+	public interface ILocalUser : IUserProfile
+	{
+		bool authenticated { get; }
+		void Authenticate(Action<bool> callback);
+	}
+
+	public interface IScore
+	{
+		string leaderboardID { get; set; }
+		long value { get; set; }
+		string userID { get; }
+		int rank { get; }
+		void ReportScore(Action<bool> callback);
+	}
+
+	public interface ILeaderboard
+	{
+		string id { get; set; }
+		IScore localUserScore { get; }
+		IScore[] scores { get; }
+		void SetUserFilter(string[] userIDs);
+		void LoadScores(Action<bool> callback);
+	}
+}

@@ -1,0 +1,23 @@
+// Stand-in for the engine's Texture, Texture2D, RenderTexture and RenderTextureFormat: sizes only, no pixels.
+namespace UnityEngine
+{
+	public class Texture : Object
+	{
+		public virtual int width { get; set; }
+		public virtual int height { get; set; }
+	}
+
+	public class Texture2D : Texture
+	{
+		internal Texture2D() : this(1, 1) { }
+
+		public Texture2D(int width, int height) { this.width = width; this.height = height; }
+	}
+
+	public enum RenderTextureFormat { ARGB32 }
+
+	public class RenderTexture : Texture
+	{
+		public RenderTexture(int width, int height, int depth, RenderTextureFormat format) { this.width = width; this.height = height; }
+	}
+}
