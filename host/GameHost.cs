@@ -31,6 +31,13 @@ public static class GameHost
 		Frames(15);
 	}
 
+	/// <summary>Points the balance-config and level-file server at the address, e.g. the stand-in (stubs/ConfigServer).</summary>
+	public static void UseServer(string address)
+	{
+		AppConfigConnect.Server = address;
+		ServerFileList.ServerURL = address + "/levels/";
+	}
+
 	static Dictionary<FieldInfo, object> statics;
 
 	/// <summary>
@@ -67,9 +74,10 @@ public static class GameHost
 		return v;
 	}
 
-	public static string FindResources()
+	public static string FindResources([System.Runtime.CompilerServices.CallerFilePath] string source = "")
 	{
-		foreach (string start in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory })
+		// The source folder too, for builds whose output lies outside the tree (--artifacts-path).
+		foreach (string start in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory, Path.GetDirectoryName(source) })
 			for (DirectoryInfo d = new DirectoryInfo(start); d != null; d = d.Parent)
 				if (File.Exists(Path.Combine(d.FullName, "src", "Game.csproj")))
 					return Path.Combine(d.FullName, "Resources");
@@ -85,6 +93,21 @@ public static class GameHost
 	public static void Wait(float seconds)
 	{
 		Frames((int)Math.Ceiling(seconds / Engine.FrameTime - 0.001f));
+	}
+
+	/// <summary>
+	/// The app goes to the background for the given seconds and comes back (OnApplicationPause).
+	/// No frames run meanwhile; the wall clock moves on, so the time the game saved on leaving
+	/// ("CurrentDate") is moved back by that much.
+	/// </summary>
+	public static void Away(float seconds)
+	{
+		Engine.Pause(true);
+		string date = PlayerPrefs.GetString("CurrentDate", "");
+		if (date != "")
+			PlayerPrefs.SetString("CurrentDate", DateTime.Parse(date).AddSeconds(-seconds).ToString());
+		Engine.Pause(false);
+		Frames(1);
 	}
 
 	/// <summary>Runs one command line; false when the program should end.</summary>
@@ -124,6 +147,9 @@ public static class GameHost
 			case "wait":
 				Wait(float.Parse(rest));
 				break;
+			case "away":
+				Away(float.Parse(rest));
+				break;
 			case "frames":
 				Frames(int.Parse(rest));
 				break;
@@ -133,12 +159,12 @@ public static class GameHost
 			case "prefs":
 				foreach (string f in Directory.GetFiles(Engine.DataFolder))
 					foreach (string pref in File.ReadAllLines(f))
-						Out.WriteLine(string.Join(" = ", pref.Split('\t').Skip(1)));
+						Out.WriteLine(pref.Contains('\t') ? string.Join(" = ", pref.Split('\t').Skip(1)) : pref);
 				break;
 			case "quit":
 				return false;
 			default:
-				Out.WriteLine("unknown command: " + a[0] + " (tap, hold, drag, key, gui, type, wait, frames, show, prefs, quit)");
+				Out.WriteLine("unknown command: " + a[0] + " (tap, hold, drag, key, gui, type, wait, away, frames, show, prefs, quit)");
 				break;
 		}
 		return !Engine.QuitRequested;

@@ -55,10 +55,16 @@ public static partial class Scenes
 		MenuScreen("Loading/");
 		Label("Loading/Hint", 0, -60, 219);
 		Make("Loading", 0, 0, Menu, typeof(LoadingMenu));
+		Make("LoadingCameraBehaviour", 0, 0, typeof(LoadingCameraBehaviour));
 
 		LevelSelection("LevelSelectionMenu/", 8000);
 		ShopWorlds("ShopWorldsMenu/", 10000);
 		Instructions("InstructionsMenu/", 12000);
+		ShopHelpers("ShopHelpersMenu/", 30000);
+		ShopAvatars("ShopAvatarsMenu/", 32000);
+		ShopStars("ShopStarsMenu/", 34000);
+		Lottery("LotteryMenu/", 36000);
+		AchievementPopup("Main Camera");
 
 		foreach (string d in new[] { "DialogQuestionWindow", "DialogWindowSms", "DialogTapjoyWindow" })
 			Dialog(d);
@@ -157,8 +163,9 @@ public static partial class Scenes
 		{
 			Sprite(p, 0, 0, p.Substring(p.Length - 6).ToLower(), 300, 160);
 			Sprite(p + "/Light", 0, 60, "world_light", 60, 20);
-			Sprite(p + "/Lock", 0, 0, "lock", 50, 50);
+			Sprite(p + "/Lock", 0, 0, "world_lock", 50, 50);
 		});
+		Make(m + "Ekran", 0, 0).GetComponent<tk2dSprite>().spriteId = Def("worlds_window", 300, 160);
 		Label(m + "WorldName", 0, -95, 128);
 		Sprite(m + "PriceStar", 120, -95, "star", 30, 30);
 		Text(m + "PriceStar/Price", 30, 0, "");

@@ -3,9 +3,10 @@ using System.IO;
 using UnityEngine;
 
 /// <summary>
-/// dotnet run --project host -- [script] [--data folder] [--verbose]
+/// dotnet run --project host -- [script] [--data folder] [--verbose] [--server http://127.0.0.1:port]
 /// Reads commands one a line from the script or from standard input.
 /// The saved progress (PlayerPrefs) lives in --data, else $GAME_DATA_DIR, else ~/.game-data.
+/// --server points the config and level server at the stand-in (stubs/ConfigServer).
 /// </summary>
 public static class Program
 {
@@ -17,6 +18,8 @@ public static class Program
 		{
 			if (args[i] == "--data")
 				data = args[++i];
+			else if (args[i] == "--server")
+				GameHost.UseServer(args[++i]);
 			else if (args[i] == "--verbose")
 				Debug.Verbose = true;
 			else

@@ -15,8 +15,18 @@ public static partial class Scenes
 
 	public static void Register()
 	{
-		Engine.RegisterScene("scn_preload", () => Make("Preload", 0, 0, typeof(PreloadBehaviour)));
+		Engine.RegisterScene("scn_preload", () => { Begin(); Make("Preload", 0, 0, typeof(PreloadBehaviour)); LoaderScreen(); });
 		Engine.RegisterScene("scn_menu", () => { Begin(); BuildMenu(); });
+	}
+
+	/// <summary>The Loader's screen (kept across loads): its camera over a backdrop, a turning icon and a hint, away from the menus.</summary>
+	static void LoaderScreen()
+	{
+		MakeCamera("Loader/LoadingCamera", -20000, 0, 160);
+		Sprite("Loader/LoadingBackground", -20000, 0, "loading_background", 480, 320);
+		Sprite("Loader/LoadingAnimation", -19800, -120, "loading_icon", 40, 40);
+		Label("Loader/Hint", -20000, -60, 219);
+		Make("Loader", 0, 0, typeof(Loader));
 	}
 
 	/// <summary>Starts a scene: its own sprite collection, off screen.</summary>

@@ -24,9 +24,22 @@ public class AppConfigConnect : MonoBehaviour {
 	private static AppConfigConnect instance; 
 	private static GameObject container;
 	
-	private string uploadURL = "http://127.0.0.1:8099/balancemenu/";
+	private string uploadURL = "http://config.example/balancemenu/";
 	
-	private string uploadedFilePath = "http://127.0.0.1:8099/balancemenu/upload/"; 
+	private string uploadedFilePath = "http://config.example/balancemenu/upload/"; 
+	
+	/// <summary>
+	/// A setting (the host's --server option, tests): when set, the "scheme://host:port" of the
+	/// server reached instead of the one in the addresses above, e.g. the loopback stand-in.
+	/// </summary>
+	public static string Server;
+	
+	void Awake() {
+		if (Server != null) {
+			uploadURL = Server + new Uri(uploadURL).AbsolutePath;
+			uploadedFilePath = Server + new Uri(uploadedFilePath).AbsolutePath;
+		}
+	}
 	
 	public static AppConfigConnect Instance {
 		get {

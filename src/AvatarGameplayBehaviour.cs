@@ -343,6 +343,8 @@ public class AvatarGameplayBehaviour : MonoBehaviour {
 
 	public void RegisterBalance(){
 		Debug.Log("Register Avatar Balance");
+		AppConfigController.Instance.RegisterFloat("VelocityLimit", this, Config.ORDER_AVATAR_VELOCITY);
+		AppConfigController.Instance.RegisterFloat("MaxDistance", GetComponent<MagnesBehaviour>(), Config.ORDER_MAGNES);
 	}
 
 	public void Reset(){
@@ -453,9 +455,8 @@ public class AvatarGameplayBehaviour : MonoBehaviour {
 		if(mode != AvatarMode.Fly) return;
 
 		switch(reason){
-		// Light deaths leave the mode at Fly, so the destroy animation and the automatic restart
-		// in Update do not run for them.
 		case DeathReason.Light:
+			mode = AvatarMode.DestroyOnLight;
 			break;
 		case DeathReason.Barrier:
 			mode = AvatarMode.DestroyOnBarrier;

@@ -40,6 +40,13 @@ public class AvatarOptionsMenu : MonoBehaviour {
 	private void Update () {
 	}
 
+	private void OnGUI () {
+		if (cameraGUI)
+			MakeCameraGUI();
+		if (avatarGUI)
+			MakeAvatarGUI();
+	}
+
     private void InitCameraGUI()
     {
         // On the first run the mode label is read from the camera's current state. Later runs

@@ -12,6 +12,9 @@ public class ClassFromApp : MonoBehaviour {
     void Start() {
         // Assigned with =, so this replaces any other hidden-menu callback.
         AppConfigController.Instance.configMenuHiddenDelegate = new AppConfigController.ConfigMenuHiddenDelegate(ConfigMenuHidden);
+        AppConfigController.Instance.RegisterFloat("MyValue", this, Config.ORDER_GATE + 1);
+        AppConfigController.Instance.RegisterFloat("MyAnotherValue", this, Config.ORDER_GATE + 2);
+        AppConfigController.Instance.RegisterInt("MyIntValue", this, Config.ORDER_GATE + 3);
     }
      
     void Update() {

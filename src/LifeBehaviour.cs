@@ -48,7 +48,7 @@ public class LifeBehaviour: MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Going to background saves the remaining time and schedules the reminder. Coming back
+	/// Going to background saves the remaining time and schedules the reminder. Coming back cancels it and
 	/// rebuilds the state from the wall-clock time that has passed.
 	/// </summary>
 	private void OnApplicationPause (bool pause) {
@@ -57,6 +57,7 @@ public class LifeBehaviour: MonoBehaviour {
 			AddNotification();
 		}
 		else {
+			CancelNotification();
 			Load();
 		}
 	}

@@ -80,6 +80,8 @@ public class LightManager : MonoBehaviour
 	{
 		Debug.Log("Register Light Balance");
 		InitBalance();
+		AppConfigController.Instance.RegisterFloat("BurnTime", this, Config.ORDER_LIGHT);
+		AppConfigController.Instance.RegisterFloat("LightForce", this, Config.ORDER_LIGHT_FORCE);
 	}
 
 	public float BurnTime

@@ -62,6 +62,11 @@ public class ObjectManager : MonoBehaviour
     {
         Debug.Log("Register Object Balance");
         InitBalance();
+        AppConfigController.Instance.RegisterFloat("FanOutDistance", this, Config.ORDER_FAN_OUT_DISTANCE);
+        AppConfigController.Instance.RegisterFloat("FanOutMaxForce", this, Config.ORDER_FAN_OUT_FORCE);
+        AppConfigController.Instance.RegisterFloat("FanInDistance", this, Config.ORDER_FAN_IN_DISTANCE);
+        AppConfigController.Instance.RegisterFloat("FanInMaxForce", this, Config.ORDER_FAN_IN_FORCE);
+        AppConfigController.Instance.RegisterFloat("GateNonActiveTime", this, Config.ORDER_GATE);
     }
 
     public float FanOutDistance

@@ -13,9 +13,10 @@ public class ServerFileList : MonoBehaviour
 	public delegate void ListDismissedDelegate();
 
 	/// <summary>
-	/// The level server: the loopback replacement, not an outside address.
+	/// The level server's list address, a setting (the host's --server option, tests): the game
+	/// names no level server. Unset, the list shows the error.
 	/// </summary>
-	public static string ServerURL = "http://127.0.0.1:8099/levels/";
+	public static string ServerURL;
 
 	public FileSelectedDelegate delegateFileSelected;
 	public ListDismissedDelegate delegateListDismissed;
@@ -97,7 +98,7 @@ public class ServerFileList : MonoBehaviour
 		{
 			files = new WebClient().DownloadString(ServerURL).Split(new char[] { '\n', '\r' }, StringSplitOptions.RemoveEmptyEntries);
 		}
-		catch (WebException ex)
+		catch (Exception ex)
 		{
 			files = new string[0];
 			error = ex.Message;

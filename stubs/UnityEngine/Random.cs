@@ -3,7 +3,9 @@ namespace UnityEngine
 {
 	public static class Random
 	{
-		static readonly System.Random rng = new System.Random();
+		static System.Random rng = new System.Random();
+
+		public static int seed { set { rng = new System.Random(value); } }
 
 		public static float value { get { return (float)rng.NextDouble(); } }
 		public static float Range(float min, float max) { return min + (float)rng.NextDouble() * (max - min); }

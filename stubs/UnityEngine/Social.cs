@@ -1,5 +1,5 @@
 // Stand-in for the engine's Social API (UnityEngine.Social and UnityEngine.SocialPlatforms): no social platform here;
-// the user is never signed in and every request calls back failed.
+// the user is never signed in and every request calls back failed. Reports are recorded in Reported.
 using System;
 using UnityEngine.SocialPlatforms;
 
@@ -13,7 +13,9 @@ namespace UnityEngine
 
 		public static void ReportScore(long score, string board, Action<bool> callback) { if (callback != null) callback(false); }
 
-		public static void ReportProgress(string achievementID, double progress, Action<bool> callback) { if (callback != null) callback(false); }
+		public static System.Collections.Generic.List<string> Reported = new System.Collections.Generic.List<string>();
+
+		public static void ReportProgress(string achievementID, double progress, Action<bool> callback) { Reported.Add(achievementID); if (callback != null) callback(false); }
 
 		public static void LoadScores(string leaderboardID, Action<IScore[]> callback) { if (callback != null) callback(new IScore[0]); }
 

@@ -1,5 +1,5 @@
 // Stand-in for the balance-config server and the level-file server, on 127.0.0.1 only.
-// Usage: ConfigServer [port (8099)] [levels folder (Resources/Levels/Test)]
+// Usage: ConfigServer [port (8099)] [levels folder (Resources/Levels/Test)]; tests call Start.
 //   POST any path, multipart field "theFile": stores the uploaded file under its base name.
 //   GET  .../upload/<name>: the stored file.
 //   GET  /levels/: the level file names, one a line;  GET /levels/<name>: that level file.
@@ -9,19 +9,39 @@ using System.IO;
 using System.Net;
 using System.Text;
 using System.Text.RegularExpressions;
+using System.Threading;
 
-class Program
+public static class ConfigServer
 {
 	static Dictionary<string, byte[]> uploads = new Dictionary<string, byte[]>();
 
 	static void Main(string[] args)
 	{
-		string port = args.Length > 0 ? args[0] : "8099";
-		string levels = args.Length > 1 ? args[1] : "Resources/Levels/Test";
+		Start(args.Length > 0 ? int.Parse(args[0]) : 8099, args.Length > 1 ? args[1] : "Resources/Levels/Test");
+		Thread.Sleep(Timeout.Infinite);
+	}
+
+	/// <summary>Listens on the port of 127.0.0.1 (a free one for 0) and answers on a background thread; returns the server's address.</summary>
+	public static string Start(int port, string levels)
+	{
+		if (port == 0)
+		{
+			System.Net.Sockets.TcpListener free = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
+			free.Start();
+			port = ((IPEndPoint)free.LocalEndpoint).Port;
+			free.Stop();
+		}
+		string address = "http://127.0.0.1:" + port;
 		HttpListener listener = new HttpListener();
-		listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+		listener.Prefixes.Add(address + "/");
 		listener.Start();
-		Console.WriteLine("listening on http://127.0.0.1:" + port + "/");
+		Console.WriteLine("listening on " + address + "/");
+		new Thread(() => Serve(listener, levels)) { IsBackground = true }.Start();
+		return address;
+	}
+
+	static void Serve(HttpListener listener, string levels)
+	{
 		while (true)
 		{
 			HttpListenerContext context = listener.GetContext();
@@ -47,7 +67,8 @@ class Program
 			MemoryStream input = new MemoryStream();
 			context.Request.InputStream.CopyTo(input);
 			KeyValuePair<string, byte[]> file = FilePart(input.ToArray(), context.Request.ContentType);
-			uploads[file.Key] = file.Value;
+			lock (uploads)
+				uploads[file.Key] = file.Value;
 			body = Encoding.UTF8.GetBytes("stored " + file.Key);
 		}
 		else if (path == "/levels/")
@@ -61,7 +82,8 @@ class Program
 		else if (path.StartsWith("/levels/") && File.Exists(Path.Combine(levels, Path.GetFileName(path))))
 			body = File.ReadAllBytes(Path.Combine(levels, Path.GetFileName(path)));
 		else if (path.Contains("/upload/"))
-			uploads.TryGetValue(Path.GetFileName(path), out body);
+			lock (uploads)
+				uploads.TryGetValue(Path.GetFileName(path), out body);
 		if (body == null)
 		{
 			context.Response.StatusCode = 404;

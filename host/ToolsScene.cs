@@ -1,0 +1,17 @@
+using UnityEngine;
+
+/// <summary>
+/// scn_game's tools, drawn with the immediate-mode GUI while the game is paused: the balance
+/// config menu, the test levels, the server levels and the avatar options (camera box on, as set
+/// on the avatar).
+/// </summary>
+public static partial class Scenes
+{
+	static void BuildTools()
+	{
+		Add<ClassFromApp>("ClassFromApp");
+		Add<LocalGUI>("LocalGUI");
+		Add<RemoteGUI>("RemoteGUI");
+		GameObject.Find(AvatarMaker.DefaultAvatarName).AddComponent<AvatarOptionsMenu>().cameraGUI = true;
+	}
+}
