@@ -132,6 +132,10 @@ public static class GameHost
 			case "drag":
 				Touch(new Vector2(float.Parse(a[1]), float.Parse(a[2])), new Vector2(float.Parse(a[3]), float.Parse(a[4])), 10 * Engine.FrameTime);
 				break;
+			case "swipe":
+				Vector2 centre = new Vector2(Screen.width / 2, Screen.height / 2);
+				Touch(centre, centre + new Vector2(float.Parse(a[1]), float.Parse(a[2])), 10 * Engine.FrameTime);
+				break;
 			case "key":
 				Input.SimulateKey((KeyCode)Enum.Parse(typeof(KeyCode), rest));
 				Frames(1);
@@ -161,10 +165,20 @@ public static class GameHost
 					foreach (string pref in File.ReadAllLines(f))
 						Out.WriteLine(pref.Contains('\t') ? string.Join(" = ", pref.Split('\t').Skip(1)) : pref);
 				break;
+			case "pause":
+			case "resume":
+				Engine.Pause(a[0] == "pause");
+				Frames(1);
+				break;
+			case "menu":
+				MainMenuManager.Instance.InitActiveMenu = rest;
+				MainMenuManager.Instance.LoadInitMenu();
+				Frames(1);
+				break;
 			case "quit":
 				return false;
 			default:
-				Out.WriteLine("unknown command: " + a[0] + " (tap, hold, drag, key, gui, type, wait, away, frames, show, prefs, quit)");
+				Out.WriteLine("unknown command: " + a[0] + " (tap, hold, drag, swipe, key, gui, type, wait, away, frames, show, prefs, pause, resume, menu, quit)");
 				break;
 		}
 		return !Engine.QuitRequested;
@@ -257,7 +271,7 @@ public static class GameHost
 		s.AppendLine("scene: " + Application.loadedLevelName);
 		MainMenuManager menus = UnityEngine.Object.FindObjectOfType(typeof(MainMenuManager)) as MainMenuManager;
 		if (menus != null)
-			s.AppendLine("menu: " + menus.ActiveMainMenu);
+			s.AppendLine("menu: " + menus.ActiveMainMenu + (menus.EnableInput && !menus.BlockInput ? "" : " (input blocked)"));
 		foreach (GameObject go in Engine.AllObjects().ToList())
 		{
 			if (go.GetComponent<DialogWindowManager>() != null && Visible(go.transform.FindChild("Window").gameObject))
@@ -266,11 +280,63 @@ public static class GameHost
 			if (text != null && Visible(go))
 				s.AppendLine("text " + PathOf(go) + ": " + text.text.Replace("\n", "\\n"));
 			tk2dSprite sprite = go.GetComponent<tk2dSprite>();
-			if (sprite != null && Visible(go))
+			if (sprite != null && sprite.color.a > 0 && Visible(go) && LevelObject(go.transform.root.gameObject) == null)
 				s.AppendLine("sprite " + PathOf(go) + ": " + SpriteName(sprite));
 		}
+		TileManager tiles = UnityEngine.Object.FindObjectOfType(typeof(TileManager)) as TileManager;
+		if (tiles != null && tiles.containsTile != null)
+			s.Append(Level(tiles));
 		foreach (string g in GUI.Shown)
 			s.AppendLine("gui " + g);
 		return s.ToString();
+	}
+
+	/// <summary>
+	/// scn_game's level: size, tiles, tile decorations and world graphics, the game state and the
+	/// view, then each kind of object with the world positions of its objects.
+	/// </summary>
+	static string Level(TileManager tiles)
+	{
+		StringBuilder s = new StringBuilder();
+		int count = tiles.containsTile.Cast<bool>().Count(t => t);
+		Vector3 view = Camera.main.transform.position;
+		GameManager game = UnityEngine.Object.FindObjectOfType(typeof(GameManager)) as GameManager;
+		s.AppendLine("level: " + tiles.WidthInTiles + " x " + tiles.HeightInTiles + ", " + count + " tiles (" + GameObject.Find("ContainerTile1").renderer.sharedMaterial.name
+			+ "), " + GameObject.Find("ContainerDecors").transform.childCount + " tile decorations, world " + WorldManager.Instance.CurrTheme);
+		s.AppendLine("state: " + game.CurrState + ", view at " + view.x.ToString("0.#") + " " + view.y.ToString("0.#"));
+		var kinds = new SortedDictionary<string, List<string>>();
+		foreach (GameObject go in Engine.AllObjects())
+		{
+			string kind = go.active && (go.transform.parent == null || go.GetComponent<DecorationBehaviour>() != null) ? LevelObject(go) : null;
+			if (kind == null)
+				continue;
+			if (!kinds.ContainsKey(kind))
+				kinds[kind] = new List<string>();
+			kinds[kind].Add(go.transform.position.x.ToString("0.#") + " " + go.transform.position.y.ToString("0.#"));
+		}
+		foreach (var kind in kinds)
+			s.AppendLine(kind.Key + ": " + string.Join(", ", kind.Value));
+		return s.ToString();
+	}
+
+	/// <summary>What kind of level object the object is (null for none).</summary>
+	static string LevelObject(GameObject go)
+	{
+		LightWhiteBehaviour white = go.GetComponent<LightWhiteBehaviour>();
+		LightColourBehaviour colour = go.GetComponent<LightColourBehaviour>();
+		FanBehaviour fan = go.GetComponent<FanBehaviour>();
+		if (white != null || colour != null)
+			return (white != null ? "white light" : "colour light") + ((white != null ? white.isActive() : colour.isActive()) ? " on" : " off")
+				+ " (" + SpriteName(go.transform.FindChild("LightDecor").GetComponent<tk2dSprite>()) + ")";
+		if (fan != null)
+			return "fan " + fan.getMode().ToString().ToLower() + " " + fan.AngleDirection;
+		if (go.GetComponent<DecorationBehaviour>() != null)
+			return "decoration " + SpriteName(go.GetComponent<tk2dSprite>());
+		string[] names = { "avatar", "lady", "gate", "portal", "crystal" };
+		Type[] types = { typeof(AvatarGameplayBehaviour), typeof(AvatarLadyBehaviour), typeof(GateBehaviour), typeof(PortalBehaviour), typeof(HeartBehaviour) };
+		for (int i = 0; i < types.Length; i++)
+			if (go.GetComponent(types[i]) != null)
+				return names[i];
+		return null;
 	}
 }

@@ -39,7 +39,7 @@ public static partial class Scenes
 		for (int i = 0; i < small.Length; i++)
 			Animated(w + small[i], -200 + 80 * i, -115, "button_" + small[i].Replace("Button", "").ToLower(), 50, 50, 5, Button);
 		MenuElement[] shared = {
-			Sprite(w + "ButtonLanguage", 165, 130, "iconeng", 36, 36, Icon).GetComponent<MenuElement>(),
+			Sprite(w + "ButtonLanguage", 165, 130, "iconeng", 36, 36, Icon, typeof(PlatformDependentRemover)).GetComponent<MenuElement>(),
 			Sprite(w + "ButtonSound", 210, 130, "soundicon_1", 36, 36, Icon).GetComponent<MenuElement>(),
 			StarsCounter(w),
 			Diodes(w),
@@ -49,6 +49,7 @@ public static partial class Scenes
 		Make("Credits", 4000, 0);
 		MenuScreen("Credits/");
 		BackButton("Credits/");
+		Label("Credits/Title", 0, 100, 300);
 		Make("Credits", 0, 0, Menu, typeof(WorldSelectionMenu));
 
 		Make("Loading", 6000, 0);
@@ -65,6 +66,14 @@ public static partial class Scenes
 		ShopStars("ShopStarsMenu/", 34000);
 		Lottery("LotteryMenu/", 36000);
 		AchievementPopup("Main Camera");
+		// The language button may be missing (SetLanguageIcon checks): its remover is set for iOS only.
+		GameObject.Find(w + "ButtonLanguage").GetComponent<PlatformDependentRemover>().RemoveOniOS = true;
+		// The offer wall button goes along the shops (ElementsToShareShopMenu).
+		Animated("ShopStarsMenu/TapJoy", 205, -125, "button_tapjoy", 50, 50, 5, Button);
+		// The older main-menu pair: Background1 (play, shop) and its shop hub Background2 (back). A full
+		// change waits for two closings and they have no BackButton, so each has two screens.
+		Background("Background1/", 20000, typeof(MyMenuEventCallback), "AnimatedButton7 play", "AnimatedButton4 shop");
+		Background("Background2/", 22000, typeof(ShopMainMenuEventCallback), "AnimatedButton7s back");
 
 		foreach (string d in new[] { "DialogQuestionWindow", "DialogWindowSms", "DialogTapjoyWindow" })
 			Dialog(d);
@@ -72,8 +81,9 @@ public static partial class Scenes
 		FlymeTransitionManager transitions = Add<FlymeTransitionManager>("MainMenuManager");
 		transitions.ElementsToShare = shared;
 		transitions.ElementsToShareMainMenu = new MenuElement[0];
-		transitions.ElementsToShareShopMenu = new MenuElement[0];
+		transitions.ElementsToShareShopMenu = new MenuElement[] { GameObject.Find("ShopStarsMenu/TapJoy").GetComponent<MenuElement>() };
 		Add<MainMenuManager>("MainMenuManager");
+		Make("FrameRemover", 0, 0, typeof(FrameRemover));
 	}
 
 	/// <summary>A menu's backdrop, which closes and opens in the full transitions.</summary>
@@ -81,6 +91,22 @@ public static partial class Scenes
 	{
 		string name = menu.TrimEnd('/').ToLower();
 		Animated(menu + "Screen", 0, 0, name, 480, 320, 5, typeof(ScreenBehavior));
+		// Frames round the picture for screens of other shapes; FrameRemover takes away those not needed.
+		Sprite(menu + "MenuFrameLeft", -262, 0, "frame_side", 44, 400);
+		Sprite(menu + "MenuFrameRight", 262, 0, "frame_side", 44, 400);
+		Sprite(menu + "MenuFrameUp", 0, 170, "frame_top", 570, 20);
+		Sprite(menu + "MenuFrameDown", 0, -170, "frame_top", 570, 20);
+	}
+
+	/// <summary>A menu of the older pair: screen, title and its buttons ("ElementName sprite").</summary>
+	static void Background(string m, float x, Type callback, params string[] buttons)
+	{
+		Make(m, x, 0);
+		MenuScreen(m);
+		Animated(m + "Title", 0, 100, "title", 300, 80, 5, typeof(ScreenBehavior));
+		for (int i = 0; i < buttons.Length; i++)
+			Animated(m + buttons[i].Split(' ')[0], -80 + 160 * i, -40, "button_" + buttons[i].Split(' ')[1], 120, 60, 5, Button);
+		Make(m, 0, 0, Menu, callback);
 	}
 
 	static void BackButton(string menu)

@@ -3,7 +3,7 @@ using System.IO;
 using UnityEngine;
 
 /// <summary>
-/// dotnet run --project host -- [script] [--data folder] [--verbose] [--server http://127.0.0.1:port]
+/// dotnet run --project host -- [script] [--data folder] [--verbose] [--screen WxH] [--server http://127.0.0.1:port]
 /// Reads commands one a line from the script or from standard input.
 /// The saved progress (PlayerPrefs) lives in --data, else $GAME_DATA_DIR, else ~/.game-data.
 /// --server points the config and level server at the stand-in (stubs/ConfigServer).
@@ -20,6 +20,8 @@ public static class Program
 				data = args[++i];
 			else if (args[i] == "--server")
 				GameHost.UseServer(args[++i]);
+			else if (args[i] == "--screen")
+				Screen.SetSize(int.Parse(args[++i].Split('x')[0]), int.Parse(args[i].Split('x')[1]));
 			else if (args[i] == "--verbose")
 				Debug.Verbose = true;
 			else

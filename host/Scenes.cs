@@ -17,6 +17,8 @@ public static partial class Scenes
 	{
 		Engine.RegisterScene("scn_preload", () => { Begin(); Make("Preload", 0, 0, typeof(PreloadBehaviour)); LoaderScreen(); });
 		Engine.RegisterScene("scn_menu", () => { Begin(); BuildMenu(); });
+		Engine.RegisterScene("scn_game", () => { Begin(); BuildGame(); BuildTools(); });
+		RegisterGamePrefabs();
 	}
 
 	/// <summary>The Loader's screen (kept across loads): its camera over a backdrop, a turning icon and a hint, away from the menus.</summary>

@@ -2,8 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// scn_game's tools, drawn with the immediate-mode GUI while the game is paused: the balance
-/// config menu, the test levels, the server levels and the avatar options (camera box on, as set
-/// on the avatar).
+/// config menu, the test levels and the avatar options (camera box on, as set on the avatar). The
+/// server levels' RemoteGUI is the scene's own.
 /// </summary>
 public static partial class Scenes
 {
@@ -11,7 +11,6 @@ public static partial class Scenes
 	{
 		Add<ClassFromApp>("ClassFromApp");
 		Add<LocalGUI>("LocalGUI");
-		Add<RemoteGUI>("RemoteGUI");
 		GameObject.Find(AvatarMaker.DefaultAvatarName).AddComponent<AvatarOptionsMenu>().cameraGUI = true;
 	}
 }

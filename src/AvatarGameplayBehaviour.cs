@@ -344,7 +344,7 @@ public class AvatarGameplayBehaviour : MonoBehaviour {
 	public void RegisterBalance(){
 		Debug.Log("Register Avatar Balance");
 		AppConfigController.Instance.RegisterFloat("VelocityLimit", this, Config.ORDER_AVATAR_VELOCITY);
-		AppConfigController.Instance.RegisterFloat("MaxDistance", GetComponent<MagnesBehaviour>(), Config.ORDER_MAGNES);
+		AppConfigController.Instance.RegisterFloat("MaxDistance", magnesBehaviour, Config.ORDER_MAGNES);
 	}
 
 	public void Reset(){

@@ -15,7 +15,7 @@ public class FlyBehaviour : MonoBehaviour {
     private Vector3 direction;
     private Vector3 position;
 
-	private void Start () {
+	private void Awake () {
         anim = transform.GetComponent<tk2dAnimatedSprite>();
         center = new Vector3 (0, 0, 0);
         sqrR = RADIUS * RADIUS;

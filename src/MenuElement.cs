@@ -16,7 +16,7 @@ public class MenuElement : MonoBehaviour
 
 	public Camera MenuCamera
 	{
-		get { return Camera.main; }
+		get { return MenuManager != null && MenuManager.MenuCamera != null ? MenuManager.MenuCamera : Camera.main; }
 	}
 
 	public virtual bool CheckEvent(MenuEvent e)

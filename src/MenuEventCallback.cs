@@ -37,7 +37,7 @@ public class MenuEventCallback : MonoBehaviour
 
 	public Camera MenuCamera
 	{
-		get { return Camera.main; }
+		get { return MenuManager != null && MenuManager.MenuCamera != null ? MenuManager.MenuCamera : Camera.main; }
 	}
 
 	public virtual void Initialize()

@@ -9,6 +9,12 @@ public class MenuManager : MonoBehaviour
 {
 	private Dictionary<string, MenuElement> elements;
 
+	/// <summary>
+	/// The camera that shows this menu (set in the scene, e.g. the HUD camera over the game); the
+	/// main camera when not set.
+	/// </summary>
+	public Camera MenuCamera;
+
 	public Dictionary<string, MenuElement> Elements
 	{
 		get

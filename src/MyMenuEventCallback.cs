@@ -41,9 +41,9 @@ public class MyMenuEventCallback : MenuEventCallback
             if (element.name == ButtonPlay)
             {
                 LevelSelectionMenu levelSelection = MainManager.Menus["LevelSelectionMenu"].EventCallback as LevelSelectionMenu;
-                // Random.value lies in [0,1], so this gives 1..6, or 7 in the rare case the value
-                // is exactly 1; e.g. 0.5 maps to 1 + 3 = 4.
-                levelSelection.Theme = (WorldTheme)(1 + (int)(UnityEngine.Random.value * 6f));
+                // One of the worlds played (LevelOrder; the others have no levels saved). Random.value
+                // lies in [0,1], so a value of exactly 1 would be one past the last.
+                levelSelection.Theme = LevelOrder.NumberToTheme((int)(UnityEngine.Random.value * LevelOrder.ThemeCount));
                 // The theme is set before the transition so the level selection reads it on load.
                 return TransitionManager.ChangeMenu("LevelSelectionMenu", OnMenuChanged);
             }

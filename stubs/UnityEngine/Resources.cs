@@ -37,6 +37,7 @@ namespace UnityEngine
 		static Type GuessType(string path)
 		{
 			string top = path.Split('/')[0].ToLowerInvariant();
+			if (path.ToLowerInvariant().EndsWith("_material")) return typeof(Material);
 			if (top.Contains("texture")) return typeof(Texture2D);
 			if (top.Contains("material")) return typeof(Material);
 			if (top.Contains("sound") || top.Contains("audio") || top.Contains("music")) return typeof(AudioClip);

@@ -5,10 +5,10 @@ using UnityEngine;
 
 public class tk2dSprite : MonoBehaviour
 {
-	tk2dSpriteCollectionData _collection;
-	int _spriteId;
-	Color _color = Color.white;
-	Vector3 _scale = new Vector3(1, 1, 1);
+	[SerializeField] tk2dSpriteCollectionData _collection;
+	[SerializeField] int _spriteId;
+	[SerializeField] Color _color = Color.white;
+	[SerializeField] Vector3 _scale = new Vector3(1, 1, 1);
 	public bool pixelPerfect;
 
 	public tk2dSpriteCollectionData collection { get { return _collection; } set { _collection = value; Build(); } }

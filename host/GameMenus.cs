@@ -1,0 +1,45 @@
+using UnityEngine;
+
+/// <summary>
+/// scn_game's menus shown over the game, beside the pause and help menus and the summary: the
+/// dialogs, the loading screen and the helpers shop. They are the menu scene's menus, in its
+/// units, scaled to the HUD camera that shows them (their scripts move them to its middle when
+/// shown, away they wait off screen). Also the sprites the pause and help menus switch to and the
+/// helpers' instruction screens.
+/// </summary>
+public static partial class Scenes
+{
+	static void GameMenus(Camera hud)
+	{
+		Defs("PM_sound PM_soundoff HM_magnes HM_magnes_black HM_lifes HM_lifes_black", 0.2f, 0.2f);
+		for (int i = 7; i <= 9; i++)
+			Sprite("Instructions/Screen" + i, 0, 0, "instruction_screen" + i, 1.6f, 1.2f).GetComponent<tk2dSprite>().color = new Color(1, 1, 1, 0);
+
+		Dialog("DialogWindowSms");
+		Make("Loading", -6000, 0);
+		Label("Loading/Hint", 0, -60, 219);
+		Make("Loading", 0, 0, Menu, typeof(LoadingMenu));
+
+		// The helpers shop with the elements the shops share (in the menu scene they go from menu
+		// to menu; here only the shop takes them).
+		string m = "ShopHelpersMenu/";
+		ShopHelpers(m, -8000);
+		Animated(m + "ScreenBlinds2", 0, 0, "screenblinds", 480, 320, 5, typeof(ScreenBehavior));
+		Defs("soundicon_1 soundicon_2", 36, 36);
+		FlymeTransitionManager transitions = Make("MainMenuManager", 0, 0).GetComponent<FlymeTransitionManager>();
+		transitions.ElementsToShare = new MenuElement[] {
+			Sprite(m + "ButtonSound", 210, 130, "soundicon_1", 36, 36, Icon).GetComponent<MenuElement>(),
+			StarsCounter(m),
+			Diodes(m),
+		};
+
+		float k = 2 * hud.orthographicSize / 320f;
+		foreach (string menu in new[] { "DialogQuestionWindow", "DialogWindowSms", "Loading", "ShopHelpersMenu" })
+		{
+			GameObject go = Make(menu, 0, 0);
+			go.transform.localScale = new Vector3(k, k, 1);
+			go.GetComponent<TouchMenuManager>().MenuCamera = hud;
+		}
+		Make("Summary", 0, 0).GetComponent<TouchMenuManager>().MenuCamera = hud;
+	}
+}
