@@ -41,5 +41,17 @@ public static partial class Scenes
 			go.GetComponent<TouchMenuManager>().MenuCamera = hud;
 		}
 		Make("Summary", 0, 0).GetComponent<TouchMenuManager>().MenuCamera = hud;
+
+		// After a win the summary's bubble springs to the HUD camera's middle plus (7.1, minus half
+		// its height) (AvatarGameplayBehaviour): its contents, at a fifth of the HUD's units, lie
+		// around the camera's middle from there; its buttons take taps through the HUD camera.
+		Transform bubble = Make("Summary/DialogWindow", 0, 0).transform;
+		bubble.localScale = new Vector3(0.2f, 0.2f, 1);
+		foreach (Transform c in bubble)
+		{
+			c.localPosition += new Vector3(-7.1f, 0.5f * hud.orthographicSize, 0) / 0.2f;
+			if (c.GetComponent<ClickItemBehaviour>() != null)
+				c.GetComponent<ClickItemBehaviour>().usedCamera = hud;
+		}
 	}
 }

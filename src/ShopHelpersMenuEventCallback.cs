@@ -99,6 +99,9 @@ public class ShopHelpersMenuEventCallback : FlyMeMenuEventCallback
     public override void OnUnload()
     {
         SetCameraSizeInGame(false);
+        // In game the shop shows only while open, as OnLoad turned it on.
+        if (IsInGame)
+            gameObject.SetActiveRecursively(false);
     }
 
     public override bool OnEventEnd(MenuElement element, MenuEvent evt, ActionDelegate listener)

@@ -1,0 +1,139 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>scn_game: a level read by StageManager and built as the scene starts it.</summary>
+public class StageTests
+{
+	/// <summary>Starts scn_game with the level LevelStarter holds, as the level selection does.</summary>
+	static string Play(WorldTheme world, int level)
+	{
+		LevelStarter.ThemeToLoad = world;
+		LevelStarter.LevelNumberToLoad = level;
+		Application.LoadLevel("scn_game");
+		return TestGame.Run("frames 30");
+	}
+
+	static StageManager Stage()
+	{
+		return Engine.AllObjects().First(o => o.name == "StageManager").GetComponent<StageManager>();
+	}
+
+	[Fact]
+	public void LevelOneOneIsBuiltWithItsGuiAndOpensWithItsTutorialThenPlays()
+	{
+		TestGame.Start();
+		string shown = Play(WorldTheme.Theme1, 1);
+		Assert.Contains("scene: scn_game", shown);
+		Assert.Contains("level: 14 x 10, 54 tiles (atlas0_material), 49 tile decorations, world Theme1", shown);
+		Assert.Contains("avatar: 1.5 -4.5", shown);
+		Assert.Contains("lady: 11.5 -4.5", shown);
+		Assert.Contains("white light off (t1_lightdecor_128x128): 4.5 -1.5, 7.5 -7.5", shown);
+		Assert.Contains("crystal: 3.5 -3.5, 5.5 -5.5, 8.5 -3.5", shown);
+		Assert.Contains("text GameUI/TextCrystals: 0/3", shown);
+		Assert.Contains("text GameUI/TextTime: 1:30/1:30", shown);
+		Assert.Contains("text GameUI/TextLife: 2/2", shown);
+		Assert.Contains("state: STATE_TUTORIAL", shown);
+		Assert.Contains("sprite Instructions/Screen1: instruction_screen1", shown);
+
+		string played = TestGame.Run("tap 480 320", "wait 1");
+		Assert.Contains("state: STATE_PLAY", played);
+		Assert.DoesNotContain("Instructions/Screen1", played);
+	}
+
+	[Fact]
+	public void AWideLevelOpensInTheOverviewWhereASwipeScrollsAndATapStartsPlay()
+	{
+		TestGame.Start();
+		string overview = Play(WorldTheme.Theme1, 8);
+		Assert.Contains("level: 34 x 10", overview);
+		Assert.Contains("state: STATE_INIT, view at 14.5 0.5", overview);
+		Assert.Contains("sprite ArrowLady: arrow", overview);
+		Assert.Contains("sprite Hands/MoveHand/Hand: hand", overview);
+
+		string scrolled = TestGame.Run("swipe -300 0", "frames 2");
+		Assert.Contains("state: STATE_INIT, view at 18.5 0.5", scrolled);
+		Assert.Contains("sprite ArrowAvatar: arrow", scrolled);
+		Assert.Contains("sprite Hands/TapHand/Hand: hand", scrolled);
+
+		string played = TestGame.Run("tap 480 320", "wait 2");
+		Assert.Contains("state: STATE_PLAY", played);
+		Assert.DoesNotContain("Arrow", played);
+	}
+
+	[Fact]
+	public void EachWorldLoadsWithItsGraphicsAndIsSavedAsTheLastPlayed()
+	{
+		string data = TestGame.Start();
+		string shown = Play(WorldTheme.Theme6, 2);
+		Assert.Contains("tiles (atlas5_material)", shown);
+		Assert.Contains("world Theme6", shown);
+		Assert.Contains("(t6_lightdecor_128x128)", shown);
+		Assert.Equal("plane6", GameObject.Find("Plane").renderer.sharedMaterial.name);
+
+		GameHost.Start(data);
+		TestGame.Run("frames 30");
+		StatisticsController stats = UnityEngine.Object.FindObjectOfType<StatisticsController>();
+		Assert.Equal(WorldTheme.Theme6, stats.LastWorld);
+		Assert.Equal(2, stats.LastLevel[WorldTheme.Theme6]);
+	}
+
+	[Fact]
+	public void TheLevelTextPlacesEveryKindOfObjectAndSkipsCommentsAndBlankLines()
+	{
+		TestGame.Start();
+		Play(WorldTheme.Theme1, 1);
+		UnityEngine.Object.FindObjectOfType<GameManager>().StartGame("// a test level\n\ntime 0 45\nmap\n########\n#a....e#\n#......#\n#......#\n#......#\n#......#\n########\nend\n"
+			+ "avatar 1 1\nlady 5 3\ncolour 3 1 2\nfan out 1 3 90\nfan in 3 3 180 5 1 50\ngate 6 1 1 2\nportal 1 4 5 1\nheart 3 4\ndecor 2 5 leaf\ndecor 4 5\n", true);
+		string shown = TestGame.Run("frames 2");
+		Assert.Contains("level: 8 x 7, 28 tiles", shown);
+		Assert.Contains("avatar: 1.5 -1.5", shown);
+		Assert.Contains("lady: 5.5 -3.5", shown);
+		Assert.Contains("colour light off (t1_lightdecor_128x128): 3.5 -1.5", shown);
+		Assert.Contains("fan out 90: 1.5 -3.5", shown);
+		Assert.Contains("fan in 180: 3.5 -3.5", shown);
+		Assert.Contains("gate: 6 -1.5", shown);
+		Assert.Contains("portal: 1.5 -4.5, 5.5 -1.5", shown);
+		Assert.Contains("crystal: 3.5 -4.5", shown);
+		Assert.Contains("decoration leaf: 2 -5", shown);
+		Assert.Contains("decoration decoration: 4 -5", shown);
+		Assert.Contains("text GameUI/TextCrystals: 0/1", shown);
+		Assert.Equal(45, UnityEngine.Object.FindObjectOfType<GameplayManager>().TotalTime);
+	}
+
+	[Fact]
+	public void AFaultyLevelIsRefusedWithItsLineAndLeavesTheStageAsItWas()
+	{
+		TestGame.Start();
+		Play(WorldTheme.Theme1, 1);
+		StageManager stage = Stage();
+		const string map = "time 1 0\nmap\n####\n#..#\n#..#\n#..#\n####\nend\n";
+		string[][] faults = {
+			new[] { "time 1 0\navatar 1 1\nlady 1 1\n", "objects come after the map" },
+			new[] { "time 1 0\n", "Level: no map" },
+			new[] { "time 1 0\nmap\n####", "the map has no end" },
+			new[] { "map\n##\nend\n", "Level: no time" },
+			new[] { "time 0 60\n", "time must be minutes and seconds" },
+			new[] { "time 1 0\nmap\n##\n#\nend\n", "Level line 4: map row is 1 wide, not 2" },
+			new[] { "time 1 0\nmap\n#x\nend\n", "unknown tile 'x'" },
+			new[] { map + "avatar 1 1\n", "needs exactly one lady" },
+			new[] { map + "avatar 1 1\navatar 1 2\nlady 1 1\n", "needs exactly one avatar" },
+			new[] { map + "avatar 3 1\n", "avatar at 3 1 is not on the map" },
+			new[] { map + "avatar one 1\n", "'one' is not a whole number" },
+			new[] { map + "fan up 1 1 0\n", "fan must be in or out" },
+			new[] { map + "colour 1 1 3\n", "colour light state must be 0, 1 or 2" },
+			new[] { map + "gate 1 1 0 1\n", "gate size must be at least 1" },
+			new[] { map + "heart 1\n", "heart takes 2 values" },
+			new[] { map + "lamp 1 1\n", "unknown keyword 'lamp'" },
+			new[] { map + "map\n", "a second map" },
+		};
+		foreach (string[] fault in faults)
+		{
+			FormatException e = Assert.Throws<FormatException>(() => stage.LoadStage(fault[0], true));
+			Assert.Contains(fault[1], e.Message);
+		}
+		Assert.Throws<ArgumentException>(() => stage.LoadStage("Levels/set1/99", false));
+		Assert.Contains("level: 14 x 10, 54 tiles", TestGame.Run("frames 1"));
+	}
+}
