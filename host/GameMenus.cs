@@ -15,6 +15,10 @@ public static partial class Scenes
 		for (int i = 7; i <= 9; i++)
 			Sprite("Instructions/Screen" + i, 0, 0, "instruction_screen" + i, 1.6f, 1.2f).GetComponent<tk2dSprite>().color = new Color(1, 1, 1, 0);
 
+		// The helper counts sit on their buttons' inner corner, so they stay on screen.
+		foreach (string b in new[] { "MagnesButton", "LifeButton", "LightButton" })
+			Make("HelpMenu/" + b + "/Count/Text", -0.3f, 0.3f);
+
 		Dialog("DialogWindowSms");
 		Make("Loading", -6000, 0);
 		Label("Loading/Hint", 0, -60, 219);

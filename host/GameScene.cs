@@ -80,6 +80,7 @@ public static partial class Scenes
 		transitions.ElementsToShareMainMenu = new MenuElement[0];
 		transitions.ElementsToShareShopMenu = new MenuElement[0];
 		Add<MainMenuManager>("MainMenuManager");
+		GameMenus(hud);
 
 		Make("GameplayManager", 0, 0, typeof(GameplayManager));
 		Make("GameManager", 0, 0, typeof(GameManager), typeof(Starter));

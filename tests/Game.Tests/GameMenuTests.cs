@@ -1,0 +1,272 @@
+using UnityEngine;
+using Xunit;
+
+/// <summary>scn_game's pause and help menus, the summary after a win and the life charger.</summary>
+public class GameMenuTests
+{
+	/// <summary>Starts scn_game with the level, as the level selection does.</summary>
+	static string Play(WorldTheme world, int level)
+	{
+		LevelStarter.ThemeToLoad = world;
+		LevelStarter.LevelNumberToLoad = level;
+		Application.LoadLevel("scn_game");
+		return TestGame.Run("frames 30");
+	}
+
+	static StatisticsController Stats()
+	{
+		return Object.FindObjectOfType(typeof(StatisticsController)) as StatisticsController;
+	}
+
+	/// <summary>The avatar is put where it meets the lady (a win) or a wall (a lost life).</summary>
+	static string Meet(string what, float seconds)
+	{
+		GameObject.Find("Avatar").transform.position = what == "lady" ? GameObject.Find("AvatarLady").transform.position : new Vector3(0.5f, -0.5f, 0);
+		return TestGame.Run("wait " + seconds);
+	}
+
+	[Fact]
+	public void ThePauseMenuPausesSwitchesTheSoundAndClosesWithEscapeOrItsButton()
+	{
+		string data = TestGame.Start();
+		Play(WorldTheme.Theme1, 2);
+		string open = TestGame.Run("tap PauseMenu/MainButton", "wait 1.5");
+		Assert.True(GameplayManager.gameIsPaused());
+		Assert.Contains("sprite PauseMenu/SoundButton: PM_sound", open);
+		Assert.Contains("sprite PauseMenu/RestartButton", open);
+
+		Assert.Contains("sprite PauseMenu/SoundButton: PM_soundoff", TestGame.Run("tap PauseMenu/SoundButton", "wait 1"));
+		Assert.False(SoundManager.Instance.Enabled);
+		string closed = TestGame.Run("key Escape", "wait 1.5");
+		Assert.False(GameplayManager.gameIsPaused());
+		Assert.DoesNotContain("PauseMenu/SoundButton", closed);
+
+		TestGame.Run("tap PauseMenu/MainButton", "wait 1.5", "tap PauseMenu/MainButton", "wait 1.5");
+		Assert.False(GameplayManager.gameIsPaused());
+		GameHost.Start(data);
+		Assert.False(Stats().SoundEnabled);
+	}
+
+	[Fact]
+	public void ThePauseMenuRestartsTheLevelAndGoesToTheMenu()
+	{
+		TestGame.Start();
+		Play(WorldTheme.Theme1, 2);
+		GameObject.Find("Avatar").transform.position = new Vector3(3.5f, -2.5f, 0);
+		Assert.Contains("text GameUI/TextCrystals: 1/4", TestGame.Run("wait 1", "tap PauseMenu/MainButton", "wait 1.5"));
+		string restarted = TestGame.Run("tap PauseMenu/RestartButton", "wait 2");
+		Assert.Contains("avatar: 1.5 -3.5", restarted);
+		Assert.Contains("crystal: 3.5 -2.5, 5.5 -4.5, 8.5 -1.5, 10.5 -3.5", restarted);
+		Assert.Contains("text GameUI/TextCrystals: 0/4", restarted);
+		Assert.False(GameplayManager.gameIsPaused());
+
+		string menu = TestGame.Run("tap PauseMenu/MainButton", "wait 1.5", "tap PauseMenu/MenuButton", "wait 1");
+		Assert.Contains("scene: scn_menu", menu);
+		Assert.Contains("menu: WorldSelectionMenu", menu);
+	}
+
+	[Fact]
+	public void GoingToTheBackgroundWhilePlayingOpensThePauseMenu()
+	{
+		TestGame.Start();
+		Play(WorldTheme.Theme1, 2);
+		Assert.Contains("sprite PauseMenu/MenuButton", TestGame.Run("pause", "resume", "frames 5"));
+		Assert.True(GameplayManager.gameIsPaused());
+		TestGame.Run("key Escape", "wait 1.5");
+		Assert.False(GameplayManager.gameIsPaused());
+	}
+
+	[Fact]
+	public void TheMagnetAndTheLightEachUseOneHelperWhichIsSaved()
+	{
+		string data = TestGame.Start();
+		Play(WorldTheme.Theme1, 2);
+		string help = TestGame.Run("tap HelpMenu/MainButton", "wait 1.5");
+		Assert.True(GameplayManager.gameIsPaused());
+		Assert.Contains("text HelpMenu/MagnesButton/Count/Text: 1", help);
+		Assert.Contains("text HelpMenu/LightButton/Count/Text: 1", help);
+		Assert.Contains("sprite HelpMenu/LifeButton: HM_lifes_black", help);
+		// At full lives the life helper is refused and nothing is spent.
+		Assert.Contains("text HelpMenu/LifeButton/Count/Text: 1", TestGame.Run("tap HelpMenu/LifeButton", "frames 2"));
+		Assert.True(SoundManager.Instance.IsPlaying("Fail"));
+
+		// The first use of a helper shows its instruction; a tap hides it and the helper works.
+		Assert.Contains("sprite Instructions/Screen9", TestGame.Run("tap HelpMenu/MagnesButton", "wait 1"));
+		string pulled = TestGame.Run("tap 480 600", "wait 3");
+		Assert.Contains("text GameUI/TextCrystals: 4/4", pulled);
+		Assert.False(GameplayManager.gameIsPaused());
+		Assert.Equal(0, Stats().CounterMagnesHelper);
+
+		// The light: placed below the view's middle, dragged into the level, a tap keeps it.
+		TestGame.Run("tap HelpMenu/MainButton", "wait 1.5", "tap HelpMenu/LightButton", "wait 1", "tap 480 600", "wait 2");
+		Assert.Contains("sprite TempLight(Clone): templight", TestGame.Run());
+		string placed = TestGame.Run("drag 480 256 352 128", "wait 0.5", "tap 300 300", "wait 2");
+		Assert.Contains("white light off (t1_lightdecor_128x128): 5.5 -1.5, 9.5 -5.5, 10.5 -3.5", placed);
+		Assert.DoesNotContain("TempLight", placed);
+		Assert.Equal(0, Stats().CounterLightHelper);
+
+		GameHost.Start(data);
+		Assert.Equal(0, Stats().CounterMagnesHelper + Stats().CounterLightHelper);
+		Assert.Equal(1, Stats().CounterLifeHelper);
+	}
+
+	[Fact]
+	public void WithNoHelperLeftTheHelpersShopOpensOverTheGameAndGoesBackToIt()
+	{
+		TestGame.Start();
+		Play(WorldTheme.Theme1, 2);
+		Stats().CounterLightHelper = 0;
+		string shop = TestGame.Run("tap HelpMenu/MainButton", "wait 1.5", "tap HelpMenu/LightButton", "wait 1");
+		Assert.Contains("menu: ShopHelpersMenu", shop);
+		Assert.Contains("text ShopHelpersMenu/HelperName: x3 Light", shop);
+		Assert.DoesNotContain("PauseMenu/MainButton", shop);
+
+		string back = TestGame.Run("tap DialogQuestionWindow/YesButton", "wait 0.5", "tap ShopHelpersMenu/BackButton", "wait 1");
+		Assert.DoesNotContain("ShopHelpersMenu", back);
+		Assert.Contains("text HelpMenu/LightButton/Count/Text: 0", back);
+		TestGame.Run("tap HelpMenu/MainButton", "wait 2");
+		Assert.False(GameplayManager.gameIsPaused());
+	}
+
+	[Fact]
+	public void TheFirstLostLifeIsGivenBackThroughTheLifeHelperOnce()
+	{
+		TestGame.Start();
+		Play(WorldTheme.Theme1, 2);
+		string lost = Meet("wall", 3);
+		Assert.Contains("text GameUI/TextLife: 1/2", lost);
+		Assert.Contains("text DialogQuestionWindow/Dialog: You are out of lives.", lost);
+		Assert.Equal(2, Stats().CounterLifeHelper);
+
+		Assert.Contains("sprite HelpMenu/MainButton/Hand1: hand", TestGame.Run("tap DialogQuestionWindow/YesButton", "wait 2"));
+		Assert.Contains("sprite HelpMenu/LifeButton/Hand2: hand", TestGame.Run("tap HelpMenu/MainButton", "wait 2"));
+		string given = TestGame.Run("tap HelpMenu/LifeButton", "wait 2");
+		Assert.Contains("text GameUI/TextLife: 2/2", given);
+		Assert.Contains("comes back every 4 minutes", given);
+		Assert.Equal(1, Stats().CounterLifeHelper);
+		Assert.True(Stats().WasFirstLifeLost);
+
+		TestGame.Run("tap DialogQuestionWindow/YesButton", "wait 1");
+		Assert.DoesNotContain("dialog:", Meet("wall", 3));
+	}
+
+	[Fact]
+	public void TheSummaryCountsUpThenRestartsOrGoesToTheNextLevel()
+	{
+		TestGame.Start();
+		Play(WorldTheme.Theme1, 2);
+		string start = Meet("lady", 0.5f);
+		Assert.Contains("menu: Summary", start);
+		Assert.Contains("text Summary/DialogWindow/crystalsText2: /4", start);
+		Assert.Contains("text Summary/DialogWindow/scoreValue: 0", start);
+
+		string counted = TestGame.Run("wait 4");
+		Assert.Contains("text Summary/DialogWindow/level: 1-2", counted);
+		Assert.Contains("text Summary/DialogWindow/heartsText1: 2", counted);
+		Assert.Contains("text Summary/DialogWindow/timeText1: 0:00", counted);
+		Assert.Contains("text Summary/DialogWindow/scoreValue: 540", counted);
+		Assert.Contains("sprite Summary/DialogWindow/star1: SUM_star1", counted);
+		Assert.Contains("sprite Summary/DialogWindow/star3: SUM_star2", counted);
+		Assert.True(SoundManager.Instance.IsPlaying("BottlePop"));
+		Assert.True(Stats().LevelAvailable[WorldTheme.Theme1][3]);
+
+		string again = TestGame.Run("tap Summary/DialogWindow/retry", "wait 2");
+		Assert.Contains("avatar: 1.5 -3.5", again);
+		Assert.DoesNotContain("Summary/DialogWindow", again);
+
+		Meet("lady", 5);
+		string next = TestGame.Run("tap Summary/DialogWindow/nextLevel", "wait 1");
+		Assert.Contains("level: 12 x 10", next);
+		Assert.Equal(3, LevelStarter.LevelNumberToLoad);
+	}
+
+	[Fact]
+	public void TheShareButtonsPostAndSendingTheScoreAsksForANickname()
+	{
+		TestGame.Start();
+		Play(WorldTheme.Theme1, 2);
+		Meet("lady", 5);
+		TestGame.Run("tap Summary/DialogWindow/facebook", "wait 1");
+		Assert.Contains("FACEBOOK: I have just finished a level!", SocialControllerBehaviour.Posts);
+		TestGame.Run("tap Summary/DialogWindow/twitter", "wait 1", "tap DialogQuestionWindow/YesButton", "wait 1");
+		Assert.Contains("TWITTER: I have just finished a level!", SocialControllerBehaviour.Posts);
+
+		// Sending the score asks for a nickname first (nobody is signed in to the platform).
+		Assert.Contains("text DialogQuestionWindow/Dialog: Enter your nickname:", TestGame.Run("wait 1", "tap Summary/DialogWindow/sendScore", "wait 1"));
+		Assert.Contains("showNickInput", WrapperPurchaseControllerBehaviour.Calls);
+		Assert.DoesNotContain("dialog:", TestGame.Run("tap DialogQuestionWindow/NoButton", "wait 1"));
+		Assert.Contains("hideNickInput", WrapperPurchaseControllerBehaviour.Calls);
+	}
+
+	[Fact]
+	public void NextLevelGoesIntoTheNextWorldOnlyWhenItIsUnlockedAndEndsInTheMenu()
+	{
+		TestGame.Start();
+		Play(WorldTheme.Theme1, 8);
+		TestGame.Run("tap 480 320", "wait 1");
+		Meet("lady", 5);
+		Assert.Contains("scene: scn_menu", TestGame.Run("tap Summary/DialogWindow/nextLevel", "wait 1"));
+		Assert.Equal(WorldTheme.Theme2, LevelStarter.ThemeToSetInMenu);
+		Assert.Equal(WorldTheme.Theme2, Stats().LastWorld);
+
+		Stats().WorldAvailable[WorldTheme.Theme2] = true;
+		Play(WorldTheme.Theme1, 8);
+		TestGame.Run("tap 480 320", "wait 1");
+		Meet("lady", 5);
+		Assert.Contains("world Theme2", TestGame.Run("tap Summary/DialogWindow/nextLevel", "wait 1"));
+
+		// The last level of the last world: the outro, then the menu.
+		Play(WorldTheme.Theme4, 8);
+		TestGame.Run("tap 480 320", "wait 1");
+		Meet("lady", 5);
+		Assert.Contains("scene: scn_menu", TestGame.Run("tap Summary/DialogWindow/nextLevel", "wait 1"));
+	}
+
+	[Fact]
+	public void LevelFiveReachedByNextLevelAsksForARatingOnce()
+	{
+		string data = TestGame.Start();
+		Play(WorldTheme.Theme2, 4);
+		Meet("lady", 5);
+		string asked = TestGame.Run("tap Summary/DialogWindow/nextLevel", "wait 1");
+		Assert.Contains("text DialogQuestionWindow/Dialog: Do you like the game? Please rate it!", asked);
+		TestGame.Run("tap DialogQuestionWindow/YesButton", "wait 1");
+		Assert.Single(Engine.OpenedUrls);
+		Assert.StartsWith("market://details?id=", Engine.OpenedUrls[0]);
+
+		GameHost.Start(data);
+		Play(WorldTheme.Theme2, 4);
+		Meet("lady", 5);
+		Assert.DoesNotContain("dialog:", TestGame.Run("tap Summary/DialogWindow/nextLevel", "wait 1"));
+	}
+
+	[Fact]
+	public void ALostLifeComesBackAfterTheRechargeTime()
+	{
+		TestGame.Start();
+		Stats().WasFirstLifeLost = true;
+		Play(WorldTheme.Theme1, 2);
+		Assert.Contains("text GameUI/TextLife: 1/2", Meet("wall", 3));
+		Assert.Contains("text GameUI/TextLife: 1/2", TestGame.Run("wait 230"));
+		Assert.Contains("text GameUI/TextLife: 2/2", TestGame.Run("wait 10"));
+	}
+
+	[Fact]
+	public void TimeAwayRechargesLivesOneAtATimeAndTheReminderWaitsMeanwhile()
+	{
+		TestGame.Start();
+		Stats().WasFirstLifeLost = true;
+		Play(WorldTheme.Theme1, 2);
+		Meet("wall", 3);
+		Assert.Contains("text GameUI/TextLife: 0/2", Meet("wall", 3));
+
+		// Two lives lost: 240 s for the first, 240 more for the second.
+		Engine.Pause(true);
+		Assert.InRange(PluginFactory.Scheduled["LIFE"], 470, 480);
+		Engine.Pause(false);
+		Assert.False(PluginFactory.Scheduled.ContainsKey("LIFE"));
+		Assert.Contains("text GameUI/TextLife: 1/2", TestGame.Run("away 300"));
+		Assert.Contains("text GameUI/TextLife: 1/2", TestGame.Run("wait 170"));
+		Assert.Contains("text GameUI/TextLife: 2/2", TestGame.Run("wait 10"));
+	}
+}
