@@ -107,7 +107,6 @@ public class PlayTests
 	{
 		TestGame.Start();
 		Custom("avatar 2 9\nlady 26 1\nwhite 20 9\nheart 13 9\nheart 4 3\n");
-		StatisticsController stats = Find<StatisticsController>();
 		Find<AvatarGameplayBehaviour>().Magnes();
 		string pulled = TestGame.Run("wait 2");
 		Assert.Contains("text GameUI/TextCrystals: 1/2", pulled);
