@@ -1,17 +1,11 @@
 using UnityEngine;
 
 /// <summary>
-/// One step of an object's animation. TransformManager runs the steps of a list one after another,
-/// a frame at a time.
+/// One step of an object's animation, a TransformHelper step whose values can also be set by name.
+/// TransformManager runs the steps of a list one after another, a frame at a time.
 /// </summary>
-public interface ITransform
+public interface ITransform : TransformHelper.ITransform
 {
-	/// <summary>Called when the step starts on the object; the step takes its starting values here.</summary>
-	void Begin(GameObject obj);
-
-	/// <summary>Moves the step on by deltaTime seconds; returns true once the step is finished.</summary>
-	bool Step(GameObject obj, float deltaTime);
-
 	/// <summary>Sets a parameter of the step by name, e.g. "Target".</summary>
 	void SetValue(string name, object value);
 }

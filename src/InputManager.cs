@@ -49,6 +49,24 @@ public class InputManager : MonoBehaviour
 		Send(delegateOnPressCanceled, canceled);
 	}
 
+	/// <summary>Hooks up a follower of dragged fingers; ended also hears canceled presses.</summary>
+	public void Listen(OnPressStartedDelegate started, OnPressStartedDelegate moved, OnPressStartedDelegate ended)
+	{
+		delegateOnPressStarted += started;
+		delegateOnPressMoved += moved;
+		delegateOnPressEnded += ended;
+		delegateOnPressCanceled += ended;
+	}
+
+	/// <summary>Takes off again what Listen hooked up.</summary>
+	public void Unlisten(OnPressStartedDelegate started, OnPressStartedDelegate moved, OnPressStartedDelegate ended)
+	{
+		delegateOnPressStarted -= started;
+		delegateOnPressMoved -= moved;
+		delegateOnPressEnded -= ended;
+		delegateOnPressCanceled -= ended;
+	}
+
 	private void Send(OnPressStartedDelegate listeners, List<Press> presses)
 	{
 		if (listeners != null && presses.Count > 0)

@@ -27,10 +27,7 @@ public class MoveObjectBehaviour : MonoBehaviour
 			return;
 		}
 		inputManager = FindObjectOfType(typeof(InputManager)) as InputManager;
-		inputManager.delegateOnPressStarted += OnPressStarted;
-		inputManager.delegateOnPressMoved += OnPressMoved;
-		inputManager.delegateOnPressEnded += OnPressEnded;
-		inputManager.delegateOnPressCanceled += OnPressEnded;
+		inputManager.Listen(OnPressStarted, OnPressMoved, OnPressEnded);
 	}
 
 	public void Stop()
@@ -40,10 +37,7 @@ public class MoveObjectBehaviour : MonoBehaviour
 		{
 			return;
 		}
-		inputManager.delegateOnPressStarted -= OnPressStarted;
-		inputManager.delegateOnPressMoved -= OnPressMoved;
-		inputManager.delegateOnPressEnded -= OnPressEnded;
-		inputManager.delegateOnPressCanceled -= OnPressEnded;
+		inputManager.Unlisten(OnPressStarted, OnPressMoved, OnPressEnded);
 		inputManager = null;
 	}
 

@@ -89,10 +89,7 @@ public class SwipeManager : MonoBehaviour
 			return;
 		}
 		inputManager = FindObjectOfType(typeof(InputManager)) as InputManager;
-		inputManager.delegateOnPressStarted += OnPressStarted;
-		inputManager.delegateOnPressMoved += OnPressMoved;
-		inputManager.delegateOnPressEnded += OnPressEnded;
-		inputManager.delegateOnPressCanceled += OnPressEnded;
+		inputManager.Listen(OnPressStarted, OnPressMoved, OnPressEnded);
 	}
 
 	public void Disable()
@@ -102,10 +99,7 @@ public class SwipeManager : MonoBehaviour
 		{
 			return;
 		}
-		inputManager.delegateOnPressStarted -= OnPressStarted;
-		inputManager.delegateOnPressMoved -= OnPressMoved;
-		inputManager.delegateOnPressEnded -= OnPressEnded;
-		inputManager.delegateOnPressCanceled -= OnPressEnded;
+		inputManager.Unlisten(OnPressStarted, OnPressMoved, OnPressEnded);
 		inputManager = null;
 	}
 

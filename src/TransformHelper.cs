@@ -1,5 +1,4 @@
 using UnityEngine;
-using System.Collections.Generic;
 
 /// <summary>
 /// The gameplay scene's animator: runs lists of simple transforms on objects, one after another,
@@ -26,19 +25,7 @@ public class TransformHelper : MonoBehaviour
 		bool Step(GameObject obj, float deltaTime);
 	}
 
-	private class Entry
-	{
-		public int Id;
-		public GameObject Obj;
-		public ITransform[] Transforms;
-		public int Index;
-		public bool Started;
-		public TransformDelegate Listener;
-	}
-
-	private int nextId;
-	private List<Entry> entries = new List<Entry>();
-	private List<Entry> canceled = new List<Entry>();
+	private TransformRunner runner = new TransformRunner();
 
 	public int AddTransform(GameObject obj, params ITransform[] transforms)
 	{
@@ -59,93 +46,27 @@ public class TransformHelper : MonoBehaviour
 
 	public int AddTransform(GameObject obj, TransformDelegate listener, params ITransform[] transforms)
 	{
-		Entry entry = new Entry();
-		entry.Id = nextId++;
-		entry.Obj = obj;
-		entry.Transforms = transforms;
-		entry.Listener = listener;
-		entries.Add(entry);
-		return entry.Id;
+		return runner.Add(obj, listener == null ? null : (TransformRunner.StepDelegate)delegate(int id, GameObject o, ITransform t, TransformDelegateReason reason)
+		{
+			listener(o, t, reason);
+		}, transforms);
 	}
 
 	public void Cancel(int id)
 	{
-		foreach (Entry entry in entries.FindAll(e => e.Id == id))
-		{
-			entries.Remove(entry);
-			canceled.Add(entry);
-		}
+		runner.Cancel(id, true);
 	}
 
 	public void Update()
 	{
-		foreach (Entry entry in canceled.ToArray())
-		{
-			canceled.Remove(entry);
-			if (entry.Listener != null)
-			{
-				entry.Listener(entry.Obj, entry.Transforms[entry.Index], TransformDelegateReason.Canceled);
-			}
-		}
-		foreach (Entry entry in entries.ToArray())
-		{
-			if (!entries.Contains(entry))
-			{
-				continue;
-			}
-			if (entry.Obj == null)
-			{
-				entries.Remove(entry);
-				continue;
-			}
-			ITransform current = entry.Transforms[entry.Index];
-			if (!entry.Started)
-			{
-				current.Begin(entry.Obj);
-				entry.Started = true;
-			}
-			if (!current.Step(entry.Obj, Time.deltaTime))
-			{
-				continue;
-			}
-			entry.Index++;
-			entry.Started = false;
-			bool last = entry.Index >= entry.Transforms.Length;
-			if (last)
-			{
-				entries.Remove(entry);
-			}
-			if (entry.Listener != null)
-			{
-				entry.Listener(entry.Obj, current, TransformDelegateReason.TransformFinished);
-				if (last)
-				{
-					entry.Listener(entry.Obj, current, TransformDelegateReason.TransformListFinished);
-				}
-			}
-		}
+		runner.Update();
 	}
 
 	/// <summary>Does nothing for the given time.</summary>
-	public class EmptyTransform : ITransform
+	public class EmptyTransform : ST.Wait
 	{
-		private float time;
-		private float elapsed;
-
-		public EmptyTransform(float time)
+		public EmptyTransform(float time) : base(time)
 		{
-			this.time = time;
-		}
-
-		public void Begin(GameObject obj)
-		{
-			elapsed = 0;
-		}
-
-		public bool Step(GameObject obj, float deltaTime)
-		{
-			elapsed += deltaTime;
-			return elapsed >= time;
 		}
 	}
 
@@ -250,31 +171,10 @@ public class TransformHelper : MonoBehaviour
 	}
 
 	/// <summary>Moves the object evenly to the given world position.</summary>
-	public class LinearPositionTransform : ITransform
+	public class LinearPositionTransform : ST.PositionTransform
 	{
-		private Vector3 destination;
-		private float time;
-		private float elapsed;
-		private Vector3 start;
-
-		public LinearPositionTransform(Vector3 destination, float time)
+		public LinearPositionTransform(Vector3 destination, float time) : base(destination, time, false)
 		{
-			this.destination = destination;
-			this.time = time;
-		}
-
-		public void Begin(GameObject obj)
-		{
-			elapsed = 0;
-			start = obj.transform.position;
-		}
-
-		public bool Step(GameObject obj, float deltaTime)
-		{
-			elapsed += deltaTime;
-			float k = time > 0 ? Mathf.Clamp01(elapsed / time) : 1;
-			obj.transform.position = Vector3.Lerp(start, destination, k);
-			return k >= 1;
 		}
 	}
 

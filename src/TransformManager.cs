@@ -10,21 +10,10 @@ public class TransformManager : MonoBehaviour
 {
 	public delegate void FinishedDelegate(GameObject obj);
 
-	private class Entry
-	{
-		public int Id;
-		public GameObject Obj;
-		public ITransform[] Transforms;
-		public int Index;
-		public bool Started;
-		public TransformExecutionDelegate Listener;
-	}
-
 	private static TransformManager instance;
 	private static GameObject container;
 
-	private int nextId;
-	private List<Entry> entries = new List<Entry>();
+	private TransformRunner runner = new TransformRunner();
 
 	public Dictionary<string, ComplexTransform> ComplexTransforms = new Dictionary<string, ComplexTransform>();
 
@@ -90,60 +79,21 @@ public class TransformManager : MonoBehaviour
 	/// <summary>Returns the id the listener is called with; ids are never reused.</summary>
 	public int AddTransform(GameObject obj, TransformExecutionDelegate listener, params ITransform[] transforms)
 	{
-		Entry entry = new Entry();
-		entry.Id = nextId++;
-		entry.Obj = obj;
-		entry.Transforms = transforms;
-		entry.Listener = listener;
-		entries.Add(entry);
-		return entry.Id;
+		return runner.Add(obj, listener == null ? null : (TransformRunner.StepDelegate)delegate(int id, GameObject o, TransformHelper.ITransform t, TransformHelper.TransformDelegateReason reason)
+		{
+			listener(id, o, (ITransform)t, reason == TransformHelper.TransformDelegateReason.TransformListFinished
+				? TransformEventType.OnListFinished : TransformEventType.OnTransformFinished);
+		}, transforms);
 	}
 
 	/// <summary>Stops a list where it is, without calling its listener.</summary>
 	public void Cancel(int id)
 	{
-		entries.RemoveAll(e => e.Id == id);
+		runner.Cancel(id, false);
 	}
 
 	public void Update()
 	{
-		foreach (Entry entry in entries.ToArray())
-		{
-			if (!entries.Contains(entry))
-			{
-				continue;
-			}
-			// The list of a destroyed object ends with it.
-			if (entry.Obj == null)
-			{
-				entries.Remove(entry);
-				continue;
-			}
-			ITransform current = entry.Transforms[entry.Index];
-			if (!entry.Started)
-			{
-				current.Begin(entry.Obj);
-				entry.Started = true;
-			}
-			if (!current.Step(entry.Obj, Time.deltaTime))
-			{
-				continue;
-			}
-			entry.Index++;
-			entry.Started = false;
-			bool last = entry.Index >= entry.Transforms.Length;
-			if (last)
-			{
-				entries.Remove(entry);
-			}
-			if (entry.Listener != null)
-			{
-				entry.Listener(entry.Id, entry.Obj, current, TransformEventType.OnTransformFinished);
-				if (last)
-				{
-					entry.Listener(entry.Id, entry.Obj, current, TransformEventType.OnListFinished);
-				}
-			}
-		}
+		runner.Update();
 	}
 }
