@@ -171,6 +171,17 @@ public static class GameHost
 				Frames(1);
 				break;
 			case "menu":
+				// A menu of another camera (the HUD's, over the game) goes to its middle, on top of the
+				// active menus, as the game's own dialogs do.
+				TouchMenuManager shown = MainMenuManager.Instance.Menus[rest];
+				if (shown.MenuCamera != null && shown.MenuCamera != Camera.main)
+				{
+					Vector3 middle = shown.MenuCamera.transform.position;
+					shown.transform.position = new Vector3(middle.x, middle.y, shown.transform.position.z);
+					MainMenuManager.Instance.AddActiveMenu(rest);
+					Frames(1);
+					break;
+				}
 				MainMenuManager.Instance.InitActiveMenu = rest;
 				MainMenuManager.Instance.LoadInitMenu();
 				Frames(1);

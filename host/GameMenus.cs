@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// scn_game's menus shown over the game, beside the pause and help menus and the summary: the
-/// dialogs, the loading screen and the helpers shop. They are the menu scene's menus, in its
+/// dialogs, the loading screen, the helpers shop and the instructions. They are the menu scene's menus, in its
 /// units, scaled to the HUD camera that shows them (their scripts move them to its middle when
 /// shown, away they wait off screen). Also the sprites the pause and help menus switch to and the
 /// helpers' instruction screens.
@@ -37,8 +37,17 @@ public static partial class Scenes
 			Diodes(m),
 		};
 
+		// The instructions view of the pause and help menus: its pages with the arrows and the counter
+		// (no script opens it; `menu GameInstructions` does).
+		string g = "GameInstructions/";
+		Make("GameInstructions", -10000, 0);
+		Arrows(g);
+		Window(g + "Ekran", 360, 220, 480, "Page", 5, p => Sprite(p, 0, 0, "instruction" + p.Substring(p.Length - 1), 360, 220));
+		Text(g + "Text", 0, -125, "");
+		Make("GameInstructions", 0, 0, Menu, typeof(GameInstructionsEventCallback));
+
 		float k = 2 * hud.orthographicSize / 320f;
-		foreach (string menu in new[] { "DialogQuestionWindow", "DialogWindowSms", "Loading", "ShopHelpersMenu" })
+		foreach (string menu in new[] { "DialogQuestionWindow", "DialogWindowSms", "Loading", "ShopHelpersMenu", "GameInstructions" })
 		{
 			GameObject go = Make(menu, 0, 0);
 			go.transform.localScale = new Vector3(k, k, 1);

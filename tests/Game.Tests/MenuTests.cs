@@ -139,6 +139,33 @@ public class MenuTests
 	}
 
 	[Fact]
+	public void InGameInstructionsPageWithTheArrowsAndATapOnThePageClosesThem()
+	{
+		TestGame.Start();
+		LevelStarter.ThemeToLoad = WorldTheme.Theme1;
+		LevelStarter.LevelNumberToLoad = 2;
+		Application.LoadLevel("scn_game");
+		string first = TestGame.Run("frames 30", "menu GameInstructions");
+		Assert.Contains("sprite GameInstructions/Ekran/Page1: instruction1", first);
+		Assert.Contains("text GameInstructions/Text: 1/5", first);
+		Assert.DoesNotContain("PreviousElementButton", first);
+		Assert.Contains("text GameInstructions/Text: 2/5", TestGame.Run("tap GameInstructions/NextElementButton", "wait 1"));
+		for (int i = 0; i < 3; i++)
+			TestGame.Run("tap GameInstructions/NextElementButton", "wait 1");
+		string last = TestGame.Run();
+		Assert.Contains("text GameInstructions/Text: 5/5", last);
+		Assert.DoesNotContain("NextElementButton", last);
+
+		// Blocked as by an opener, the pause and help menus are unblocked by a tap on the page, which
+		// closes the instructions: the arrows take no more taps.
+		Find<PauseGameplayMenu>().Blocked = true;
+		Find<HelpGameplayMenu>().Blocked = true;
+		TestGame.Run("tap GameInstructions/Ekran");
+		Assert.False(Find<PauseGameplayMenu>().Blocked || Find<HelpGameplayMenu>().Blocked);
+		Assert.Contains("text GameInstructions/Text: 5/5", TestGame.Run("tap GameInstructions/PreviousElementButton", "wait 1"));
+	}
+
+	[Fact]
 	public void OverlayButtonsCallTheirPluginsBlockInputAndResumeGivesItBack()
 	{
 		StartOnWorldSelection();
