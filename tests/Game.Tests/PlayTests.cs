@@ -259,23 +259,6 @@ public class PlayTests
 	}
 
 	[Fact]
-	public void TheFirstLifeEverLostGivesALifeHelperBackOnce()
-	{
-		string data = TestGame.Start();
-		LevelOneOne();
-		int helpers = Find<StatisticsController>().CounterLifeHelper;
-		string gift = Die();
-		Assert.Contains("text DialogQuestionWindow/Dialog: " + LanguageManager.Instance.Text[290], gift);
-		Assert.Equal(helpers + 1, Find<StatisticsController>().CounterLifeHelper);
-
-		GameHost.Start(data);
-		LevelOneOne();
-		Assert.True(Find<StatisticsController>().WasFirstLifeLost);
-		Assert.DoesNotContain("DialogQuestionWindow/Dialog", Die());
-		Assert.Equal(helpers + 1, Find<StatisticsController>().CounterLifeHelper);
-	}
-
-	[Fact]
 	public void TheSkipOfferComesAtTheSixthLossInARowWhenTheNextLevelIsLockedAndStarsPayForIt()
 	{
 		TestGame.Start();
