@@ -340,7 +340,7 @@ public static class GameHost
 			return (white != null ? "white light" : "colour light") + ((white != null ? white.isActive() : colour.isActive()) ? " on" : " off")
 				+ " (" + SpriteName(go.transform.FindChild("LightDecor").GetComponent<tk2dSprite>()) + ")";
 		if (fan != null)
-			return "fan " + fan.getMode().ToString().ToLower() + " " + fan.AngleDirection;
+			return "fan " + fan.getMode().ToString().ToLower() + " " + fan.AngleDirection + " reach " + fan.Distance + " force " + fan.MaxForce;
 		if (go.GetComponent<DecorationBehaviour>() != null)
 			return "decoration " + SpriteName(go.GetComponent<tk2dSprite>());
 		string[] names = { "avatar", "lady", "gate", "portal", "crystal" };
