@@ -148,6 +148,10 @@ public static class GameHost
 				GUI.SimulateText(rest);
 				Frames(1);
 				break;
+			case "field":
+				GUI.SimulateText(rest.Substring(rest.IndexOf(' ') + 1), int.Parse(rest.Split(' ')[0]) - 1);
+				Frames(1);
+				break;
 			case "wait":
 				Wait(float.Parse(rest));
 				break;

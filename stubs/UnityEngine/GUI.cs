@@ -9,12 +9,13 @@ namespace UnityEngine
 		public static List<string> Shown = new List<string>();
 		static readonly List<string> pendingClicks = new List<string>(), clicks = new List<string>();
 		static string pendingText, text;
+		static int pendingField, field, fieldsDrawn;
 
 		// Host: the button with this label returns true in the next OnGUI pass.
 		public static void SimulateClick(string label) { pendingClicks.Add(label); }
 
-		// Host: the next text field returns this text.
-		public static void SimulateText(string value) { pendingText = value; }
+		// Host: the next pass's text field number index (from 0) returns this text.
+		public static void SimulateText(string value, int index = 0) { pendingText = value; pendingField = index; }
 
 		internal static void Reset() { Shown.Clear(); pendingClicks.Clear(); clicks.Clear(); pendingText = text = null; }
 
@@ -22,10 +23,10 @@ namespace UnityEngine
 		{
 			Shown = new List<string>();
 			clicks.Clear(); clicks.AddRange(pendingClicks); pendingClicks.Clear();
-			text = pendingText; pendingText = null;
+			text = pendingText; pendingText = null; field = pendingField; fieldsDrawn = 0;
 		}
 
-		internal static void EndFrame() { clicks.Clear(); if (text != null) { pendingText = text; text = null; } }
+		internal static void EndFrame() { clicks.Clear(); if (text != null) { pendingText = text; pendingField = field; text = null; } }
 
 		public static bool Button(Rect position, string label)
 		{
@@ -39,7 +40,7 @@ namespace UnityEngine
 
 		public static string TextField(Rect position, string value)
 		{
-			if (text != null) { value = text; text = null; }
+			if (fieldsDrawn++ == field && text != null) { value = text; text = null; }
 			Shown.Add("field: " + value);
 			return value;
 		}
