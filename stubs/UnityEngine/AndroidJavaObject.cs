@@ -5,8 +5,6 @@ namespace UnityEngine
 	{
 		public AndroidJavaObject(string className, params object[] args) { }
 
-		public void Call(string methodName, params object[] args) { }
-
 		// A string answer is empty, anything else its default.
 		public T Call<T>(string methodName, params object[] args) { return typeof(T) == typeof(string) ? (T)(object)"" : default(T); }
 	}

@@ -22,7 +22,6 @@ namespace UnityEngine
 
 	public class AnimationState
 	{
-		public string name;
 		public AnimationClip clip;
 
 		public float length { get { return clip.length; } }
@@ -35,7 +34,7 @@ namespace UnityEngine
 		AnimationState current;
 		float start, lastUpdate;
 
-		public void AddClip(AnimationClip clip, string newName) { states[newName] = new AnimationState { name = newName, clip = clip }; }
+		public void AddClip(AnimationClip clip, string newName) { states[newName] = new AnimationState { clip = clip }; }
 
 		// A clip that was never added is a blank one-second clip.
 		public AnimationState this[string name]

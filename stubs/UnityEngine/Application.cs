@@ -6,8 +6,8 @@ namespace UnityEngine
 	public static class Application
 	{
 		public static string loadedLevelName { get; internal set; } = "";
-		public static int targetFrameRate { get; set; } = -1;
-		public static ThreadPriority backgroundLoadingPriority { get; set; } = ThreadPriority.BelowNormal;
+		public static int targetFrameRate { set { } }
+		public static ThreadPriority backgroundLoadingPriority { set { } }
 		// the stand-in answers as the touch device whose back key arrives as Escape
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 		public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }

@@ -19,7 +19,5 @@ namespace UnityEngine
 		public void Play() { playing = true; start = Time.time; }
 
 		public void Stop() { playing = false; }
-
-		public void PlayOneShot(AudioClip clip, float volumeScale = 1f) { }
 	}
 }

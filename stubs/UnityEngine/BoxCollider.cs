@@ -3,9 +3,9 @@ namespace UnityEngine
 {
 	public class BoxCollider : Collider
 	{
-		Vector3? boxCenter, boxSize;
+		Vector3? boxSize;
 
-		public Vector3 center { get { return boxCenter ?? (MeshBounds()?.center ?? Vector3.zero); } set { boxCenter = value; } }
+		public Vector3 center { get { return MeshBounds()?.center ?? Vector3.zero; } }
 
 		public Vector3 size { get { return boxSize ?? (MeshBounds()?.size ?? Vector3.one); } set { boxSize = value; } }
 

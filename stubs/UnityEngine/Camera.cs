@@ -11,7 +11,7 @@ namespace UnityEngine
 		public RenderTexture targetTexture;
 		float? fixedAspect;
 
-		public bool isOrthoGraphic { get { return orthographic; } set { orthographic = value; } }
+		public bool isOrthoGraphic { get { return orthographic; } }
 
 		public float aspect { get { return fixedAspect ?? (float)Screen.width / Screen.height; } set { fixedAspect = value; } }
 

@@ -1,12 +1,7 @@
 // Stand-in for the engine's Collider and RaycastHit: a box in the world that rays and other colliders test against.
 namespace UnityEngine
 {
-	public struct RaycastHit
-	{
-		public Vector3 point;
-		public float distance;
-		public Collider collider;
-	}
+	public struct RaycastHit { }
 
 	public abstract class Collider : Component
 	{
@@ -45,7 +40,6 @@ namespace UnityEngine
 				near = Mathf.Max(near, t1); far = Mathf.Min(far, t2);
 				if (near > far) return false;
 			}
-			hitInfo.distance = near; hitInfo.point = ray.GetPoint(near); hitInfo.collider = this;
 			return true;
 		}
 

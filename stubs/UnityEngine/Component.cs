@@ -13,19 +13,12 @@ namespace UnityEngine
 		public Transform transform { get { return owner.transform; } }
 		public override string name { get { return owner.name; } set { owner.name = value; } }
 
-		public Component GetComponent(Type type) { return owner.GetComponent(type); }
 		public T GetComponent<T>() where T : Component { return owner.GetComponent<T>(); }
-		public Component[] GetComponents(Type type) { return owner.GetComponents(type); }
-		public T[] GetComponents<T>() where T : Component { return owner.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() where T : Component { return owner.GetComponentInChildren<T>(); }
-		public T[] GetComponentsInChildren<T>() where T : Component { return owner.GetComponentsInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component { return owner.GetComponentsInChildren<T>(includeInactive); }
 
 		public Renderer renderer { get { return owner.renderer; } }
-		public Camera camera { get { return owner.camera; } }
 		public Collider collider { get { return owner.collider; } }
-		public Rigidbody rigidbody { get { return owner.rigidbody; } }
 		public Animation animation { get { return owner.animation; } }
-		public Light light { get { return owner.light; } }
 	}
 }

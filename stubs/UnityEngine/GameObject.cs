@@ -27,11 +27,6 @@ namespace UnityEngine
 			if (!template) Engine.objects.Add(this);
 		}
 
-		public GameObject(string name, params Type[] components) : this(name)
-		{
-			foreach (Type t in components) AddComponent(t);
-		}
-
 		public Transform transform { get { return trans; } }
 		public GameObject gameObject { get { return this; } }
 
@@ -105,8 +100,6 @@ namespace UnityEngine
 
 		public T GetComponent<T>() where T : Component { return (T)GetComponent(typeof(T)); }
 
-		public Component[] GetComponents(Type type) { return components.FindAll(c => type.IsInstanceOfType(c)).ToArray(); }
-
 		public T[] GetComponents<T>() where T : Component { return components.FindAll(c => c is T).ConvertAll(c => (T)c).ToArray(); }
 
 		public Component GetComponentInChildren(Type type)
@@ -123,8 +116,6 @@ namespace UnityEngine
 		}
 
 		public T GetComponentInChildren<T>() where T : Component { return (T)GetComponentInChildren(typeof(T)); }
-
-		public T[] GetComponentsInChildren<T>() where T : Component { return GetComponentsInChildren<T>(false); }
 
 		public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component
 		{
@@ -151,8 +142,6 @@ namespace UnityEngine
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public Camera camera { get { return GetComponent<Camera>(); } }
 		public Collider collider { get { return GetComponent<Collider>(); } }
-		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
 		public Animation animation { get { return GetComponent<Animation>(); } }
-		public Light light { get { return GetComponent<Light>(); } }
 	}
 }

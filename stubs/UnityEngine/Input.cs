@@ -11,20 +11,17 @@ namespace UnityEngine
 	{
 		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
-		public Vector2 deltaPosition { get; set; }
-		public float deltaTime { get; set; }
-		public int tapCount { get; set; }
 		public TouchPhase phase { get; set; }
 	}
 
 	public static class Input
 	{
 		static readonly Queue<KeyValuePair<TouchPhase, Vector2>> pendingTouches = new Queue<KeyValuePair<TouchPhase, Vector2>>();
-		static readonly HashSet<KeyCode> pendingKeys = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>(), keysHeld = new HashSet<KeyCode>(), keysUp = new HashSet<KeyCode>();
+		static readonly HashSet<KeyCode> pendingKeys = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>(), keysHeld = new HashSet<KeyCode>();
 		static Touch current;
 		static bool touching;
 
-		// Host: finger 0 does this in the next frame (queued: one touch event a frame; mouse button 0 mirrors it).
+		// Host: finger 0 does this in the next frame (queued: one touch event a frame).
 		public static void SimulateTouch(TouchPhase phase, Vector2 screenPos) { pendingTouches.Enqueue(new KeyValuePair<TouchPhase, Vector2>(phase, screenPos)); }
 
 		// Host: the key goes down in the next frame and up in the one after.
@@ -32,14 +29,12 @@ namespace UnityEngine
 
 		internal static void Reset()
 		{
-			pendingTouches.Clear(); pendingKeys.Clear(); keysDown.Clear(); keysHeld.Clear(); keysUp.Clear();
+			pendingTouches.Clear(); pendingKeys.Clear(); keysDown.Clear(); keysHeld.Clear();
 			touching = false; current = new Touch();
 		}
 
 		internal static void BeginFrame()
 		{
-			keysUp.Clear();
-			keysUp.UnionWith(keysHeld);
 			keysHeld.Clear();
 			keysDown.Clear();
 			keysDown.UnionWith(pendingKeys);
@@ -47,19 +42,16 @@ namespace UnityEngine
 			pendingKeys.Clear();
 
 			if (touching && (current.phase == TouchPhase.Ended || current.phase == TouchPhase.Canceled)) touching = false;
-			Vector2 last = current.position;
 			if (pendingTouches.Count > 0)
 			{
 				var e = pendingTouches.Dequeue();
 				bool began = e.Key == TouchPhase.Began || !touching;
-				current = new Touch { fingerId = 0, position = e.Value, tapCount = 1, deltaTime = Time.deltaTime,
-					deltaPosition = began ? Vector2.zero : e.Value - last, phase = began && e.Key != TouchPhase.Ended ? TouchPhase.Began : e.Key };
+				current = new Touch { fingerId = 0, position = e.Value, phase = began && e.Key != TouchPhase.Ended ? TouchPhase.Began : e.Key };
 				touching = true;
 			}
 			else if (touching)
 			{
 				current.phase = TouchPhase.Stationary;
-				current.deltaPosition = Vector2.zero;
 			}
 		}
 
@@ -71,20 +63,8 @@ namespace UnityEngine
 			return current;
 		}
 
-		public static Touch[] touches { get { return touching ? new[] { current } : new Touch[0]; } }
-
-		public static Vector3 mousePosition { get { return new Vector3(current.position.x, current.position.y, 0f); } }
-
-		public static bool GetMouseButton(int button) { return button == 0 && touching && current.phase != TouchPhase.Ended && current.phase != TouchPhase.Canceled; }
-
-		public static bool GetMouseButtonDown(int button) { return button == 0 && touching && current.phase == TouchPhase.Began; }
-
-		public static bool GetMouseButtonUp(int button) { return button == 0 && touching && (current.phase == TouchPhase.Ended || current.phase == TouchPhase.Canceled); }
-
 		public static bool GetKey(KeyCode key) { return keysHeld.Contains(key); }
 
 		public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
-
-		public static bool GetKeyUp(KeyCode key) { return keysUp.Contains(key); }
 	}
 }

@@ -22,11 +22,9 @@ namespace UnityEngine
 			offsets = new Dictionary<string, Vector2>(source.offsets);
 		}
 
-		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
+		public Texture mainTexture { set { SetTexture("_MainTex", value); } }
 
 		public void SetTexture(string propertyName, Texture texture) { textures[propertyName] = texture; }
-
-		public Texture GetTexture(string propertyName) { Texture t; return textures.TryGetValue(propertyName, out t) ? t : null; }
 
 		public void SetTextureScale(string propertyName, Vector2 scale) { scales[propertyName] = scale; }
 

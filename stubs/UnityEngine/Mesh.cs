@@ -32,11 +32,5 @@ namespace UnityEngine
 			foreach (Vector3 v in verts) b.Encapsulate(v);
 			bounds = b;
 		}
-
-		public void Clear()
-		{
-			verts = new Vector3[0]; uv = new Vector2[0]; uv2 = new Vector2[0]; colors = new Color[0];
-			normals = new Vector3[0]; triangles = new int[0]; bounds = new Bounds();
-		}
 	}
 }

@@ -5,11 +5,7 @@ namespace UnityEngine
 {
 	public struct Particle
 	{
-		public Vector3 position;
 		public Vector3 velocity;
-		public float energy;
-		public float size;
-		public Color color;
 		internal float born, startEnergy;
 	}
 
@@ -22,22 +18,20 @@ namespace UnityEngine
 		public float maxSize = 1f;
 		List<Particle> live = new List<Particle>();
 
-		// The particles still alive, with their remaining energy.
+		// The particles still alive.
 		public Particle[] particles
 		{
 			get
 			{
 				live.RemoveAll(p => Time.time - p.born >= p.startEnergy);
-				Particle[] result = live.ToArray();
-				for (int i = 0; i < result.Length; i++) result[i].energy = result[i].startEnergy - (Time.time - result[i].born);
-				return result;
+				return live.ToArray();
 			}
 			set { live = new List<Particle>(value); }
 		}
 
 		public void Emit(Vector3 pos, Vector3 velocity, float size, float energy, Color color)
 		{
-			live.Add(new Particle { position = pos, velocity = velocity, size = size, energy = energy, color = color, born = Time.time, startEnergy = energy });
+			live.Add(new Particle { velocity = velocity, born = Time.time, startEnergy = energy });
 		}
 	}
 }

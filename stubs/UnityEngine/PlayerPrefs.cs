@@ -35,7 +35,6 @@ namespace UnityEngine
 
 		public static int GetInt(string key) { return GetInt(key, 0); }
 		public static int GetInt(string key, int defaultValue) { object v; return Values.TryGetValue(key, out v) && v is int ? (int)v : defaultValue; }
-		public static float GetFloat(string key) { return GetFloat(key, 0f); }
 		public static float GetFloat(string key, float defaultValue) { object v; return Values.TryGetValue(key, out v) && v is float ? (float)v : defaultValue; }
 		public static string GetString(string key) { return GetString(key, ""); }
 		public static string GetString(string key, string defaultValue) { object v; return Values.TryGetValue(key, out v) && v is string ? (string)v : defaultValue; }
@@ -43,10 +42,6 @@ namespace UnityEngine
 		public static void SetInt(string key, int value) { Values[key] = value; Save(); }
 		public static void SetFloat(string key, float value) { Values[key] = value; Save(); }
 		public static void SetString(string key, string value) { Values[key] = value ?? ""; Save(); }
-
-		public static bool HasKey(string key) { return Values.ContainsKey(key); }
-		public static void DeleteKey(string key) { if (Values.Remove(key)) Save(); }
-		public static void DeleteAll() { Values.Clear(); Save(); }
 
 		public static void Save()
 		{

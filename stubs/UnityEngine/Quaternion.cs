@@ -28,24 +28,6 @@ namespace UnityEngine
 
 		public static Quaternion Inverse(Quaternion q) { return new Quaternion(-q.x, -q.y, -q.z, q.w); }
 
-		public Vector3 eulerAngles
-		{
-			get
-			{
-				// rotation matrix entries of this (unit) quaternion, decomposed as Y * X * Z
-				float m12 = 2 * (y * z - w * x), m02 = 2 * (x * z + w * y), m22 = 1 - 2 * (x * x + y * y);
-				float m10 = 2 * (x * y + w * z), m11 = 1 - 2 * (x * x + z * z), m00 = 1 - 2 * (y * y + z * z), m20 = 2 * (x * z - w * y);
-				float ex = (float)Math.Asin(Mathf.Clamp(-m12, -1f, 1f));
-				float ey, ez;
-				if (Math.Abs(m12) < 0.99999f) { ey = (float)Math.Atan2(m02, m22); ez = (float)Math.Atan2(m10, m11); }
-				else { ey = (float)Math.Atan2(-m20, m00); ez = 0; }
-				return new Vector3(Wrap(ex * Mathf.Rad2Deg), Wrap(ey * Mathf.Rad2Deg), Wrap(ez * Mathf.Rad2Deg));
-			}
-			set { this = Euler(value); }
-		}
-
-		static float Wrap(float a) { a %= 360f; return a < 0 ? a + 360f : a + 0f; }
-
 		public static Quaternion operator *(Quaternion a, Quaternion b)
 		{
 			return new Quaternion(
@@ -66,6 +48,5 @@ namespace UnityEngine
 		public static bool operator !=(Quaternion a, Quaternion b) { return !(a == b); }
 		public override bool Equals(object o) { return o is Quaternion && this == (Quaternion)o; }
 		public override int GetHashCode() { return x.GetHashCode() ^ y.GetHashCode() ^ z.GetHashCode() ^ w.GetHashCode(); }
-		public override string ToString() { return string.Format(System.Globalization.CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w); }
 	}
 }

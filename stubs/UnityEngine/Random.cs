@@ -8,7 +8,6 @@ namespace UnityEngine
 		public static int seed { set { rng = new System.Random(value); } }
 
 		public static float value { get { return (float)rng.NextDouble(); } }
-		public static float Range(float min, float max) { return min + (float)rng.NextDouble() * (max - min); }
 		public static int Range(int min, int max) { return max <= min ? min : rng.Next(min, max); }
 	}
 }

@@ -19,27 +19,13 @@ namespace UnityEngine
 
 		public static void LoadScores(string leaderboardID, Action<IScore[]> callback) { if (callback != null) callback(new IScore[0]); }
 
-		public static ILeaderboard CreateLeaderboard() { return new Leaderboard(); }
-
 		public static void ShowAchievementsUI() { }
-
-		public static void ShowLeaderboardUI() { }
 
 		class LocalUser : ILocalUser
 		{
-			public string userName { get { return ""; } }
 			public string id { get { return ""; } }
 			public bool authenticated { get { return false; } }
 			public void Authenticate(Action<bool> callback) { if (callback != null) callback(false); }
-		}
-
-		class Leaderboard : ILeaderboard
-		{
-			public string id { get; set; }
-			public IScore localUserScore { get { return null; } }
-			public IScore[] scores { get { return new IScore[0]; } }
-			public void SetUserFilter(string[] userIDs) { }
-			public void LoadScores(Action<bool> callback) { if (callback != null) callback(false); }
 		}
 	}
 }
@@ -48,7 +34,6 @@ namespace UnityEngine.SocialPlatforms
 {
 	public interface IUserProfile
 	{
-		string userName { get; }
 		string id { get; }
 	}
 
@@ -60,19 +45,7 @@ namespace UnityEngine.SocialPlatforms
 
 	public interface IScore
 	{
-		string leaderboardID { get; set; }
-		long value { get; set; }
+		long value { get; }
 		string userID { get; }
-		int rank { get; }
-		void ReportScore(Action<bool> callback);
-	}
-
-	public interface ILeaderboard
-	{
-		string id { get; set; }
-		IScore localUserScore { get; }
-		IScore[] scores { get; }
-		void SetUserFilter(string[] userIDs);
-		void LoadScores(Action<bool> callback);
 	}
 }

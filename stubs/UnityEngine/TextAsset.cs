@@ -8,6 +8,5 @@ namespace UnityEngine
 		internal TextAsset(string name, byte[] data) { this.name = name; this.data = data; }
 
 		public string text { get { return System.Text.Encoding.UTF8.GetString(data).TrimStart('\uFEFF'); } }
-		public byte[] bytes { get { return data; } }
 	}
 }

@@ -9,9 +9,7 @@ namespace UnityEngine
 
 	public class Texture2D : Texture
 	{
-		internal Texture2D() : this(1, 1) { }
-
-		public Texture2D(int width, int height) { this.width = width; this.height = height; }
+		internal Texture2D() { width = height = 1; }
 	}
 
 	public enum RenderTextureFormat { ARGB32 }

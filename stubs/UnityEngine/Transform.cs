@@ -20,7 +20,6 @@ namespace UnityEngine
 		public Vector3 localPosition { get { return lPos; } set { lPos = value; } }
 		public Quaternion localRotation { get { return lRot; } set { lRot = value; } }
 		public Vector3 localScale { get { return lScale; } set { lScale = value; } }
-		public Vector3 localEulerAngles { get { return lRot.eulerAngles; } set { lRot = Quaternion.Euler(value); } }
 
 		public Vector3 position
 		{
@@ -34,13 +33,7 @@ namespace UnityEngine
 			set { lRot = parentT == null ? value : Quaternion.Inverse(parentT.rotation) * value; }
 		}
 
-		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-
 		public Vector3 lossyScale { get { return parentT == null ? lScale : Vector3.Scale(parentT.lossyScale, lScale); } }
-
-		public Vector3 right { get { return rotation * Vector3.right; } }
-		public Vector3 up { get { return rotation * Vector3.up; } }
-		public Vector3 forward { get { return rotation * Vector3.forward; } }
 
 		public Vector3 TransformPoint(Vector3 p)
 		{
@@ -125,13 +118,6 @@ namespace UnityEngine
 		{
 			if (relativeTo == Space.Self) lRot = lRot * q;
 			else rotation = q * rotation;
-		}
-
-		public void RotateAround(Vector3 point, Vector3 axis, float angle)
-		{
-			Quaternion q = Quaternion.AngleAxis(angle, axis);
-			position = point + q * (position - point);
-			rotation = q * rotation;
 		}
 
 		// the engine's old call: angle in radians about a local axis

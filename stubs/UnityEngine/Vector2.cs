@@ -13,17 +13,13 @@ namespace UnityEngine
 		public float sqrMagnitude { get { return x * x + y * y; } }
 		public float magnitude { get { return (float)System.Math.Sqrt(sqrMagnitude); } }
 		public Vector2 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
-		public void Normalize() { this = normalized; }
-		public void Set(float x, float y) { this.x = x; this.y = y; }
 
 		public static float Dot(Vector2 a, Vector2 b) { return a.x * b.x + a.y * b.y; }
 		public static Vector2 Lerp(Vector2 a, Vector2 b, float t) { t = Mathf.Clamp01(t); return a + (b - a) * t; }
 
 		public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.x + b.x, a.y + b.y); }
 		public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.x - b.x, a.y - b.y); }
-		public static Vector2 operator -(Vector2 a) { return new Vector2(-a.x, -a.y); }
 		public static Vector2 operator *(Vector2 a, float d) { return new Vector2(a.x * d, a.y * d); }
-		public static Vector2 operator *(float d, Vector2 a) { return new Vector2(a.x * d, a.y * d); }
 		public static Vector2 operator /(Vector2 a, float d) { return new Vector2(a.x / d, a.y / d); }
 		public static bool operator ==(Vector2 a, Vector2 b) { return (a - b).sqrMagnitude < 1e-9f; }
 		public static bool operator !=(Vector2 a, Vector2 b) { return !(a == b); }
@@ -32,6 +28,5 @@ namespace UnityEngine
 
 		public override bool Equals(object o) { return o is Vector2 && x.Equals(((Vector2)o).x) && y.Equals(((Vector2)o).y); }
 		public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2); }
-		public override string ToString() { return string.Format(System.Globalization.CultureInfo.InvariantCulture, "({0:F1}, {1:F1})", x, y); }
 	}
 }

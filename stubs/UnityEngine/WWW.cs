@@ -9,17 +9,14 @@ namespace UnityEngine
 	{
 		static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
 
-		public readonly string url;
 		public byte[] bytes { get; private set; }
 		public string error { get; private set; }
-		public bool isDone { get { return true; } }
 		public string text { get { return bytes == null ? "" : System.Text.Encoding.UTF8.GetString(bytes); } }
 
 		public WWW(string url) : this(url, null) { }
 
 		public WWW(string url, WWWForm form)
 		{
-			this.url = url;
 			try
 			{
 				if (url.StartsWith("file://"))

@@ -22,7 +22,6 @@ namespace UnityEngine
 	{
 		internal bool done;
 		public bool isDone { get { return done; } }
-		public float progress { get { return done ? 1f : 0f; } }
 		internal override bool KeepWaiting { get { return !done; } }
 	}
 
