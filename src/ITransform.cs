@@ -6,6 +6,6 @@ using UnityEngine;
 /// </summary>
 public interface ITransform : TransformHelper.ITransform
 {
-	/// <summary>Sets a parameter of the step by name, e.g. "Target".</summary>
+	/// <summary>Sets a parameter of the step by name: "Target" of a PositionTransform; other steps throw.</summary>
 	void SetValue(string name, object value);
 }

@@ -102,13 +102,6 @@ public class SoundManager : MonoBehaviour
 		if (enabledSound) music.Play();
 	}
 
-	/// <summary>Whether the named sound or music is playing now.</summary>
-	public bool IsPlaying(string name)
-	{
-		if (musicName == name && music.isPlaying) return true;
-		return sources.ContainsKey(name) && sources[name].isPlaying;
-	}
-
 	private void Play(string name, float volume, bool loop, bool force)
 	{
 		if (!enabledSound) return;

@@ -48,8 +48,7 @@ namespace ST
 
 		public void SetValue(string name, object value)
 		{
-			if (name != "Target") throw new System.ArgumentException(name);
-			target = (Vector3)value;
+			throw new System.ArgumentException(name);
 		}
 	}
 }

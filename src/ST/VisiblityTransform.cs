@@ -45,8 +45,7 @@ namespace ST
 
 		public void SetValue(string name, object value)
 		{
-			if (name != "Time") throw new System.ArgumentException(name);
-			time = (float)value;
+			throw new System.ArgumentException(name);
 		}
 
 		private static float GetAlpha(GameObject obj)

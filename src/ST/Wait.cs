@@ -28,8 +28,7 @@ namespace ST
 
 		public void SetValue(string name, object value)
 		{
-			if (name != "Time") throw new System.ArgumentException(name);
-			time = (float)value;
+			throw new System.ArgumentException(name);
 		}
 	}
 }

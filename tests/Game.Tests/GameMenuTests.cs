@@ -88,7 +88,7 @@ public class GameMenuTests
 		Assert.Contains("sprite HelpMenu/LifeButton: HM_lifes_black", help);
 		// At full lives the life helper is refused and nothing is spent.
 		Assert.Contains("text HelpMenu/LifeButton/Count/Text: 1", TestGame.Run("tap HelpMenu/LifeButton", "frames 2"));
-		Assert.True(SoundManager.Instance.IsPlaying("Fail"));
+		Assert.True(TestGame.Playing("Fail"));
 
 		// The first use of a helper shows its instruction; a tap hides it and the helper works.
 		Assert.Contains("sprite Instructions/Screen9", TestGame.Run("tap HelpMenu/MagnesButton", "wait 1"));
@@ -167,7 +167,7 @@ public class GameMenuTests
 		Assert.Contains("text Summary/DialogWindow/scoreValue: 540", counted);
 		Assert.Contains("sprite Summary/DialogWindow/star1: SUM_star1", counted);
 		Assert.Contains("sprite Summary/DialogWindow/star3: SUM_star2", counted);
-		Assert.True(SoundManager.Instance.IsPlaying("BottlePop"));
+		Assert.True(TestGame.Playing("BottlePop"));
 		Assert.True(Stats().LevelAvailable[WorldTheme.Theme1][3]);
 
 		string again = TestGame.Run("tap Summary/DialogWindow/retry", "wait 2");

@@ -22,4 +22,10 @@ public static class TestGame
 			GameHost.Do(line);
 		return GameHost.Show();
 	}
+
+	/// <summary>Whether the named sound plays now: the sound manager plays each on its own AudioSource.</summary>
+	public static bool Playing(string sound)
+	{
+		return Array.Exists(SoundManager.Instance.gameObject.GetComponents<UnityEngine.AudioSource>(), s => s.isPlaying && s.clip.name == sound);
+	}
 }

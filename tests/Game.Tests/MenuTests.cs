@@ -86,7 +86,7 @@ public class MenuTests
 		Assert.False(SoundManager.Instance.Enabled);
 		Assert.False(Find<StatisticsController>().SoundEnabled);
 		SoundManager.Instance.PlaySound("Press");
-		Assert.False(SoundManager.Instance.IsPlaying("Press"));
+		Assert.False(TestGame.Playing("Press"));
 
 		GameHost.Start(data);
 		Assert.Contains("sprite WorldSelectionMenu/ButtonSound: soundicon_2", TestGame.Run("tap 480 320", "frames 30"));

@@ -70,7 +70,7 @@ public class WorldTests
 
 		shop = TestGame.Run("tap ShopWorldsMenu/Ekran", "frames 10");
 		Assert.Contains("text DialogQuestionWindow/Dialog: You do not have enough stars. Do you want to get more?", shop);
-		Assert.True(SoundManager.Instance.IsPlaying("Fail"));
+		Assert.True(TestGame.Playing("Fail"));
 		Assert.Contains("menu: ShopWorldsMenu", TestGame.Run("tap DialogQuestionWindow/NoButton", "frames 30"));
 	}
 
@@ -93,7 +93,7 @@ public class WorldTests
 		Assert.Equal(2, GameObject.Find("LevelSelectionMenu/Ekran").GetComponent<ScrollableWindow>().ActiveElementNumber);
 		Assert.Equal(192f, Scale("Button3"));
 		string locked = TestGame.Run("tap LevelSelectionMenu/Ekran/Level3/Button3", "frames 5");
-		Assert.True(SoundManager.Instance.IsPlaying("Fail"));
+		Assert.True(TestGame.Playing("Fail"));
 		Assert.Contains("menu: LevelSelectionMenu", locked);
 	}
 
