@@ -4,15 +4,6 @@ using Xunit;
 /// <summary>scn_game's pause and help menus, the summary after a win and the life charger.</summary>
 public class GameMenuTests
 {
-	/// <summary>Starts scn_game with the level, as the level selection does.</summary>
-	static string Play(WorldTheme world, int level)
-	{
-		LevelStarter.ThemeToLoad = world;
-		LevelStarter.LevelNumberToLoad = level;
-		Application.LoadLevel("scn_game");
-		return TestGame.Run("frames 30");
-	}
-
 	static StatisticsController Stats()
 	{
 		return Object.FindObjectOfType(typeof(StatisticsController)) as StatisticsController;
@@ -29,7 +20,7 @@ public class GameMenuTests
 	public void ThePauseMenuPausesSwitchesTheSoundAndClosesWithEscapeOrItsButton()
 	{
 		string data = TestGame.Start();
-		Play(WorldTheme.Theme1, 2);
+		TestGame.Play(WorldTheme.Theme1, 2);
 		string open = TestGame.Run("tap PauseMenu/MainButton", "wait 1.5");
 		Assert.True(GameplayManager.gameIsPaused());
 		Assert.Contains("sprite PauseMenu/SoundButton: PM_sound", open);
@@ -51,7 +42,7 @@ public class GameMenuTests
 	public void ThePauseMenuRestartsTheLevelAndGoesToTheMenu()
 	{
 		TestGame.Start();
-		Play(WorldTheme.Theme1, 2);
+		TestGame.Play(WorldTheme.Theme1, 2);
 		GameObject.Find("Avatar").transform.position = new Vector3(3.5f, -2.5f, 0);
 		Assert.Contains("text GameUI/TextCrystals: 1/4", TestGame.Run("wait 1", "tap PauseMenu/MainButton", "wait 1.5"));
 		string restarted = TestGame.Run("tap PauseMenu/RestartButton", "wait 2");
@@ -69,7 +60,7 @@ public class GameMenuTests
 	public void GoingToTheBackgroundWhilePlayingOpensThePauseMenu()
 	{
 		TestGame.Start();
-		Play(WorldTheme.Theme1, 2);
+		TestGame.Play(WorldTheme.Theme1, 2);
 		Assert.Contains("sprite PauseMenu/MenuButton", TestGame.Run("pause", "resume", "frames 5"));
 		Assert.True(GameplayManager.gameIsPaused());
 		TestGame.Run("key Escape", "wait 1.5");
@@ -80,7 +71,7 @@ public class GameMenuTests
 	public void TheMagnetAndTheLightEachUseOneHelperWhichIsSaved()
 	{
 		string data = TestGame.Start();
-		Play(WorldTheme.Theme1, 2);
+		TestGame.Play(WorldTheme.Theme1, 2);
 		string help = TestGame.Run("tap HelpMenu/MainButton", "wait 1.5");
 		Assert.True(GameplayManager.gameIsPaused());
 		Assert.Contains("text HelpMenu/MagnesButton/Count/Text: 1", help);
@@ -114,7 +105,7 @@ public class GameMenuTests
 	public void WithNoHelperLeftTheHelpersShopOpensOverTheGameAndGoesBackToIt()
 	{
 		TestGame.Start();
-		Play(WorldTheme.Theme1, 2);
+		TestGame.Play(WorldTheme.Theme1, 2);
 		Stats().CounterLightHelper = 0;
 		string shop = TestGame.Run("tap HelpMenu/MainButton", "wait 1.5", "tap HelpMenu/LightButton", "wait 1");
 		Assert.Contains("menu: ShopHelpersMenu", shop);
@@ -132,7 +123,7 @@ public class GameMenuTests
 	public void TheFirstLostLifeIsGivenBackThroughTheLifeHelperOnce()
 	{
 		TestGame.Start();
-		Play(WorldTheme.Theme1, 2);
+		TestGame.Play(WorldTheme.Theme1, 2);
 		string lost = Meet("wall", 3);
 		Assert.Contains("text GameUI/TextLife: 1/2", lost);
 		Assert.Contains("text DialogQuestionWindow/Dialog: You are out of lives.", lost);
@@ -154,7 +145,7 @@ public class GameMenuTests
 	public void TheSummaryCountsUpThenRestartsOrGoesToTheNextLevel()
 	{
 		TestGame.Start();
-		Play(WorldTheme.Theme1, 2);
+		TestGame.Play(WorldTheme.Theme1, 2);
 		string start = Meet("lady", 0.5f);
 		Assert.Contains("menu: Summary", start);
 		Assert.Contains("text Summary/DialogWindow/crystalsText2: /4", start);
@@ -184,7 +175,7 @@ public class GameMenuTests
 	public void TheShareButtonsPostAndSendingTheScoreAsksForANickname()
 	{
 		TestGame.Start();
-		Play(WorldTheme.Theme1, 2);
+		TestGame.Play(WorldTheme.Theme1, 2);
 		Meet("lady", 5);
 		TestGame.Run("tap Summary/DialogWindow/facebook", "wait 1");
 		Assert.Contains("FACEBOOK: I have just finished a level!", SocialControllerBehaviour.Posts);
@@ -202,7 +193,7 @@ public class GameMenuTests
 	public void NextLevelGoesIntoTheNextWorldOnlyWhenItIsUnlockedAndEndsInTheMenu()
 	{
 		TestGame.Start();
-		Play(WorldTheme.Theme1, 8);
+		TestGame.Play(WorldTheme.Theme1, 8);
 		TestGame.Run("tap 480 320", "wait 1");
 		Meet("lady", 5);
 		Assert.Contains("scene: scn_menu", TestGame.Run("tap Summary/DialogWindow/nextLevel", "wait 1"));
@@ -210,13 +201,13 @@ public class GameMenuTests
 		Assert.Equal(WorldTheme.Theme2, Stats().LastWorld);
 
 		Stats().WorldAvailable[WorldTheme.Theme2] = true;
-		Play(WorldTheme.Theme1, 8);
+		TestGame.Play(WorldTheme.Theme1, 8);
 		TestGame.Run("tap 480 320", "wait 1");
 		Meet("lady", 5);
 		Assert.Contains("world Theme2", TestGame.Run("tap Summary/DialogWindow/nextLevel", "wait 1"));
 
 		// The last level of the last world: the outro, then the menu.
-		Play(WorldTheme.Theme4, 8);
+		TestGame.Play(WorldTheme.Theme4, 8);
 		TestGame.Run("tap 480 320", "wait 1");
 		Meet("lady", 5);
 		Assert.Contains("scene: scn_menu", TestGame.Run("tap Summary/DialogWindow/nextLevel", "wait 1"));
@@ -226,7 +217,7 @@ public class GameMenuTests
 	public void LevelFiveReachedByNextLevelAsksForARatingOnce()
 	{
 		string data = TestGame.Start();
-		Play(WorldTheme.Theme2, 4);
+		TestGame.Play(WorldTheme.Theme2, 4);
 		Meet("lady", 5);
 		string asked = TestGame.Run("tap Summary/DialogWindow/nextLevel", "wait 1");
 		Assert.Contains("text DialogQuestionWindow/Dialog: Do you like the game? Please rate it!", asked);
@@ -235,7 +226,7 @@ public class GameMenuTests
 		Assert.StartsWith("market://details?id=", Engine.OpenedUrls[0]);
 
 		GameHost.Start(data);
-		Play(WorldTheme.Theme2, 4);
+		TestGame.Play(WorldTheme.Theme2, 4);
 		Meet("lady", 5);
 		Assert.DoesNotContain("dialog:", TestGame.Run("tap Summary/DialogWindow/nextLevel", "wait 1"));
 	}
@@ -245,7 +236,7 @@ public class GameMenuTests
 	{
 		TestGame.Start();
 		Stats().WasFirstLifeLost = true;
-		Play(WorldTheme.Theme1, 2);
+		TestGame.Play(WorldTheme.Theme1, 2);
 		Assert.Contains("text GameUI/TextLife: 1/2", Meet("wall", 3));
 		Assert.Contains("text GameUI/TextLife: 1/2", TestGame.Run("wait 230"));
 		Assert.Contains("text GameUI/TextLife: 2/2", TestGame.Run("wait 10"));
@@ -256,7 +247,7 @@ public class GameMenuTests
 	{
 		TestGame.Start();
 		Stats().WasFirstLifeLost = true;
-		Play(WorldTheme.Theme1, 2);
+		TestGame.Play(WorldTheme.Theme1, 2);
 		Meet("wall", 3);
 		Assert.Contains("text GameUI/TextLife: 0/2", Meet("wall", 3));
 

@@ -23,6 +23,20 @@ public static class TestGame
 		return GameHost.Show();
 	}
 
+	/// <summary>Starts scn_game with the level, as the level selection does (level 1-1 opens behind its tutorial).</summary>
+	public static string Play(WorldTheme world, int level)
+	{
+		LevelStarter.ThemeToLoad = world;
+		LevelStarter.LevelNumberToLoad = level;
+		UnityEngine.Application.LoadLevel("scn_game");
+		return Run("frames 30");
+	}
+
+	public static T Find<T>() where T : UnityEngine.Object
+	{
+		return UnityEngine.Object.FindObjectOfType<T>();
+	}
+
 	/// <summary>Whether the named sound plays now: the sound manager plays each on its own AudioSource.</summary>
 	public static bool Playing(string sound)
 	{

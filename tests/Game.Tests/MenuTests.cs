@@ -13,11 +13,6 @@ public class MenuTests
 		return data;
 	}
 
-	static T Find<T>() where T : UnityEngine.Object
-	{
-		return (T)UnityEngine.Object.FindObjectOfType(typeof(T));
-	}
-
 	static Vector3 Local(string path)
 	{
 		return GameObject.Find(path).transform.localPosition;
@@ -84,7 +79,7 @@ public class MenuTests
 		string data = StartOnWorldSelection();
 		Assert.Contains("sprite WorldSelectionMenu/ButtonSound: soundicon_2", TestGame.Run("tap WorldSelectionMenu/ButtonSound"));
 		Assert.False(SoundManager.Instance.Enabled);
-		Assert.False(Find<StatisticsController>().SoundEnabled);
+		Assert.False(TestGame.Find<StatisticsController>().SoundEnabled);
 		SoundManager.Instance.PlaySound("Press");
 		Assert.False(TestGame.Playing("Press"));
 
@@ -107,7 +102,7 @@ public class MenuTests
 		string polish = TestGame.Run("wait 1");
 		Assert.Contains("text Credits/Title: Autorzy", polish);
 		Assert.Contains("sprite Credits/ButtonLanguage: iconpl", polish);
-		Assert.Equal(Language.Polish, Find<StatisticsController>().Language);
+		Assert.Equal(Language.Polish, TestGame.Find<StatisticsController>().Language);
 
 		GameHost.Start(data);
 		TestGame.Run("tap 480 320", "frames 30");
@@ -158,10 +153,10 @@ public class MenuTests
 
 		// Blocked as by an opener, the pause and help menus are unblocked by a tap on the page, which
 		// closes the instructions: the arrows take no more taps.
-		Find<PauseGameplayMenu>().Blocked = true;
-		Find<HelpGameplayMenu>().Blocked = true;
+		TestGame.Find<PauseGameplayMenu>().Blocked = true;
+		TestGame.Find<HelpGameplayMenu>().Blocked = true;
 		TestGame.Run("tap GameInstructions/Ekran");
-		Assert.False(Find<PauseGameplayMenu>().Blocked || Find<HelpGameplayMenu>().Blocked);
+		Assert.False(TestGame.Find<PauseGameplayMenu>().Blocked || TestGame.Find<HelpGameplayMenu>().Blocked);
 		Assert.Contains("text GameInstructions/Text: 5/5", TestGame.Run("tap GameInstructions/PreviousElementButton", "wait 1"));
 	}
 
@@ -232,7 +227,7 @@ public class MenuTests
 		remover.TriggerScript = PlatformDependentRemover.StartMethod.Start;
 		TestGame.Run("frames 1");
 		Assert.Null(GameObject.Find("WorldSelectionMenu/ButtonLanguage"));
-		Assert.Null(Find<FlymeTransitionManager>().ElementsToShare[0]);
+		Assert.Null(TestGame.Find<FlymeTransitionManager>().ElementsToShare[0]);
 		Assert.Contains("sprite Credits/ButtonSound: soundicon_1", TestGame.Run("tap WorldSelectionMenu/AuthorsButton", "wait 2"));
 	}
 }

@@ -5,26 +5,12 @@ using Xunit;
 /// <summary>scn_game's play: lights, the avatar, the level's objects, winning and losing.</summary>
 public class PlayTests
 {
-	static T Find<T>() where T : Component
-	{
-		return UnityEngine.Object.FindObjectOfType<T>();
-	}
-
-	/// <summary>Starts the level as the level selection does (level 1-1 opens behind its tutorial).</summary>
-	static string Play(WorldTheme world, int level)
-	{
-		LevelStarter.ThemeToLoad = world;
-		LevelStarter.LevelNumberToLoad = level;
-		Application.LoadLevel("scn_game");
-		return TestGame.Run("frames 30");
-	}
-
 	/// <summary>Plays a level given as text on an empty map of w x h tiles (after level 1-2, which has no tutorial).</summary>
 	static string Custom(string objects, int w = 30, int h = 20)
 	{
-		Play(WorldTheme.Theme1, 2);
+		TestGame.Play(WorldTheme.Theme1, 2);
 		string map = string.Join("\n", Enumerable.Repeat(new string('.', w), h));
-		Find<GameManager>().StartGame("time 1 0\nmap\n" + map + "\nend\n" + objects, true);
+		TestGame.Find<GameManager>().StartGame("time 1 0\nmap\n" + map + "\nend\n" + objects, true);
 		return TestGame.Run("frames 2");
 	}
 
@@ -37,13 +23,13 @@ public class PlayTests
 
 	static Vector3 Avatar()
 	{
-		return Find<AvatarGameplayBehaviour>().transform.position;
+		return TestGame.Find<AvatarGameplayBehaviour>().transform.position;
 	}
 
 	/// <summary>Level 1-1 past its tutorial: the first tap hides it (the instruction hides on the press) and lights nothing.</summary>
 	static void LevelOneOne()
 	{
-		Play(WorldTheme.Theme1, 1);
+		TestGame.Play(WorldTheme.Theme1, 1);
 		string played = TestGame.Run("tap 480 320", "wait 2");
 		Assert.Contains("state: STATE_PLAY", played);
 		Assert.DoesNotContain("Instructions/Screen1", played);
@@ -81,9 +67,9 @@ public class PlayTests
 	{
 		TestGame.Start();
 		Custom("avatar 2 9\nlady 26 1\ncolour 20 9 2\n");
-		int lights = Find<StatisticsController>().CounterLights;
+		int lights = TestGame.Find<StatisticsController>().CounterLights;
 		Assert.Contains("colour light on (t1_lightdecor_128x128): 20.5 -9.5", Tap(20.5f, -9.5f, "wait 1"));
-		Assert.Equal(lights + 1, Find<StatisticsController>().CounterLights);
+		Assert.Equal(lights + 1, TestGame.Find<StatisticsController>().CounterLights);
 		Assert.DoesNotContain("colour light", TestGame.Run("wait 0.6"));
 		float x = Avatar().x;
 		TestGame.Run("wait 0.5");
@@ -95,7 +81,7 @@ public class PlayTests
 	{
 		TestGame.Start();
 		LevelOneOne();
-		Find<GameplayManager>().ShowInstruction(2, null, GameplayManager.InstructionHideAction.RELEASE);
+		TestGame.Find<GameplayManager>().ShowInstruction(2, null, GameplayManager.InstructionHideAction.RELEASE);
 		Input.SimulateTouch(TouchPhase.Began, new Vector2(900, 600));
 		Assert.Contains("sprite Instructions/Screen2", TestGame.Run("wait 1"));
 		Input.SimulateTouch(TouchPhase.Ended, new Vector2(900, 600));
@@ -107,7 +93,7 @@ public class PlayTests
 	{
 		TestGame.Start();
 		Custom("avatar 2 9\nlady 26 1\nwhite 20 9\nheart 13 9\nheart 4 3\n");
-		Find<AvatarGameplayBehaviour>().Magnes();
+		TestGame.Find<AvatarGameplayBehaviour>().Magnes();
 		string pulled = TestGame.Run("wait 2");
 		Assert.Contains("text GameUI/TextCrystals: 1/2", pulled);
 		Assert.Contains("crystal: 13.5 -9.5", pulled);
@@ -122,7 +108,7 @@ public class PlayTests
 	{
 		TestGame.Start();
 		Custom("avatar 2 9\nlady 26 1\nwhite 14 9\nwhite 1 15\nportal 8 9 8 15\n");
-		AvatarGameplayBehaviour avatar = Find<AvatarGameplayBehaviour>();
+		AvatarGameplayBehaviour avatar = TestGame.Find<AvatarGameplayBehaviour>();
 		Tap(14.5f, -9.5f, "wait 1");
 		Assert.False(avatar.enabled);
 		while (!avatar.enabled)
@@ -137,13 +123,13 @@ public class PlayTests
 	public void AGateComesAndGoesOnItsCycleAndKillsOnContactWhileThere()
 	{
 		TestGame.Start();
-		Find<StatisticsController>().WasFirstLifeLost = true;
+		TestGame.Find<StatisticsController>().WasFirstLifeLost = true;
 		Custom("avatar 2 9\nlady 26 1\nwhite 14 9\ngate 8 9 1 2\n");
-		GateBehaviour gate = Find<GateBehaviour>();
+		GateBehaviour gate = TestGame.Find<GateBehaviour>();
 		string killed = Tap(14.5f, -9.5f, "wait 1");
 		Assert.Equal(GateBehaviour.GateState.Active, gate.State);
 		Assert.Contains("text GameUI/TextLife: 1/2", killed);
-		Assert.Equal(AvatarGameplayBehaviour.AvatarMode.DestroyOnBarrier, Find<AvatarGameplayBehaviour>().Mode);
+		Assert.Equal(AvatarGameplayBehaviour.AvatarMode.DestroyOnBarrier, TestGame.Find<AvatarGameplayBehaviour>().Mode);
 		Assert.Contains("avatar: 2.5 -9.5", TestGame.Run("wait 2"));
 		Assert.Equal(GateBehaviour.GateState.Nonactive, gate.State);
 		Assert.False(gate.collider.enabled);
@@ -151,27 +137,27 @@ public class PlayTests
 		Tap(14.5f, -9.5f, "wait 2");
 		Assert.Equal(new Vector3(14.5f, -9.5f, 0), Avatar());
 		Assert.Equal(GateBehaviour.GateState.Active, gate.State);
-		Assert.Equal(1, Find<GameplayManager>().CurrLifes);
+		Assert.Equal(1, TestGame.Find<GameplayManager>().CurrLifes);
 	}
 
 	[Fact]
 	public void FansPullInAndBlowOutAndKillOnContactAsDoesALitLightWithDeathOn()
 	{
 		TestGame.Start();
-		Find<StatisticsController>().WasFirstLifeLost = true;
+		TestGame.Find<StatisticsController>().WasFirstLifeLost = true;
 		Custom("avatar 2 9\nlady 26 1\nwhite 20 9\nfan out 10 13 270\n");
 		Tap(20.5f, -9.5f, "wait 1.5");
 		Assert.True(Avatar().y > -9f);
 		Custom("avatar 2 9\nlady 26 1\nwhite 20 9\nfan in 10 13 270\n");
 		Tap(20.5f, -9.5f, "wait 2");
-		Assert.Equal(1, Find<GameplayManager>().CurrLifes);
+		Assert.Equal(1, TestGame.Find<GameplayManager>().CurrLifes);
 		Assert.True(Avatar().y < -10f);
 
 		Custom("avatar 2 9\nlady 26 1\nwhite 8 9\n");
-		Find<AvatarGameplayBehaviour>().DeathEnabled = true;
+		TestGame.Find<AvatarGameplayBehaviour>().DeathEnabled = true;
 		Tap(8.5f, -9.5f, "wait 1.2");
-		Assert.Equal(AvatarGameplayBehaviour.AvatarMode.DestroyOnLight, Find<AvatarGameplayBehaviour>().Mode);
-		Assert.Equal(0, Find<GameplayManager>().CurrLifes);
+		Assert.Equal(AvatarGameplayBehaviour.AvatarMode.DestroyOnLight, TestGame.Find<AvatarGameplayBehaviour>().Mode);
+		Assert.Equal(0, TestGame.Find<GameplayManager>().CurrLifes);
 		Assert.Contains("avatar: 2.5 -9.5", TestGame.Run("wait 1"));
 	}
 
@@ -180,7 +166,7 @@ public class PlayTests
 	{
 		TestGame.Start();
 		LevelOneOne();
-		GameplayManager game = Find<GameplayManager>();
+		GameplayManager game = TestGame.Find<GameplayManager>();
 		Assert.Equal(90f, game.CurrTime);
 		Tap(4.5f, -1.5f, "wait 3");
 		Assert.InRange(game.CurrTime, 86.8f, 87.2f);
@@ -214,26 +200,26 @@ public class PlayTests
 		Assert.Contains("text Summary/DialogWindow/scoreValue: 740", summary);
 		Assert.Contains("text Summary/DialogWindow/crystalsText1: 2", summary);
 
-		StageState stage = Find<StageMemory>().GetStage(1, 1);
+		StageState stage = TestGame.Find<StageMemory>().GetStage(1, 1);
 		Assert.True(stage.IsFinished());
 		Assert.True(stage.IsUnlocked(StageState.StarType.STAR_LIFE));
 		Assert.True(stage.IsUnlocked(StageState.StarType.STAR_TIME));
 		Assert.False(stage.IsUnlocked(StageState.StarType.STAR_DIAMOND));
 		Assert.Equal(740, stage.GetScore());
-		StatisticsController stats = Find<StatisticsController>();
+		StatisticsController stats = TestGame.Find<StatisticsController>();
 		Assert.Equal(2 + 1, stats.CounterStars);
 		Assert.True(stats.LevelAvailable[WorldTheme.Theme1][2]);
 
 		GameHost.Start(data);
-		Assert.Equal("1;1;1;0;740;", Find<StageMemory>().GetStage(1, 1).BuildToString());
-		Assert.Equal(3, Find<StatisticsController>().CounterStars);
-		Assert.True(Find<StatisticsController>().LevelAvailable[WorldTheme.Theme1][2]);
+		Assert.Equal("1;1;1;0;740;", TestGame.Find<StageMemory>().GetStage(1, 1).BuildToString());
+		Assert.Equal(3, TestGame.Find<StatisticsController>().CounterStars);
+		Assert.True(TestGame.Find<StatisticsController>().LevelAvailable[WorldTheme.Theme1][2]);
 	}
 
 	/// <summary>A death on a barrier and the restart after its animation; a release dismisses a game over.</summary>
 	static string Die()
 	{
-		Find<AvatarGameplayBehaviour>().Die(AvatarGameplayBehaviour.DeathReason.Barrier);
+		TestGame.Find<AvatarGameplayBehaviour>().Die(AvatarGameplayBehaviour.DeathReason.Barrier);
 		string shown = TestGame.Run("wait 1.5");
 		return shown.Contains("Instructions/GameOver") ? TestGame.Run("tap 480 320", "wait 1") : shown;
 	}
@@ -243,12 +229,12 @@ public class PlayTests
 	{
 		TestGame.Start();
 		LevelOneOne();
-		Find<StatisticsController>().WasFirstLifeLost = true;
+		TestGame.Find<StatisticsController>().WasFirstLifeLost = true;
 		Assert.Contains("text GameUI/TextLife: 1/2", Tap(7.5f, -7.5f, "wait 1.5"));
 		Assert.Contains("avatar: 1.5 -4.5", TestGame.Run("wait 1"));
 		Assert.Contains("text GameUI/TextLife: 0/2", Die());
 
-		Find<AvatarGameplayBehaviour>().Die(AvatarGameplayBehaviour.DeathReason.Barrier);
+		TestGame.Find<AvatarGameplayBehaviour>().Die(AvatarGameplayBehaviour.DeathReason.Barrier);
 		string over = TestGame.Run("wait 1.5");
 		Assert.Contains("sprite Instructions/GameOver: instruction_gameover", over);
 		Assert.Contains("state: STATE_GAME_OVER", over);
@@ -263,7 +249,7 @@ public class PlayTests
 	{
 		TestGame.Start();
 		LevelOneOne();
-		StatisticsController stats = Find<StatisticsController>();
+		StatisticsController stats = TestGame.Find<StatisticsController>();
 		stats.WasFirstLifeLost = true;
 		stats.CounterStars = 2;
 		stats.NotifySave();
@@ -271,14 +257,14 @@ public class PlayTests
 			Assert.DoesNotContain("Skip this level", Die());
 		Assert.Contains("text DialogQuestionWindow/Dialog: Skip this level for 1 stars? You have 2 stars.", Die());
 		TestGame.Run("tap DialogQuestionWindow/YesButton", "wait 2");
-		Assert.True(Find<StatisticsController>().LevelAvailable[WorldTheme.Theme1][2]);
-		Assert.Equal(1, Find<StatisticsController>().CounterStars);
-		Assert.Equal(2, Find<GameManager>().CurrentLevelNumber);
+		Assert.True(TestGame.Find<StatisticsController>().LevelAvailable[WorldTheme.Theme1][2]);
+		Assert.Equal(1, TestGame.Find<StatisticsController>().CounterStars);
+		Assert.Equal(2, TestGame.Find<GameManager>().CurrentLevelNumber);
 
 		LevelOneOne();
 		for (int i = 0; i < 6; i++)
 			Assert.DoesNotContain("Skip this level", Die());
-		stats = Find<StatisticsController>();
+		stats = TestGame.Find<StatisticsController>();
 		stats.LevelAvailable[WorldTheme.Theme1][2] = false;
 		stats.CounterStars = 0;
 		stats.NotifySave();
@@ -292,25 +278,25 @@ public class PlayTests
 	{
 		TestGame.Start();
 		LevelOneOne();
-		GameplayManager game = Find<GameplayManager>();
-		StatisticsController stats = Find<StatisticsController>();
+		GameplayManager game = TestGame.Find<GameplayManager>();
+		StatisticsController stats = TestGame.Find<StatisticsController>();
 		for (int i = 0; i < 3; i++)
 			game.IncrementDiamonds();
 		game.SetLifes(1);
 		game.SetTotalTime(0, 0);
-		Find<GameManager>().FinishGame();
-		StageState stage = Find<StageMemory>().GetStage(1, 1);
+		TestGame.Find<GameManager>().FinishGame();
+		StageState stage = TestGame.Find<StageMemory>().GetStage(1, 1);
 		Assert.Equal("1;0;0;1;670;", stage.BuildToString());
 		Assert.Equal(1, stats.CounterStars);
 
 		game.SetLifes(2);
 		game.SetTotalTime(1, 30);
-		Find<GameManager>().FinishGame();
+		TestGame.Find<GameManager>().FinishGame();
 		Assert.Equal("1;1;1;1;840;", stage.BuildToString());
 		Assert.Equal(1 + 2 + AchievementReward.StarsReward[AchievementType.ACHV_TWINKLE], stats.CounterStars);
 
 		game.SetLifes(0);
-		Find<GameManager>().FinishGame();
+		TestGame.Find<GameManager>().FinishGame();
 		Assert.Equal("1;1;1;1;840;", stage.BuildToString());
 		Assert.Equal(6, stats.CounterStars);
 	}

@@ -6,15 +6,6 @@ using Xunit;
 /// <summary>scn_game: a level read by StageManager and built as the scene starts it.</summary>
 public class StageTests
 {
-	/// <summary>Starts scn_game with the level LevelStarter holds, as the level selection does.</summary>
-	static string Play(WorldTheme world, int level)
-	{
-		LevelStarter.ThemeToLoad = world;
-		LevelStarter.LevelNumberToLoad = level;
-		Application.LoadLevel("scn_game");
-		return TestGame.Run("frames 30");
-	}
-
 	static StageManager Stage()
 	{
 		return Engine.AllObjects().First(o => o.name == "StageManager").GetComponent<StageManager>();
@@ -24,7 +15,7 @@ public class StageTests
 	public void LevelOneOneIsBuiltWithItsGuiAndOpensWithItsTutorialThenPlays()
 	{
 		TestGame.Start();
-		string shown = Play(WorldTheme.Theme1, 1);
+		string shown = TestGame.Play(WorldTheme.Theme1, 1);
 		Assert.Contains("scene: scn_game", shown);
 		Assert.Contains("level: 14 x 10, 54 tiles (atlas0_material), 49 tile decorations, world Theme1", shown);
 		Assert.Contains("avatar: 1.5 -4.5", shown);
@@ -46,7 +37,7 @@ public class StageTests
 	public void AWideLevelOpensInTheOverviewWhereASwipeScrollsAndATapStartsPlay()
 	{
 		TestGame.Start();
-		string overview = Play(WorldTheme.Theme1, 8);
+		string overview = TestGame.Play(WorldTheme.Theme1, 8);
 		Assert.Contains("level: 34 x 10", overview);
 		Assert.Contains("state: STATE_INIT, view at 14.5 0.5", overview);
 		Assert.Contains("sprite ArrowLady: arrow", overview);
@@ -66,7 +57,7 @@ public class StageTests
 	public void EachWorldLoadsWithItsGraphicsAndIsSavedAsTheLastPlayed()
 	{
 		string data = TestGame.Start();
-		string shown = Play(WorldTheme.Theme6, 2);
+		string shown = TestGame.Play(WorldTheme.Theme6, 2);
 		Assert.Contains("tiles (atlas5_material)", shown);
 		Assert.Contains("world Theme6", shown);
 		Assert.Contains("(t6_lightdecor_128x128)", shown);
@@ -83,7 +74,7 @@ public class StageTests
 	public void TheLevelTextPlacesEveryKindOfObjectAndSkipsCommentsAndBlankLines()
 	{
 		TestGame.Start();
-		Play(WorldTheme.Theme1, 1);
+		TestGame.Play(WorldTheme.Theme1, 1);
 		UnityEngine.Object.FindObjectOfType<GameManager>().StartGame("// a test level\n\ntime 0 45\nmap\n########\n#a....e#\n#......#\n#......#\n#......#\n#......#\n########\nend\n"
 			+ "avatar 1 1\nlady 5 3\ncolour 3 1 2\nfan out 1 3 90\nfan in 3 3 180 5 1 50\ngate 6 1 1 2\nportal 1 4 5 1\nheart 3 4\ndecor 2 5 leaf\ndecor 4 5\n", true);
 		string shown = TestGame.Run("frames 2");
@@ -106,7 +97,7 @@ public class StageTests
 	public void AFaultyLevelIsRefusedWithItsLineAndLeavesTheStageAsItWas()
 	{
 		TestGame.Start();
-		Play(WorldTheme.Theme1, 1);
+		TestGame.Play(WorldTheme.Theme1, 1);
 		StageManager stage = Stage();
 		const string map = "time 1 0\nmap\n####\n#..#\n#..#\n#..#\n####\nend\n";
 		string[][] faults = {
