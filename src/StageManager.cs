@@ -23,8 +23,8 @@ using System.Globalization;
 ///   lady x y                  the one to reach (exactly one)
 ///   white x y                 a white light
 ///   colour x y s              a colour light starting green (s 0), yellow (1) or red (2)
-///   fan in|out x y a [d min max]  a fan pulling in or blowing out towards angle a in degrees
-///                             (0 left, 90 down, 180 right, 270 up), reach d, forces min..max
+///   fan in|out x y a          a fan pulling in or blowing out towards angle a in degrees
+///                             (0 left, 90 down, 180 right, 270 up); reach and force are balance values
 ///   gate x y w h              a gate over w x h tiles from tile x y
 ///   portal x1 y1 x2 y2        two portals leading to each other
 ///   heart x y                 a crystal; their number is the level's crystal total
@@ -124,9 +124,7 @@ public class StageManager : MonoBehaviour {
 			switch (t[0]) {
 			case "fan":
 				FanBehaviour.FanMode mode = t[1] == "in" ? FanBehaviour.FanMode.IN : FanBehaviour.FanMode.OUT;
-				GameObject fan = t.Length == 5
-					? FanBehaviour.Create(mode, Corner(t, 2), Int(t[4]))
-					: FanBehaviour.Create(mode, Corner(t, 2), Int(t[4]), Float(t[5]), Float(t[6]), Float(t[7]));
+				GameObject fan = FanBehaviour.Create(mode, Corner(t, 2), Int(t[4]));
 				objectManager.Fans.Add(fan.GetComponent<FanBehaviour>());
 				break;
 			case "gate":
@@ -439,17 +437,14 @@ public class StageManager : MonoBehaviour {
 			}
 			break;
 		case "fan":
-			if (t.Length != 5 && t.Length != 8) {
-				Fail("fan takes 4 or 7 values");
+			if (t.Length != 5) {
+				Fail("fan takes 4 values");
 			}
 			if (t[1] != "in" && t[1] != "out") {
 				Fail("fan must be in or out");
 			}
 			OnMap(t, 2, 2, 2, width, height);
 			Int(t[4]);
-			for (int i = 5; i < t.Length; i++) {
-				Float(t[i]);
-			}
 			break;
 		case "gate":
 			Count(t, 4, 4);
@@ -491,14 +486,6 @@ public class StageManager : MonoBehaviour {
 		int value;
 		if (!int.TryParse(s, NumberStyles.Integer, CultureInfo.InvariantCulture, out value)) {
 			Fail("'" + s + "' is not a whole number");
-		}
-		return value;
-	}
-
-	static float Float(string s) {
-		float value;
-		if (!float.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out value)) {
-			Fail("'" + s + "' is not a number");
 		}
 		return value;
 	}

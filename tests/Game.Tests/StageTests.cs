@@ -76,7 +76,7 @@ public class StageTests
 		TestGame.Start();
 		TestGame.Play(WorldTheme.Theme1, 1);
 		UnityEngine.Object.FindObjectOfType<GameManager>().StartGame("// a test level\n\ntime 0 45\nmap\n########\n#a....e#\n#......#\n#......#\n#......#\n#......#\n########\nend\n"
-			+ "avatar 1 1\nlady 5 3\ncolour 3 1 2\nfan out 1 3 90\nfan in 3 3 180 5 1 50\ngate 6 1 1 2\nportal 1 4 5 1\nheart 3 4\ndecor 2 5 leaf\ndecor 4 5\n", true);
+			+ "avatar 1 1\nlady 5 3\ncolour 3 1 2\nfan out 1 3 90\nfan in 3 3 180\ngate 6 1 1 2\nportal 1 4 5 1\nheart 3 4\ndecor 2 5 leaf\ndecor 4 5\n", true);
 		string shown = TestGame.Run("frames 2");
 		Assert.Contains("level: 8 x 7, 28 tiles", shown);
 		Assert.Contains("avatar: 1.5 -1.5", shown);
