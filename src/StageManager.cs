@@ -10,17 +10,17 @@ using System.Globalization;
 /// Level text: one "keyword arguments..." a line, separated by spaces; empty lines and lines
 /// starting with "//" are skipped. x is the tile column from the left, y the tile row from the top,
 /// both from 0. Objects two tiles big (avatar, lady, lights, fans, portals, hearts) are given by
-/// their upper left tile and must lie on the map; they come after the map.
-///   time m s                  time limit in minutes and seconds (required)
-///   map                       the tile grid (required): each next line is a row, one character
+/// their upper left tile.
+///   time m s                  time limit in minutes and seconds
+///   map                       the tile grid: each next line is a row, one character
 ///   ...                       a tile, all rows as wide, up to the line "end".
 ///   end                         .  empty        #  square
 ///                               a b c d  triangle with its full corner down-right, up-right,
 ///                                        up-left, down-left
 ///                               e f g h  outer quarter circle, i j k l  inner quarter circle,
 ///                                        corners in the same order
-///   avatar x y                the player (exactly one)
-///   lady x y                  the one to reach (exactly one)
+///   avatar x y                the player
+///   lady x y                  the one to reach
 ///   white x y                 a white light
 ///   colour x y s              a colour light starting green (s 0), yellow (1) or red (2)
 ///   fan in|out x y a          a fan pulling in or blowing out towards angle a in degrees
@@ -92,17 +92,12 @@ public class StageManager : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// data is a Resources path of a level text, or the level text itself when content is true. A
-	/// faulty level throws FormatException before anything of the stage is changed.
+	/// data is a Resources path of a level text, or the level text itself when content is true.
 	/// </summary>
 	public void LoadStage(string data, bool content) {
 		string text = data;
 		if (!content) {
-			TextAsset asset = Resources.Load(data, typeof(TextAsset)) as TextAsset;
-			if (asset == null) {
-				throw new ArgumentException("No level at " + data);
-			}
-			text = asset.text;
+			text = (Resources.Load(data, typeof(TextAsset)) as TextAsset).text;
 		}
 		Read(text);
 
@@ -326,171 +321,43 @@ public class StageManager : MonoBehaviour {
 	// ---------------------------------------------------------------------------------------------
 	// Reading
 
-	/// <summary>
-	/// Reads the whole text first and keeps it only when it holds no fault.
-	/// </summary>
 	void Read(string text) {
-		List<string> grid = null;
+		List<string> grid = new List<string>();
 		List<string[]> read = new List<string[]>();
 		bool inMap = false;
-		bool hasTime = false;
-		int minutes = 0;
-		int seconds = 0;
 
-		string[] lines = text.Split('\n');
-		for (int n = 0; n < lines.Length; n++) {
-			string line = lines[n].Trim();
-			try {
-				if (inMap) {
-					if (line == "end") {
-						inMap = false;
-					}
-					else {
-						CheckRow(line, grid);
-						grid.Add(line);
-					}
-					continue;
-				}
-				if (line.Length == 0 || line.StartsWith("//")) {
-					continue;
-				}
-				string[] t = line.Split(new char[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
-				if (t[0] == "map") {
-					Count(t, 0, 0);
-					if (grid != null) {
-						Fail("a second map");
-					}
-					grid = new List<string>();
-					inMap = true;
-				}
-				else if (t[0] == "time") {
-					Count(t, 2, 2);
-					minutes = Int(t[1]);
-					seconds = Int(t[2]);
-					if (minutes < 0 || seconds < 0 || seconds > 59 || minutes + seconds == 0) {
-						Fail("time must be minutes and seconds (0-59) above zero");
-					}
-					hasTime = true;
+		foreach (string raw in text.Split('\n')) {
+			string line = raw.Trim();
+			if (inMap) {
+				if (line == "end") {
+					inMap = false;
 				}
 				else {
-					if (grid == null || grid.Count == 0) {
-						Fail("objects come after the map");
-					}
-					CheckObject(t, grid[0].Length, grid.Count);
-					read.Add(t);
+					grid.Add(line);
 				}
+				continue;
 			}
-			catch (FormatException e) {
-				throw new FormatException("Level line " + (n + 1) + ": " + e.Message);
+			if (line.Length == 0 || line.StartsWith("//")) {
+				continue;
 			}
-		}
-
-		if (grid == null || grid.Count == 0) {
-			throw new FormatException("Level: no map");
-		}
-		if (inMap) {
-			throw new FormatException("Level: the map has no end");
-		}
-		if (!hasTime) {
-			throw new FormatException("Level: no time");
-		}
-		foreach (string name in new string[] { "avatar", "lady" }) {
-			if (read.FindAll(t => t[0] == name).Count != 1) {
-				throw new FormatException("Level: needs exactly one " + name);
+			string[] t = line.Split(new char[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+			if (t[0] == "map") {
+				inMap = true;
+			}
+			else if (t[0] == "time") {
+				timeMinutes = Int(t[1]);
+				timeSeconds = Int(t[2]);
+			}
+			else {
+				read.Add(t);
 			}
 		}
 
 		rows = grid.ToArray();
 		objects = read;
-		timeMinutes = minutes;
-		timeSeconds = seconds;
-	}
-
-	void CheckRow(string line, List<string> grid) {
-		if (line.Length == 0) {
-			Fail("empty map row");
-		}
-		if (grid.Count > 0 && line.Length != grid[0].Length) {
-			Fail("map row is " + line.Length + " wide, not " + grid[0].Length);
-		}
-		foreach (char c in line) {
-			if (c != '.' && c != '#' && TILE_CHARS.IndexOf(c) < 0) {
-				Fail("unknown tile '" + c + "'");
-			}
-		}
-	}
-
-	void CheckObject(string[] t, int width, int height) {
-		switch (t[0]) {
-		case "avatar":
-		case "lady":
-		case "white":
-		case "heart":
-			Count(t, 2, 2);
-			OnMap(t, 1, 2, 2, width, height);
-			break;
-		case "colour":
-			Count(t, 3, 3);
-			OnMap(t, 1, 2, 2, width, height);
-			if (Int(t[3]) < 0 || Int(t[3]) > 2) {
-				Fail("colour light state must be 0, 1 or 2");
-			}
-			break;
-		case "fan":
-			if (t.Length != 5) {
-				Fail("fan takes 4 values");
-			}
-			if (t[1] != "in" && t[1] != "out") {
-				Fail("fan must be in or out");
-			}
-			OnMap(t, 2, 2, 2, width, height);
-			Int(t[4]);
-			break;
-		case "gate":
-			Count(t, 4, 4);
-			if (Int(t[3]) < 1 || Int(t[4]) < 1) {
-				Fail("gate size must be at least 1");
-			}
-			OnMap(t, 1, Int(t[3]), Int(t[4]), width, height);
-			break;
-		case "portal":
-			Count(t, 4, 4);
-			OnMap(t, 1, 2, 2, width, height);
-			OnMap(t, 3, 2, 2, width, height);
-			break;
-		case "decor":
-			Count(t, 2, 3);
-			OnMap(t, 1, 1, 1, width, height);
-			break;
-		default:
-			Fail("unknown keyword '" + t[0] + "'");
-			break;
-		}
-	}
-
-	void OnMap(string[] t, int index, int sizeX, int sizeY, int width, int height) {
-		int x = Int(t[index]);
-		int y = Int(t[index + 1]);
-		if (x < 0 || y < 0 || x + sizeX > width || y + sizeY > height) {
-			Fail(t[0] + " at " + x + " " + y + " is not on the map");
-		}
-	}
-
-	void Count(string[] t, int min, int max) {
-		if (t.Length - 1 < min || t.Length - 1 > max) {
-			Fail(t[0] + " takes " + (min == max ? "" : min + " to ") + max + " values");
-		}
 	}
 
 	static int Int(string s) {
-		int value;
-		if (!int.TryParse(s, NumberStyles.Integer, CultureInfo.InvariantCulture, out value)) {
-			Fail("'" + s + "' is not a whole number");
-		}
-		return value;
-	}
-
-	static void Fail(string message) {
-		throw new FormatException(message);
+		return int.Parse(s, CultureInfo.InvariantCulture);
 	}
 }

@@ -1,16 +1,9 @@
-using System;
-using System.Linq;
 using UnityEngine;
 using Xunit;
 
 /// <summary>scn_game: a level read by StageManager and built as the scene starts it.</summary>
 public class StageTests
 {
-	static StageManager Stage()
-	{
-		return Engine.AllObjects().First(o => o.name == "StageManager").GetComponent<StageManager>();
-	}
-
 	[Fact]
 	public void LevelOneOneIsBuiltWithItsGuiAndOpensWithItsTutorialThenPlays()
 	{
@@ -91,40 +84,5 @@ public class StageTests
 		Assert.Contains("decoration decoration: 4 -5", shown);
 		Assert.Contains("text GameUI/TextCrystals: 0/1", shown);
 		Assert.Equal(45, UnityEngine.Object.FindObjectOfType<GameplayManager>().TotalTime);
-	}
-
-	[Fact]
-	public void AFaultyLevelIsRefusedWithItsLineAndLeavesTheStageAsItWas()
-	{
-		TestGame.Start();
-		TestGame.Play(WorldTheme.Theme1, 1);
-		StageManager stage = Stage();
-		const string map = "time 1 0\nmap\n####\n#..#\n#..#\n#..#\n####\nend\n";
-		string[][] faults = {
-			new[] { "time 1 0\navatar 1 1\nlady 1 1\n", "objects come after the map" },
-			new[] { "time 1 0\n", "Level: no map" },
-			new[] { "time 1 0\nmap\n####", "the map has no end" },
-			new[] { "map\n##\nend\n", "Level: no time" },
-			new[] { "time 0 60\n", "time must be minutes and seconds" },
-			new[] { "time 1 0\nmap\n##\n#\nend\n", "Level line 4: map row is 1 wide, not 2" },
-			new[] { "time 1 0\nmap\n#x\nend\n", "unknown tile 'x'" },
-			new[] { map + "avatar 1 1\n", "needs exactly one lady" },
-			new[] { map + "avatar 1 1\navatar 1 2\nlady 1 1\n", "needs exactly one avatar" },
-			new[] { map + "avatar 3 1\n", "avatar at 3 1 is not on the map" },
-			new[] { map + "avatar one 1\n", "'one' is not a whole number" },
-			new[] { map + "fan up 1 1 0\n", "fan must be in or out" },
-			new[] { map + "colour 1 1 3\n", "colour light state must be 0, 1 or 2" },
-			new[] { map + "gate 1 1 0 1\n", "gate size must be at least 1" },
-			new[] { map + "heart 1\n", "heart takes 2 values" },
-			new[] { map + "lamp 1 1\n", "unknown keyword 'lamp'" },
-			new[] { map + "map\n", "a second map" },
-		};
-		foreach (string[] fault in faults)
-		{
-			FormatException e = Assert.Throws<FormatException>(() => stage.LoadStage(fault[0], true));
-			Assert.Contains(fault[1], e.Message);
-		}
-		Assert.Throws<ArgumentException>(() => stage.LoadStage("Levels/set1/99", false));
-		Assert.Contains("level: 14 x 10, 54 tiles", TestGame.Run("frames 1"));
 	}
 }
