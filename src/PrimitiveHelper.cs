@@ -11,7 +11,6 @@ public static class PrimitiveHelper
 	/// </summary>
 	public enum Direction
 	{
-		Positive,
 		Negative
 	}
 
@@ -38,7 +37,7 @@ public static class PrimitiveHelper
 			obj.AddComponent<MeshRenderer>();
 		}
 
-		Vector3 normal = direction == Direction.Negative ? -Vector3.forward : Vector3.forward;
+		Vector3 normal = -Vector3.forward;
 		Mesh mesh = new Mesh();
 		mesh.vertices = new Vector3[] {
 			new Vector3(-0.5f, -0.5f, 0f),
@@ -49,14 +48,7 @@ public static class PrimitiveHelper
 		mesh.uv = Corners(uv1, uv3);
 		mesh.normals = new Vector3[] { normal, normal, normal, normal };
 		// Front faces wind clockwise as seen from the side they face.
-		if (direction == Direction.Negative)
-		{
-			mesh.triangles = new int[] { 0, 2, 1, 0, 3, 2 };
-		}
-		else
-		{
-			mesh.triangles = new int[] { 0, 1, 2, 0, 2, 3 };
-		}
+		mesh.triangles = new int[] { 0, 2, 1, 0, 3, 2 };
 		filter.mesh = mesh;
 	}
 

@@ -1,24 +1,21 @@
 // Stand-in for the plugin factory that hands out the analytics and local-notification plugins.
-// Nothing is sent: page views and events are recorded in Tracked, and notifications that would
-// be shown are kept in Scheduled (id -> seconds until shown) until cancelled.
+// Nothing is sent: page views and events are dropped, and notifications that would be shown are
+// kept in Scheduled (id -> seconds until shown) until cancelled.
 using System.Collections.Generic;
 using UnityEngine;
 
 public class PluginFactory : MonoBehaviour
 {
-	public static List<string> Tracked = new List<string>();
 	public static Dictionary<string, int> Scheduled = new Dictionary<string, int>();
 
 	class Analytics : IAnalytics
 	{
 		public void trackPageView(string page)
 		{
-			Tracked.Add(page);
 		}
 
 		public void trackEvent(string category, string action, string label, int value)
 		{
-			Tracked.Add(category + "/" + action + "/" + label + "/" + value);
 		}
 	}
 

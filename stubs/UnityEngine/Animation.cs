@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum WrapMode { Default = 0, Once = 1, Loop = 2 }
+	public enum WrapMode { Once = 1, Loop = 2 }
 
 	public class AnimationEvent
 	{

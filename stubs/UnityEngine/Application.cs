@@ -1,7 +1,7 @@
 // Stand-in for the engine's Application: scene loading, quitting, URLs and the platform settings.
 namespace UnityEngine
 {
-	public enum ThreadPriority { Low = 0, BelowNormal = 1, Normal = 2, High = 4 }
+	public enum ThreadPriority { High = 4 }
 
 	public static class Application
 	{

@@ -21,9 +21,5 @@ namespace UnityEngine
 			return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
 		}
 
-		public static bool operator ==(Color x, Color y) { return x.r == y.r && x.g == y.g && x.b == y.b && x.a == y.a; }
-		public static bool operator !=(Color x, Color y) { return !(x == y); }
-		public override bool Equals(object o) { return o is Color && this == (Color)o; }
-		public override int GetHashCode() { return r.GetHashCode() ^ g.GetHashCode() ^ b.GetHashCode() ^ a.GetHashCode(); }
 	}
 }

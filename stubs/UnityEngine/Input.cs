@@ -5,7 +5,7 @@ namespace UnityEngine
 {
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 
-	public enum KeyCode { None = 0, Escape = 27 }
+	public enum KeyCode { Escape = 27 }
 
 	public struct Touch
 	{

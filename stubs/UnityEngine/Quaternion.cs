@@ -44,9 +44,5 @@ namespace UnityEngine
 			return v + q.w * t + Vector3.Cross(u, t);
 		}
 
-		public static bool operator ==(Quaternion a, Quaternion b) { return Math.Abs(a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w) > 0.999999f; }
-		public static bool operator !=(Quaternion a, Quaternion b) { return !(a == b); }
-		public override bool Equals(object o) { return o is Quaternion && this == (Quaternion)o; }
-		public override int GetHashCode() { return x.GetHashCode() ^ y.GetHashCode() ^ z.GetHashCode() ^ w.GetHashCode(); }
 	}
 }

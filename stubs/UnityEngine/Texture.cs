@@ -1,21 +1,19 @@
-// Stand-in for the engine's Texture, Texture2D, RenderTexture and RenderTextureFormat: sizes only, no pixels.
+// Stand-in for the engine's Texture, Texture2D, RenderTexture and RenderTextureFormat: no pixels.
 namespace UnityEngine
 {
 	public class Texture : Object
 	{
-		public virtual int width { get; set; }
-		public virtual int height { get; set; }
 	}
 
 	public class Texture2D : Texture
 	{
-		internal Texture2D() { width = height = 1; }
+		internal Texture2D() { }
 	}
 
 	public enum RenderTextureFormat { ARGB32 }
 
 	public class RenderTexture : Texture
 	{
-		public RenderTexture(int width, int height, int depth, RenderTextureFormat format) { this.width = width; this.height = height; }
+		public RenderTexture(int width, int height, int depth, RenderTextureFormat format) { }
 	}
 }

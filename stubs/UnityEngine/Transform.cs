@@ -5,8 +5,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum Space { World, Self }
-
 	public class Transform : Component, IEnumerable
 	{
 		internal readonly List<Transform> children = new List<Transform>();
@@ -104,21 +102,10 @@ namespace UnityEngine
 
 		public Transform FindChild(string name) { return Find(name); }
 
-		public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
-		public void Translate(Vector3 translation, Space relativeTo)
-		{
-			position += relativeTo == Space.Self ? TransformDirection(translation) : translation;
-		}
+		public void Translate(Vector3 translation) { position += TransformDirection(translation); }
 
-		public void Rotate(float x, float y, float z) { ApplyRotation(Quaternion.Euler(new Vector3(x, y, z)), Space.Self); }
-		public void Rotate(Vector3 axis, float angle) { Rotate(axis, angle, Space.Self); }
-		public void Rotate(Vector3 axis, float angle, Space relativeTo) { ApplyRotation(Quaternion.AngleAxis(angle, axis), relativeTo); }
-
-		void ApplyRotation(Quaternion q, Space relativeTo)
-		{
-			if (relativeTo == Space.Self) lRot = lRot * q;
-			else rotation = q * rotation;
-		}
+		public void Rotate(float x, float y, float z) { lRot = lRot * Quaternion.Euler(new Vector3(x, y, z)); }
+		public void Rotate(Vector3 axis, float angle) { lRot = lRot * Quaternion.AngleAxis(angle, axis); }
 
 		// the engine's old call: angle in radians about a local axis
 		public void RotateAroundLocal(Vector3 axis, float angle) { lRot = lRot * Quaternion.AngleAxis(angle * Mathf.Rad2Deg, axis); }
