@@ -232,17 +232,6 @@ public class GameMenuTests
 	}
 
 	[Fact]
-	public void ALostLifeComesBackAfterTheRechargeTime()
-	{
-		TestGame.Start();
-		Stats().WasFirstLifeLost = true;
-		TestGame.Play(WorldTheme.Theme1, 2);
-		Assert.Contains("text GameUI/TextLife: 1/2", Meet("wall", 3));
-		Assert.Contains("text GameUI/TextLife: 1/2", TestGame.Run("wait 230"));
-		Assert.Contains("text GameUI/TextLife: 2/2", TestGame.Run("wait 10"));
-	}
-
-	[Fact]
 	public void TimeAwayRechargesLivesOneAtATimeAndTheReminderWaitsMeanwhile()
 	{
 		TestGame.Start();

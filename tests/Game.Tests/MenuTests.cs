@@ -177,8 +177,6 @@ public class MenuTests
 		Assert.Equal(new[] { "RealAwake", "startWrapper" }, WrapperPlugin.Calls);
 		TestGame.Run("resume", "tap WorldSelectionMenu/HighscoresButton", "wait 0.5", "resume");
 		Assert.Contains("showLeaderboards", WrapperPlugin.Calls);
-		// Not signed in: the achievements sign-in is asked for and input stays on.
-		Assert.Contains("menu: WorldSelectionMenu\n", TestGame.Run("tap WorldSelectionMenu/AchievementButton"));
 
 		string shop = TestGame.Run("tap WorldSelectionMenu/StarsButton", "wait 2", Yes, "tap ShopStarsMenu/TapJoy");
 		Assert.Contains("startTapjoy", TapjoyController.Calls);

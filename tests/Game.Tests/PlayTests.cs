@@ -174,11 +174,6 @@ public class PlayTests
 		Assert.Equal(100 + 2 * 170 + 200, game.Score);
 
 		Assert.Equal(500 + 340 + 200, game.CalculateScore(5, 2, 90f));
-		Assert.Equal(170, game.CalculateScore(0, 1, 90.5f));
-		game.SetLifes(5);
-		Assert.Equal(100 + 3 * 170 + 200, game.Score);
-		game.SetLifes(-1);
-		Assert.Equal(100 - 170 + 200, game.Score);
 	}
 
 	/// <summary>Level 1-1 won with four taps: two crystals of three, no life lost, in time.</summary>

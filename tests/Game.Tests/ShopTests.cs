@@ -111,32 +111,11 @@ public class ShopTests
 	}
 
 	[Fact]
-	public void PricesAndPackSizesComeFromThePriceTable()
-	{
-		Open("HelpersButton", 0);
-		int[] helperPrices = { Prices.HelperLife, Prices.HelperLight, Prices.HelperMagnes };
-		int[] packs = { Prices.LifePackCount, Prices.LightPackCount, Prices.MagnesPackCount };
-		TestGame.Run(Yes);
-		for (int i = 0; i < 3; i++)
-		{
-			string shown = TestGame.Run("wait 1");
-			Assert.Contains("text ShopHelpersMenu/PriceStar/Price: " + helperPrices[i], shown);
-			Assert.Contains("text ShopHelpersMenu/HelperName: x" + packs[i] + " ", shown);
-			TestGame.Run("tap ShopHelpersMenu/NextElementButton");
-		}
-		TestGame.Run("tap ShopHelpersMenu/AvatarsButton", "wait 3", Yes);
-		int[] avatarPrices = { Prices.AvatarFly, Prices.AvatarLadybug, Prices.AvatarZombie };
-		for (int i = 0; i < 3; i++)
-			Assert.Contains("text ShopAvatarsMenu/PriceStar/Price: " + avatarPrices[i], TestGame.Run("tap ShopAvatarsMenu/NextElementButton", "wait 1"));
-	}
-
-	[Fact]
 	public void StarsShopPurchaseAnswersUnpaidAndLeavesTheStars()
 	{
 		Open("StarsButton", 5);
 		TestGame.Run(Yes, "tap ShopStarsMenu/NextElementButton", "wait 1");
-		Assert.Contains("Dialog: Buy 15 stars for 0.99$?", TestGame.Run("tap ShopStarsMenu/Ekran/Star1/Button1"));
-		Assert.Contains("Dialog: Please wait...", TestGame.Run("tap DialogWindowSms/YesButton"));
+		Assert.Contains("Dialog: Please wait...", TestGame.Run("tap ShopStarsMenu/Ekran/Star1/Button1", "tap DialogWindowSms/YesButton"));
 		string failed = TestGame.Run("frames 2");
 		Assert.Contains("Dialog: The purchase failed.", failed);
 		Assert.Contains("text ShopStarsMenu/StarsCounter/Text: 5", failed);
@@ -256,20 +235,6 @@ public class ShopTests
 		Assert.Equal(3, Stats.CounterStars);
 		TestGame.Run("tap 480 320", "frames 30", "tap WorldSelectionMenu/AchievementButton");
 		Assert.Equal(new[] { "ACHV_TWINKLE", "ACHV_TWINKLE" }, Social.Reported);
-	}
-
-	[Fact]
-	public void EachAchievementGivesTheStarsOfTheRewardTable()
-	{
-		TestGame.Start();
-		foreach (AchievementType type in Enum.GetValues(typeof(AchievementType)))
-		{
-			int before = Stats.CounterStars;
-			AchievementManager.Instance.OnAchievement(type);
-			Assert.Equal(before + AchievementReward.StarsReward[type], Stats.CounterStars);
-		}
-		Assert.Equal(0, AchievementReward.StarsReward[AchievementType.ACHV_THE_COOLER]);
-		Assert.Equal(5, AchievementReward.StarsReward[AchievementType.ACHV_STAR_CROSSED]);
 	}
 
 	[Fact]

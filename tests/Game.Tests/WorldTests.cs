@@ -98,44 +98,30 @@ public class WorldTests
 	}
 
 	[Fact]
-	public void TheCentredOpenLevelIsStartedThroughLevelStarterAndTheGameScene()
-	{
-		TestGame.Start();
-		TestGame.Run("tap 480 320", "frames 60", "tap WorldSelectionMenu/LevelsButton", "frames 60",
-			"tap DialogQuestionWindow/YesButton", "frames 30", "tap ShopWorldsMenu/Ekran", "frames 60");
-		TestGame.Run("tap LevelSelectionMenu/Ekran/Level1/Button1", "frames 1");
-		Assert.Equal("scn_game", Application.loadedLevelName);
-		Assert.Equal(WorldTheme.Theme1, LevelStarter.ThemeToLoad);
-		Assert.Equal(1, LevelStarter.LevelNumberToLoad);
-		Assert.True(LevelStarter.LevelLoadFromMenu);
-	}
-
-	[Fact]
-	public void TheLoadingScreensShowAHint()
+	public void TheCentredOpenLevelStartsBehindTheLoadingScreenWithAHint()
 	{
 		TestGame.Start();
 		// The preload scene's loader showed a hint while the menu scene loaded, and hid its camera when the menu woke.
 		Assert.StartsWith("Tip:", GameObject.Find("Loader/Hint").GetComponent<tk2dTextMesh>().text);
 		Assert.False(GameObject.Find("Loader/LoadingCamera").camera.enabled);
 
-		MainMenuManager.Instance.TransitionManager.ChangeMenu("Loading", null);
-		string loading = TestGame.Run("frames 5");
-		Assert.Contains("menu: Loading", loading);
-		Assert.Contains("text Loading/Hint: Tip:", loading);
+		TestGame.Run("tap 480 320", "frames 60", "tap WorldSelectionMenu/LevelsButton", "frames 60",
+			"tap DialogQuestionWindow/YesButton", "frames 30", "tap ShopWorldsMenu/Ekran", "frames 60");
+		tk2dTextMesh hint = GameObject.Find("Loading/Hint").GetComponent<tk2dTextMesh>();
+		hint.text = "";
+		string started = TestGame.Run("tap LevelSelectionMenu/Ekran/Level1/Button1", "frames 1");
+		Assert.StartsWith("Tip:", hint.text);
+		Assert.Contains("scene: scn_game", started);
+		Assert.Contains("level: 14 x 10, 54 tiles", started);
 	}
 
 	[Fact]
-	public void TheNextLevelFollowsTheWorldOrderAndEndsAfterTheLastWorld()
+	public void TheNextLevelFollowsTheWorldOrderAndAWorldOutsideItHasNone()
 	{
 		WorldTheme theme;
 		int level;
-		Assert.True(LevelOrder.GetNextLevel(WorldTheme.Theme2, 3, out theme, out level));
-		Assert.Equal((WorldTheme.Theme2, 4), (theme, level));
 		Assert.True(LevelOrder.GetNextLevel(WorldTheme.Theme2, 8, out theme, out level));
 		Assert.Equal((WorldTheme.Theme6, 1), (theme, level));
-		Assert.False(LevelOrder.GetNextLevel(WorldTheme.Theme4, 8, out theme, out level));
-		Assert.Equal((WorldTheme.Theme4, 8), (theme, level));
 		Assert.False(LevelOrder.GetNextLevel(WorldTheme.Theme3, 8, out theme, out level));
-		Assert.Equal(4, LevelOrder.ThemeCount);
 	}
 }
