@@ -5,7 +5,7 @@ using UnityEngine;
 /// Finds the scene's menus (every TouchMenuManager, by object name), initializes their callbacks,
 /// keeps which menus are active and turns the touch input into menu events for them. The main
 /// active menu is the one the camera shows; dialogs and overlays are added on top of it. An event
-/// goes to the top menu first and on to the menus below until one takes it.
+/// goes to the top menu first and on to the menus below until one takes it; a dialog holds it.
 /// </summary>
 public class MainMenuManager : MonoBehaviour
 {
@@ -248,7 +248,8 @@ public class MainMenuManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Gives the event to the active menus from the top one down, until one takes it.
+	/// Gives the event to the active menus from the top one down, until one takes it or a dialog
+	/// holds it: while a dialog shows, the menus under it get no input.
 	/// </summary>
 	private void SendEvent(MenuEvent evt)
 	{
@@ -259,7 +260,7 @@ public class MainMenuManager : MonoBehaviour
 		string[] active = activeMenus.ToArray();
 		for (int i = active.Length - 1; i >= 0; i--)
 		{
-			if (Menus[active[i]].HandleEvent(evt))
+			if (Menus[active[i]].HandleEvent(evt) || Menus[active[i]].EventCallback is DialogWindowManager)
 			{
 				return;
 			}

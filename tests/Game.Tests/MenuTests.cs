@@ -58,7 +58,9 @@ public class MenuTests
 	public void BackOnWorldSelectionAsksToQuitNoStaysYesQuitsAfterItsDelay()
 	{
 		StartOnWorldSelection();
-		string dialog = TestGame.Run("key Escape", "frames 2");
+		// The dialog holds the input: a tap on the menu under it is lost.
+		string dialog = TestGame.Run("key Escape", "frames 2", "tap WorldSelectionMenu/AuthorsButton", "wait 2");
+		Assert.Contains("menu: WorldSelectionMenu\n", dialog);
 		Assert.Contains("dialog: DialogQuestionWindow", dialog);
 		Assert.Contains("text DialogQuestionWindow/Dialog: " + LanguageManager.Instance.Text[35], dialog);
 
