@@ -38,6 +38,15 @@ public class ShopWorldsMenuEventCallback : FlyMeMenuEventCallback
         ((ProcedurallyAnimatedButton)Elements["NextElementButton"]).OnClick += OnButtonClicked;
 	}
 	
+	/// <summary>
+	/// Each time the menu scene starts, the shop opens on the world last played (after a world's
+	/// last level, the next one).
+	/// </summary>
+	public override void Initialize()
+	{
+		SetActiveTheme(stats.LastWorld);
+	}
+	
 	public void SetActiveTheme(WorldTheme theme)
 	{
 		ScrollableWindow window = (ScrollableWindow)Elements["Ekran"];

@@ -199,6 +199,10 @@ public class GameMenuTests
 		Assert.Contains("scene: scn_menu", TestGame.Run("tap Summary/DialogWindow/nextLevel", "wait 1"));
 		Assert.Equal(WorldTheme.Theme2, LevelStarter.ThemeToSetInMenu);
 		Assert.Equal(WorldTheme.Theme2, Stats().LastWorld);
+		// The worlds shop opens on it, ready to buy.
+		string shop = TestGame.Run("tap WorldSelectionMenu/LevelsButton", "frames 60");
+		Assert.Contains("text ShopWorldsMenu/WorldName: Desert", shop);
+		Assert.Contains("text ShopWorldsMenu/PriceStar/Price: 15", shop);
 
 		Stats().WorldAvailable[WorldTheme.Theme2] = true;
 		TestGame.Play(WorldTheme.Theme1, 8);
