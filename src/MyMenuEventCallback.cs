@@ -41,9 +41,9 @@ public class MyMenuEventCallback : MenuEventCallback
             if (element.name == ButtonPlay)
             {
                 LevelSelectionMenu levelSelection = MainManager.Menus["LevelSelectionMenu"].EventCallback as LevelSelectionMenu;
-                // One of the worlds played (LevelOrder; the others have no levels saved). Random.value
-                // lies in [0,1], so a value of exactly 1 would be one past the last.
-                levelSelection.Theme = LevelOrder.NumberToTheme((int)(UnityEngine.Random.value * LevelOrder.ThemeCount));
+                // One of the worlds played (LevelOrder; the others have no levels saved). Random.Range
+                // leaves out its upper end, so the index always lies in range.
+                levelSelection.Theme = LevelOrder.NumberToTheme(UnityEngine.Random.Range(0, LevelOrder.ThemeCount));
                 // The theme is set before the transition so the level selection reads it on load.
                 return TransitionManager.ChangeMenu("LevelSelectionMenu", OnMenuChanged);
             }
