@@ -186,6 +186,8 @@ public static class GameHost
 					Frames(1);
 					break;
 				}
+				// It gets the shared buttons (sound, language, stars counter) as a menu change hands them on.
+				((FlymeTransitionManager)MainMenuManager.Instance.TransitionManager).ShareElements(rest);
 				MainMenuManager.Instance.InitActiveMenu = rest;
 				MainMenuManager.Instance.LoadInitMenu();
 				Frames(1);

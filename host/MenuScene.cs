@@ -166,7 +166,8 @@ public static partial class Scenes
 				Sprite(b + "/Star" + star, -0.5f + 0.25f * star, -0.3f, "levelstar_empty", 0.2f, 0.2f);
 			Sprite(b + "/Lock", 0, 0, "lock", 0.4f, 0.4f);
 		});
-		Make(m, 0, 0, Menu, typeof(LevelSelectionMenu));
+		// The scene sets its world, as the menus that open it set the one picked (the menu command opens it as it is).
+		Make(m, 0, 0, Menu, typeof(LevelSelectionMenu)).GetComponent<LevelSelectionMenu>().Theme = WorldTheme.Theme1;
 	}
 
 	/// <summary>A shop: the row of shop buttons (its own one disabled by its script), the back button and the sliding sign.</summary>

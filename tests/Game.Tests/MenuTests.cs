@@ -191,6 +191,8 @@ public class MenuTests
 	public void Background1AndBackground2SwitchAndPlayOpensLevelSelectionOnARandomWorld()
 	{
 		StartOnWorldSelection();
+		// The menu command hands the menu the shared buttons, as a menu change does.
+		Assert.Contains("sprite LevelSelectionMenu/ButtonSound: soundicon_1", TestGame.Run("menu LevelSelectionMenu"));
 		Assert.Contains("menu: Background1\n", TestGame.Run("menu Background1"));
 		Assert.Contains("menu: Background2\n", TestGame.Run("tap Background1/AnimatedButton4", "wait 2"));
 		Assert.Contains("menu: Background1\n", TestGame.Run("tap Background2/AnimatedButton7s", "wait 2"));
