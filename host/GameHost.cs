@@ -17,16 +17,16 @@ public static class GameHost
 
 	/// <summary>
 	/// Starts the game the way the engine does: scn_preload first, then frames until the menu
-	/// scene has shown its first menu.
+	/// scene has shown its first menu. With tools, scn_game gets the development tools.
 	/// </summary>
-	public static void Start(string dataFolder)
+	public static void Start(string dataFolder, bool tools = false)
 	{
 		FreshStatics();
 		Engine.Reset();
 		Engine.DataFolder = dataFolder;
 		Directory.CreateDirectory(dataFolder);
 		Engine.ResourcesFolder = FindResources();
-		Scenes.Register();
+		Scenes.Register(tools);
 		Application.LoadLevel("scn_preload");
 		Frames(15);
 	}
@@ -308,7 +308,7 @@ public static class GameHost
 
 	/// <summary>
 	/// scn_game's level: size, tiles, tile decorations and world graphics, the game state and the
-	/// view, then each kind of object with the world positions of its objects.
+	/// view, then each kind of object with the world positions of its objects (the avatar's with its type).
 	/// </summary>
 	static string Level(TileManager tiles)
 	{
@@ -327,7 +327,8 @@ public static class GameHost
 				continue;
 			if (!kinds.ContainsKey(kind))
 				kinds[kind] = new List<string>();
-			kinds[kind].Add(go.transform.position.x.ToString("0.#") + " " + go.transform.position.y.ToString("0.#"));
+			AvatarTypeBehaviour avatar = go.GetComponent<AvatarTypeBehaviour>();
+			kinds[kind].Add(go.transform.position.x.ToString("0.#") + " " + go.transform.position.y.ToString("0.#") + (avatar != null ? " (" + avatar.Type + ")" : ""));
 		}
 		foreach (var kind in kinds)
 			s.AppendLine(kind.Key + ": " + string.Join(", ", kind.Value));

@@ -13,11 +13,11 @@ public static partial class Scenes
 	static tk2dSpriteCollectionData collection;
 	static List<tk2dSpriteDefinition> definitions = new List<tk2dSpriteDefinition>();
 
-	public static void Register()
+	public static void Register(bool tools)
 	{
 		Engine.RegisterScene("scn_preload", () => { Begin(); Make("Preload", 0, 0, typeof(PreloadBehaviour)); LoaderScreen(); });
 		Engine.RegisterScene("scn_menu", () => { Begin(); BuildMenu(); });
-		Engine.RegisterScene("scn_game", () => { Begin(); BuildGame(); BuildTools(); });
+		Engine.RegisterScene("scn_game", () => { Begin(); BuildGame(); if (tools) BuildTools(); });
 		RegisterGamePrefabs();
 	}
 

@@ -59,6 +59,9 @@ public class ShopTests
 		Assert.True(Stats.AvatarAvailable[AvatarType.Fly]);
 		Assert.Equal(75, Stats.CounterStars);
 		Assert.False(Stats.FirstVisitShopAvatars);
+		// Every level flies the chosen avatar, the second as the first.
+		TestGame.Play(WorldTheme.Theme1, 1);
+		Assert.Contains("avatar: 1.5 -4.5 (Fly)", TestGame.Play(WorldTheme.Theme1, 1));
 	}
 
 	[Fact]

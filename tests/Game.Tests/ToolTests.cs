@@ -12,13 +12,15 @@ public class ToolTests
 	static readonly string[] Balance = { "FanOutDistance", "FanOutMaxForce", "FanInDistance", "FanInMaxForce", "VelocityLimit",
 		"BurnTime", "LightForce", "MaxDistance", "GateNonActiveTime", "MyValue", "MyAnotherValue", "MyIntValue" };
 
-	/// <summary>The first level of the first world (it waits paused behind its instruction), then the test level with a fan.</summary>
+	/// <summary>
+	/// On a host started with the tools, the first level of the first world (it waits paused behind
+	/// its instruction), then the test level with a fan.
+	/// </summary>
 	static string Level(string data = null, bool server = true)
 	{
 		if (data == null)
 			data = TestGame.Start();
-		else
-			GameHost.Start(data);
+		GameHost.Start(data, true);
 		if (server)
 			GameHost.UseServer(Server);
 		Application.LoadLevel("scn_game");
