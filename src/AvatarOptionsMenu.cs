@@ -139,6 +139,7 @@ public class AvatarOptionsMenu : MonoBehaviour {
         cameraMode = "Normal";
         cameraModeStatic = cameraMode;
         cameraBehaviour.AlwaysCenter = false;
+        cameraBehaviour.StaticCamera = false;
         cameraBehaviour.enabled = true;
     }
 

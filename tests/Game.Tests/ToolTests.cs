@@ -121,6 +121,8 @@ public class ToolTests
 		Assert.Equal(AvatarType.Fly, (Object.FindObjectOfType(typeof(AvatarTypeBehaviour)) as AvatarTypeBehaviour).Type);
 		Assert.True((Object.FindObjectOfType(typeof(AvatarCameraBehaviour)) as AvatarCameraBehaviour).StaticCamera);
 		Assert.Contains("gui box: Camera: Static", TestGame.Run("frames 1"));
+		TestGame.Run("gui Normal", "frames 1");
+		Assert.False((Object.FindObjectOfType(typeof(AvatarCameraBehaviour)) as AvatarCameraBehaviour).StaticCamera);
 	}
 
 	[Fact]
