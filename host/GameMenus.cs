@@ -5,7 +5,7 @@ using UnityEngine;
 /// dialogs, the loading screen, the helpers shop and the instructions. They are the menu scene's menus, in its
 /// units, scaled to the HUD camera that shows them (their scripts move them to its middle when
 /// shown, away they wait off screen). Also the sprites the pause and help menus switch to and the
-/// helpers' instruction screens.
+/// helpers' instruction screens, and the achievement pop-up on a camera of its own.
 /// </summary>
 public static partial class Scenes
 {
@@ -20,6 +20,9 @@ public static partial class Scenes
 			Make("HelpMenu/" + b + "/Count/Text", -0.3f, 0.3f);
 
 		Dialog("DialogWindowSms");
+		// The achievement pop-up moves in the menus' units: a camera of its own shows it over the game.
+		MakeCamera("AchievementCamera", -30000, 0, 160);
+		AchievementPopup("AchievementCamera");
 		Make("Loading", -6000, 0);
 		Label("Loading/Hint", 0, -60, 219);
 		Make("Loading", 0, 0, Menu, typeof(LoadingMenu));

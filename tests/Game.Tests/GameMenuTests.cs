@@ -150,8 +150,10 @@ public class GameMenuTests
 		Assert.Contains("menu: Summary", start);
 		Assert.Contains("text Summary/DialogWindow/crystalsText2: /4", start);
 		Assert.Contains("text Summary/DialogWindow/scoreValue: 0", start);
+		// The first win's achievement slides in over the game.
+		Assert.Contains("text AchievementCamera/AchievementStars/AchivementName: Lost and found", TestGame.Run("wait 1"));
 
-		string counted = TestGame.Run("wait 4");
+		string counted = TestGame.Run("wait 3");
 		Assert.Contains("text Summary/DialogWindow/level: 1-2", counted);
 		Assert.Contains("text Summary/DialogWindow/heartsText1: 2", counted);
 		Assert.Contains("text Summary/DialogWindow/timeText1: 0:00", counted);
