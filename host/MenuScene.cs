@@ -63,6 +63,7 @@ public static partial class Scenes
 		Instructions("InstructionsMenu/", 12000);
 		ShopHelpers("ShopHelpersMenu/", 30000);
 		ShopAvatars("ShopAvatarsMenu/", 32000);
+		Make("Billing", 0, 0, typeof(WrapperPurchaseControllerBehaviour));
 		ShopStars("ShopStarsMenu/", 34000);
 		Lottery("LotteryMenu/", 36000);
 		AchievementPopup("Main Camera");

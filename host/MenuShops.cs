@@ -54,7 +54,6 @@ public static partial class Scenes
 	/// <summary>The offer wall page first, then a page per star pack; the pack buttons are unit sprites the script scales.</summary>
 	static void ShopStars(string m, float x)
 	{
-		Make("Billing", 0, 0, typeof(WrapperPurchaseControllerBehaviour));
 		Shop(m, x);
 		Arrows(m);
 		ScrollableWindow window = Sprite(m + "Ekran", 0, 0, "window", 300, 160, typeof(ScrollableWindow)).GetComponent<ScrollableWindow>();

@@ -68,6 +68,9 @@ public class ShopStarsMenuEventCallback : FlyMeMenuEventCallback
 
 	public override void OnLoad()
     {
+        // In game the shop shows only while open, as the helpers shop does.
+        if (IsInGame)
+            gameObject.SetActiveRecursively(true);
         DoStandardInit();
 		
 		RetrieveCountAndPrices();
@@ -133,6 +136,8 @@ public class ShopStarsMenuEventCallback : FlyMeMenuEventCallback
         // forced lasts for a single visit, so the next visit is tracked as unforced unless it is
         // set again.
         forced = false;
+        if (IsInGame)
+            gameObject.SetActiveRecursively(false);
     }
 
     public override bool OnEventEnd(MenuElement element, MenuEvent evt, ActionDelegate listener)

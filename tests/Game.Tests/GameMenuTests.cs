@@ -115,6 +115,12 @@ public class GameMenuTests
 		string back = TestGame.Run("tap DialogQuestionWindow/YesButton", "wait 0.5", "tap ShopHelpersMenu/BackButton", "wait 1");
 		Assert.DoesNotContain("ShopHelpersMenu", back);
 		Assert.Contains("text HelpMenu/LightButton/Count/Text: 0", back);
+
+		// Its stars tab opens the stars shop over the game, which goes back to the game too.
+		string stars = TestGame.Run("tap HelpMenu/LightButton", "wait 1", "tap ShopHelpersMenu/StarsButton", "wait 3");
+		Assert.Contains("menu: ShopStarsMenu\n", stars);
+		Assert.Contains("text ShopStarsMenu/HelperName: ? stars", stars);
+		Assert.DoesNotContain("Shop", TestGame.Run("tap DialogQuestionWindow/YesButton", "tap ShopStarsMenu/BackButton", "wait 1"));
 		TestGame.Run("tap HelpMenu/MainButton", "wait 2");
 		Assert.False(GameplayManager.gameIsPaused());
 	}
