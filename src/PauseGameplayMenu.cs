@@ -411,6 +411,11 @@ public class PauseGameplayMenu : MonoBehaviour {
 				stageManager.RenewHearts();
 				HideMenu( true );
 				gameManager.RestartGame( true , true );
+				// A restart into the tutorial or the overview darkens before the cut brightening
+				// reports back, which drops HideMenu's listener: the open handler goes back here.
+				if ( gameManager.CurrState != GameManager.GameState.STATE_PLAY ) {
+					mainButtonClick.OnClicked += OnMenuOpenClicked;
+				}
 			}
 			else {
 				HideMenu( true );

@@ -54,6 +54,13 @@ public class GameMenuTests
 		string menu = TestGame.Run("tap PauseMenu/MainButton", "wait 1.5", "tap PauseMenu/MenuButton", "wait 1");
 		Assert.Contains("scene: scn_menu", menu);
 		Assert.Contains("menu: WorldSelectionMenu", menu);
+
+		// A restart into a tutorial: past it, the button opens the menu again.
+		TestGame.Play(WorldTheme.Theme1, 1);
+		TestGame.Run("tap 480 320", "wait 2", "tap PauseMenu/MainButton", "wait 1.5", "tap PauseMenu/RestartButton", "wait 2");
+		Assert.Contains("state: STATE_TUTORIAL", TestGame.Run());
+		TestGame.Run("tap 480 320", "wait 2", "tap PauseMenu/MainButton", "wait 1.5");
+		Assert.True(GameplayManager.gameIsPaused());
 	}
 
 	[Fact]
