@@ -139,7 +139,7 @@ public class GameMenuTests
 		TestGame.Play(WorldTheme.Theme1, 2);
 		string lost = Meet("wall", 3);
 		Assert.Contains("text GameUI/TextLife: 1/2", lost);
-		Assert.Contains("text DialogQuestionWindow/Dialog: You are out of lives.", lost);
+		Assert.Contains("text DialogQuestionWindow/Dialog: You lost a life. Here is a free life helper", lost);
 		Assert.Equal(2, Stats().CounterLifeHelper);
 
 		Assert.Contains("sprite HelpMenu/MainButton/Hand1: hand", TestGame.Run("tap DialogQuestionWindow/YesButton", "wait 2"));
