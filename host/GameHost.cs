@@ -22,6 +22,7 @@ public static class GameHost
 	public static void Start(string dataFolder, bool tools = false)
 	{
 		FreshStatics();
+		told = new int[4];
 		Engine.Reset();
 		Engine.DataFolder = dataFolder;
 		Directory.CreateDirectory(dataFolder);
@@ -279,7 +280,7 @@ public static class GameHost
 		return defs == null || s.spriteId < 0 || s.spriteId >= defs.Length ? "?" : defs[s.spriteId].name;
 	}
 
-	/// <summary>What a player would see now.</summary>
+	/// <summary>What a player would see now, then what the outside services were asked since the last show.</summary>
 	public static string Show()
 	{
 		StringBuilder s = new StringBuilder();
@@ -303,6 +304,22 @@ public static class GameHost
 			s.Append(Level(tiles));
 		foreach (string g in GUI.Shown)
 			s.AppendLine("gui " + g);
+		s.Append(Asked(0, "opened URL: ", Engine.OpenedUrls));
+		s.Append(Asked(1, "posted: ", SocialControllerBehaviour.Posts));
+		s.Append(Asked(2, "billing: ", WrapperPurchaseControllerBehaviour.Calls));
+		s.Append(Asked(3, "reminder: ", PluginFactory.Reminders));
+		return s.ToString();
+	}
+
+	/// <summary>How many entries of each stand-in's record show has printed.</summary>
+	static int[] told = new int[4];
+
+	/// <summary>The entries of the record that show has not printed yet, one a line after the label.</summary>
+	static string Asked(int record, string label, List<string> entries)
+	{
+		StringBuilder s = new StringBuilder();
+		for (; told[record] < entries.Count; told[record]++)
+			s.AppendLine(label + entries[told[record]]);
 		return s.ToString();
 	}
 

@@ -1,6 +1,7 @@
 // Stand-in for the plugin factory that hands out the analytics and local-notification plugins.
 // Nothing is sent: page views and events are recorded in Tracked, and notifications that would
-// be shown are kept in Scheduled (id -> seconds until shown) until cancelled.
+// be shown are kept in Scheduled (id -> seconds until shown) until cancelled; Reminders records
+// each one scheduled ("text in N s") and each cancelling, for the host's show.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -8,6 +9,7 @@ public class PluginFactory : MonoBehaviour
 {
 	public static List<string> Tracked = new List<string>();
 	public static Dictionary<string, int> Scheduled = new Dictionary<string, int>();
+	public static List<string> Reminders = new List<string>();
 
 	class Analytics : IAnalytics
 	{
@@ -27,11 +29,13 @@ public class PluginFactory : MonoBehaviour
 		public void AddNotification(string id, string type, string text, int seconds, string action)
 		{
 			Scheduled[id] = seconds;
+			Reminders.Add(text + " in " + seconds + " s");
 		}
 
 		public void CancelNotification(string id)
 		{
 			Scheduled.Remove(id);
+			Reminders.Add("cancelled");
 		}
 	}
 

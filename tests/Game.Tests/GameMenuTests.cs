@@ -192,14 +192,14 @@ public class GameMenuTests
 		TestGame.Start();
 		TestGame.Play(WorldTheme.Theme1, 2);
 		Meet("lady", 5);
-		TestGame.Run("tap Summary/DialogWindow/facebook", "wait 1");
-		Assert.Contains("FACEBOOK: I have just finished a level!", SocialControllerBehaviour.Posts);
+		Assert.Contains("posted: FACEBOOK: I have just finished a level!\n", TestGame.Run("tap Summary/DialogWindow/facebook", "wait 1"));
 		TestGame.Run("tap Summary/DialogWindow/twitter", "wait 1", "tap DialogQuestionWindow/YesButton", "wait 1");
 		Assert.Contains("TWITTER: I have just finished a level!", SocialControllerBehaviour.Posts);
 
 		// Sending the score asks for a nickname first (nobody is signed in to the platform).
-		Assert.Contains("text DialogQuestionWindow/Dialog: Enter your nickname:", TestGame.Run("wait 1", "tap Summary/DialogWindow/sendScore", "wait 1"));
-		Assert.Contains("showNickInput", WrapperPurchaseControllerBehaviour.Calls);
+		string nick = TestGame.Run("wait 1", "tap Summary/DialogWindow/sendScore", "wait 1");
+		Assert.Contains("text DialogQuestionWindow/Dialog: Enter your nickname:", nick);
+		Assert.Contains("billing: showNickInput\n", nick);
 		Assert.DoesNotContain("dialog:", TestGame.Run("tap DialogQuestionWindow/NoButton", "wait 1"));
 		Assert.Contains("hideNickInput", WrapperPurchaseControllerBehaviour.Calls);
 	}
@@ -236,9 +236,8 @@ public class GameMenuTests
 		Meet("lady", 5);
 		string asked = TestGame.Run("tap Summary/DialogWindow/nextLevel", "wait 1");
 		Assert.Contains("text DialogQuestionWindow/Dialog: Do you like the game? Please rate it!", asked);
-		TestGame.Run("tap DialogQuestionWindow/YesButton", "wait 1");
+		Assert.Contains("opened URL: market://details?id=", TestGame.Run("tap DialogQuestionWindow/YesButton", "wait 1"));
 		Assert.Single(Engine.OpenedUrls);
-		Assert.StartsWith("market://details?id=", Engine.OpenedUrls[0]);
 
 		GameHost.Start(data);
 		TestGame.Play(WorldTheme.Theme2, 4);
@@ -269,6 +268,7 @@ public class GameMenuTests
 		// Two lives lost: 240 s for the first, 240 more for the second.
 		Engine.Pause(true);
 		Assert.InRange(PluginFactory.Scheduled["LIFE"], 470, 480);
+		Assert.Contains("reminder: Your lives are full again. Come back and play! in " + PluginFactory.Scheduled["LIFE"] + " s\n", TestGame.Run());
 		Engine.Pause(false);
 		Assert.False(PluginFactory.Scheduled.ContainsKey("LIFE"));
 		Assert.Contains("text GameUI/TextLife: 1/2", TestGame.Run("away 300"));
