@@ -17,16 +17,17 @@ public static class GameHost
 
 	/// <summary>
 	/// Starts the game the way the engine does: scn_preload first, then frames until the menu
-	/// scene has shown its first menu.
+	/// scene has shown its first menu. With tools, scn_game gets the development tools.
 	/// </summary>
-	public static void Start(string dataFolder)
+	public static void Start(string dataFolder, bool tools = false)
 	{
 		FreshStatics();
+		told = new int[4];
 		Engine.Reset();
 		Engine.DataFolder = dataFolder;
 		Directory.CreateDirectory(dataFolder);
 		Engine.ResourcesFolder = FindResources();
-		Scenes.Register();
+		Scenes.Register(tools);
 		Application.LoadLevel("scn_preload");
 		Frames(15);
 	}
@@ -281,7 +282,7 @@ public static class GameHost
 		return defs == null || s.spriteId < 0 || s.spriteId >= defs.Length ? "?" : defs[s.spriteId].name;
 	}
 
-	/// <summary>What a player would see now.</summary>
+	/// <summary>What a player would see now, then what the outside services were asked since the last show.</summary>
 	public static string Show()
 	{
 		StringBuilder s = new StringBuilder();
@@ -305,12 +306,28 @@ public static class GameHost
 			s.Append(Level(tiles));
 		foreach (string g in GUI.Shown)
 			s.AppendLine("gui " + g);
+		s.Append(Asked(0, "opened URL: ", Engine.OpenedUrls));
+		s.Append(Asked(1, "posted: ", SocialControllerBehaviour.Posts));
+		s.Append(Asked(2, "billing: ", WrapperPurchaseControllerBehaviour.Calls));
+		s.Append(Asked(3, "reminder: ", PluginFactory.Reminders));
+		return s.ToString();
+	}
+
+	/// <summary>How many entries of each stand-in's record show has printed.</summary>
+	static int[] told = new int[4];
+
+	/// <summary>The entries of the record that show has not printed yet, one a line after the label.</summary>
+	static string Asked(int record, string label, List<string> entries)
+	{
+		StringBuilder s = new StringBuilder();
+		for (; told[record] < entries.Count; told[record]++)
+			s.AppendLine(label + entries[told[record]]);
 		return s.ToString();
 	}
 
 	/// <summary>
 	/// scn_game's level: size, tiles, tile decorations and world graphics, the game state and the
-	/// view, then each kind of object with the world positions of its objects.
+	/// view, then each kind of object with the world positions of its objects (the avatar's with its type).
 	/// </summary>
 	static string Level(TileManager tiles)
 	{
@@ -329,7 +346,8 @@ public static class GameHost
 				continue;
 			if (!kinds.ContainsKey(kind))
 				kinds[kind] = new List<string>();
-			kinds[kind].Add(go.transform.position.x.ToString("0.#") + " " + go.transform.position.y.ToString("0.#"));
+			AvatarTypeBehaviour avatar = go.GetComponent<AvatarTypeBehaviour>();
+			kinds[kind].Add(go.transform.position.x.ToString("0.#") + " " + go.transform.position.y.ToString("0.#") + (avatar != null ? " (" + avatar.Type + ")" : ""));
 		}
 		foreach (var kind in kinds)
 			s.AppendLine(kind.Key + ": " + string.Join(", ", kind.Value));

@@ -54,6 +54,13 @@ public class GameMenuTests
 		string menu = TestGame.Run("tap PauseMenu/MainButton", "wait 1.5", "tap PauseMenu/MenuButton", "wait 1");
 		Assert.Contains("scene: scn_menu", menu);
 		Assert.Contains("menu: WorldSelectionMenu", menu);
+
+		// A restart into a tutorial: past it, the button opens the menu again.
+		TestGame.Play(WorldTheme.Theme1, 1);
+		TestGame.Run("tap 480 320", "wait 2", "tap PauseMenu/MainButton", "wait 1.5", "tap PauseMenu/RestartButton", "wait 2");
+		Assert.Contains("state: STATE_TUTORIAL", TestGame.Run());
+		TestGame.Run("tap 480 320", "wait 2", "tap PauseMenu/MainButton", "wait 1.5");
+		Assert.True(GameplayManager.gameIsPaused());
 	}
 
 	[Fact]
@@ -115,6 +122,12 @@ public class GameMenuTests
 		string back = TestGame.Run("tap DialogQuestionWindow/YesButton", "wait 0.5", "tap ShopHelpersMenu/BackButton", "wait 1");
 		Assert.DoesNotContain("ShopHelpersMenu", back);
 		Assert.Contains("text HelpMenu/LightButton/Count/Text: 0", back);
+
+		// Its stars tab opens the stars shop over the game, which goes back to the game too.
+		string stars = TestGame.Run("tap HelpMenu/LightButton", "wait 1", "tap ShopHelpersMenu/StarsButton", "wait 3");
+		Assert.Contains("menu: ShopStarsMenu\n", stars);
+		Assert.Contains("text ShopStarsMenu/HelperName: ? stars", stars);
+		Assert.DoesNotContain("Shop", TestGame.Run("tap DialogQuestionWindow/YesButton", "tap ShopStarsMenu/BackButton", "wait 1"));
 		TestGame.Run("tap HelpMenu/MainButton", "wait 2");
 		Assert.False(GameplayManager.gameIsPaused());
 	}
@@ -126,7 +139,7 @@ public class GameMenuTests
 		TestGame.Play(WorldTheme.Theme1, 2);
 		string lost = Meet("wall", 3);
 		Assert.Contains("text GameUI/TextLife: 1/2", lost);
-		Assert.Contains("text DialogQuestionWindow/Dialog: You are out of lives.", lost);
+		Assert.Contains("text DialogQuestionWindow/Dialog: You lost a life. Here is a free life helper", lost);
 		Assert.Equal(2, Stats().CounterLifeHelper);
 
 		Assert.Contains("sprite HelpMenu/MainButton/Hand1: hand", TestGame.Run("tap DialogQuestionWindow/YesButton", "wait 2"));
@@ -150,8 +163,10 @@ public class GameMenuTests
 		Assert.Contains("menu: Summary", start);
 		Assert.Contains("text Summary/DialogWindow/crystalsText2: /4", start);
 		Assert.Contains("text Summary/DialogWindow/scoreValue: 0", start);
+		// The first win's achievement slides in over the game.
+		Assert.Contains("text AchievementCamera/AchievementStars/AchivementName: Lost and found", TestGame.Run("wait 1"));
 
-		string counted = TestGame.Run("wait 4");
+		string counted = TestGame.Run("wait 3");
 		Assert.Contains("text Summary/DialogWindow/level: 1-2", counted);
 		Assert.Contains("text Summary/DialogWindow/heartsText1: 2", counted);
 		Assert.Contains("text Summary/DialogWindow/timeText1: 0:00", counted);
@@ -177,14 +192,14 @@ public class GameMenuTests
 		TestGame.Start();
 		TestGame.Play(WorldTheme.Theme1, 2);
 		Meet("lady", 5);
-		TestGame.Run("tap Summary/DialogWindow/facebook", "wait 1");
-		Assert.Contains("FACEBOOK: I have just finished a level!", SocialControllerBehaviour.Posts);
+		Assert.Contains("posted: FACEBOOK: I have just finished a level!\n", TestGame.Run("tap Summary/DialogWindow/facebook", "wait 1"));
 		TestGame.Run("tap Summary/DialogWindow/twitter", "wait 1", "tap DialogQuestionWindow/YesButton", "wait 1");
 		Assert.Contains("TWITTER: I have just finished a level!", SocialControllerBehaviour.Posts);
 
 		// Sending the score asks for a nickname first (nobody is signed in to the platform).
-		Assert.Contains("text DialogQuestionWindow/Dialog: Enter your nickname:", TestGame.Run("wait 1", "tap Summary/DialogWindow/sendScore", "wait 1"));
-		Assert.Contains("showNickInput", WrapperPurchaseControllerBehaviour.Calls);
+		string nick = TestGame.Run("wait 1", "tap Summary/DialogWindow/sendScore", "wait 1");
+		Assert.Contains("text DialogQuestionWindow/Dialog: Enter your nickname:", nick);
+		Assert.Contains("billing: showNickInput\n", nick);
 		Assert.DoesNotContain("dialog:", TestGame.Run("tap DialogQuestionWindow/NoButton", "wait 1"));
 		Assert.Contains("hideNickInput", WrapperPurchaseControllerBehaviour.Calls);
 	}
@@ -225,9 +240,8 @@ public class GameMenuTests
 		Meet("lady", 5);
 		string asked = TestGame.Run("tap Summary/DialogWindow/nextLevel", "wait 1");
 		Assert.Contains("text DialogQuestionWindow/Dialog: Do you like the game? Please rate it!", asked);
-		TestGame.Run("tap DialogQuestionWindow/YesButton", "wait 1");
+		Assert.Contains("opened URL: market://details?id=", TestGame.Run("tap DialogQuestionWindow/YesButton", "wait 1"));
 		Assert.Single(Engine.OpenedUrls);
-		Assert.StartsWith("market://details?id=", Engine.OpenedUrls[0]);
 
 		GameHost.Start(data);
 		TestGame.Play(WorldTheme.Theme2, 4);
@@ -247,6 +261,7 @@ public class GameMenuTests
 		// Two lives lost: 240 s for the first, 240 more for the second.
 		Engine.Pause(true);
 		Assert.InRange(PluginFactory.Scheduled["LIFE"], 470, 480);
+		Assert.Contains("reminder: Your lives are full again. Come back and play! in " + PluginFactory.Scheduled["LIFE"] + " s\n", TestGame.Run());
 		Engine.Pause(false);
 		Assert.False(PluginFactory.Scheduled.ContainsKey("LIFE"));
 		Assert.Contains("text GameUI/TextLife: 1/2", TestGame.Run("away 300"));
