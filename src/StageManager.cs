@@ -128,7 +128,11 @@ public class StageManager : MonoBehaviour {
 				objectManager.Fans.Add(fan.GetComponent<FanBehaviour>());
 				break;
 			case "gate":
-				GateBehaviour.Create(Corner(t, 1), new Vector3(Int(t[3]), Int(t[4]), 1f));
+				for (int i = 0; i < Int(t[3]); i++) {
+					for (int j = 0; j < Int(t[4]); j++) {
+						GateBehaviour.Create(Corner(t, 1) + new Vector3(i * tileManager.GetTileWidth(), -j * tileManager.GetTileHeight(), 0f), Vector3.one);
+					}
+				}
 				break;
 			case "portal":
 				PortalBehaviour first = CreatePortal(Corner(t, 1));

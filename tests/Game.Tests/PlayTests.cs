@@ -124,7 +124,8 @@ public class PlayTests
 	{
 		TestGame.Start();
 		TestGame.Find<StatisticsController>().WasFirstLifeLost = true;
-		Custom("avatar 2 9\nlady 26 1\nwhite 14 9\ngate 8 9 1 2\n");
+		// The avatar flies along the top row of a gate four tiles high: each tile has its gate.
+		Custom("avatar 2 9\nlady 26 1\nwhite 14 9\ngate 8 10 1 4\n");
 		GateBehaviour gate = TestGame.Find<GateBehaviour>();
 		string killed = Tap(14.5f, -9.5f, "wait 1");
 		Assert.Equal(GateBehaviour.GateState.Active, gate.State);
