@@ -182,39 +182,43 @@ public class PlayTests
 		Assert.Equal(100 - 170 + 200, game.Score);
 	}
 
-	/// <summary>Level 1-1 won with four taps: two crystals of three, no life lost, in time.</summary>
-	static string WinLevelOneOne()
+	/// <summary>Level 4-7 won through its portal: the first light's flight enters it, and from where the avatar comes out two more lights take it past the lady.</summary>
+	static string WinThroughAPortal()
 	{
-		LevelOneOne();
-		Tap(4.5f, -1.5f, "wait 1.5");
-		Tap(4.5f, -7.5f, "wait 1.5");
-		Tap(7.5f, -7.5f, "wait 1");
-		return Tap(12.5f, -3.5f, "wait 1");
+		TestGame.Play(WorldTheme.Theme4, 7);
+		AvatarGameplayBehaviour avatar = TestGame.Find<AvatarGameplayBehaviour>();
+		Tap(5.5f, -1.5f, "wait 1");
+		Assert.False(avatar.enabled);
+		while (!avatar.enabled)
+			TestGame.Run("frames 1");
+		Assert.Equal(new Vector3(9.5f, -1.5f, 0), Avatar());
+		Tap(11.5f, -2.5f, "wait 1.5");
+		return Tap(7.5f, -7.5f, "wait 1");
 	}
 
 	[Fact]
 	public void ReachingTheLadyWinsStoresStarsAndBestScoreUnlocksTheNextLevelAndKeepsItAfterARestart()
 	{
 		string data = TestGame.Start();
-		Assert.Contains("menu: Summary", WinLevelOneOne());
+		Assert.Contains("menu: Summary", WinThroughAPortal());
 		string summary = TestGame.Run("wait 4");
-		Assert.Contains("text Summary/DialogWindow/scoreValue: 740", summary);
-		Assert.Contains("text Summary/DialogWindow/crystalsText1: 2", summary);
+		Assert.Contains("text Summary/DialogWindow/scoreValue: 640", summary);
+		Assert.Contains("text Summary/DialogWindow/crystalsText1: 1", summary);
 
-		StageState stage = TestGame.Find<StageMemory>().GetStage(1, 1);
+		StageState stage = TestGame.Find<StageMemory>().GetStage(4, 7);
 		Assert.True(stage.IsFinished());
 		Assert.True(stage.IsUnlocked(StageState.StarType.STAR_LIFE));
 		Assert.True(stage.IsUnlocked(StageState.StarType.STAR_TIME));
 		Assert.False(stage.IsUnlocked(StageState.StarType.STAR_DIAMOND));
-		Assert.Equal(740, stage.GetScore());
+		Assert.Equal(640, stage.GetScore());
 		StatisticsController stats = TestGame.Find<StatisticsController>();
 		Assert.Equal(2 + 1, stats.CounterStars);
-		Assert.True(stats.LevelAvailable[WorldTheme.Theme1][2]);
+		Assert.True(stats.LevelAvailable[WorldTheme.Theme4][8]);
 
 		GameHost.Start(data);
-		Assert.Equal("1;1;1;0;740;", TestGame.Find<StageMemory>().GetStage(1, 1).BuildToString());
+		Assert.Equal("1;1;1;0;640;", TestGame.Find<StageMemory>().GetStage(4, 7).BuildToString());
 		Assert.Equal(3, TestGame.Find<StatisticsController>().CounterStars);
-		Assert.True(TestGame.Find<StatisticsController>().LevelAvailable[WorldTheme.Theme1][2]);
+		Assert.True(TestGame.Find<StatisticsController>().LevelAvailable[WorldTheme.Theme4][8]);
 	}
 
 	/// <summary>A death on a barrier and the restart after its animation; a release dismisses a game over.</summary>
