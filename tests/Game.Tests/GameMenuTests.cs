@@ -92,7 +92,7 @@ public class GameMenuTests
 		TestGame.Run("tap HelpMenu/MainButton", "wait 1.5", "tap HelpMenu/LightButton", "wait 1", "tap 480 600", "wait 2");
 		Assert.Contains("sprite TempLight(Clone): templight", TestGame.Run());
 		string placed = TestGame.Run("drag 480 256 352 128", "wait 0.5", "tap 300 300", "wait 2");
-		Assert.Contains("white light off (t1_lightdecor_128x128): 5.5 -1.5, 9.5 -5.5, 10.5 -3.5", placed);
+		Assert.Contains("white light off (t1_lightdecor_128x128): 5.5 -1.5, 9.5 -5.5, 13.5 -2.5, 10.5 -3.5", placed);
 		Assert.DoesNotContain("TempLight", placed);
 		Assert.Equal(0, Stats().CounterLightHelper);
 
