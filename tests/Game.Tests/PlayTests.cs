@@ -103,16 +103,22 @@ public class PlayTests
 		Assert.DoesNotContain("crystal:", counted);
 	}
 
+	/// <summary>A tap on the light whose flight enters a portal; returns when the avatar has come out of the other one.</summary>
+	static void FlyIntoAPortal(float x, float y)
+	{
+		AvatarGameplayBehaviour avatar = TestGame.Find<AvatarGameplayBehaviour>();
+		Tap(x, y, "wait 1");
+		Assert.False(avatar.enabled);
+		while (!avatar.enabled)
+			TestGame.Run("frames 1");
+	}
+
 	[Fact]
 	public void APortalTakesTheAvatarThroughAndALightLitBehindItSendsItBack()
 	{
 		TestGame.Start();
 		Custom("avatar 2 9\nlady 26 1\nwhite 14 9\nwhite 1 15\nportal 8 9 8 15\n");
-		AvatarGameplayBehaviour avatar = TestGame.Find<AvatarGameplayBehaviour>();
-		Tap(14.5f, -9.5f, "wait 1");
-		Assert.False(avatar.enabled);
-		while (!avatar.enabled)
-			TestGame.Run("frames 1");
+		FlyIntoAPortal(14.5f, -9.5f);
 		Assert.Equal(new Vector3(8.5f, -15.5f, 0), Avatar());
 		Assert.Contains("white light off (t1_lightdecor_128x128): 14.5 -9.5", Tap(1.5f, -15.5f, "wait 3"));
 		Assert.Equal(-9.5f, Avatar().y, 1);
@@ -181,11 +187,7 @@ public class PlayTests
 	static string WinThroughAPortal()
 	{
 		TestGame.Play(WorldTheme.Theme4, 7);
-		AvatarGameplayBehaviour avatar = TestGame.Find<AvatarGameplayBehaviour>();
-		Tap(5.5f, -1.5f, "wait 1");
-		Assert.False(avatar.enabled);
-		while (!avatar.enabled)
-			TestGame.Run("frames 1");
+		FlyIntoAPortal(5.5f, -1.5f);
 		Assert.Equal(new Vector3(9.5f, -1.5f, 0), Avatar());
 		Tap(11.5f, -2.5f, "wait 1.5");
 		return Tap(7.5f, -7.5f, "wait 1");
