@@ -367,8 +367,10 @@ public static class GameHost
 			return "fan " + fan.getMode().ToString().ToLower() + " " + fan.AngleDirection + " reach " + fan.Distance + " force " + fan.MaxForce;
 		if (go.GetComponent<DecorationBehaviour>() != null)
 			return "decoration " + SpriteName(go.GetComponent<tk2dSprite>());
-		string[] names = { "avatar", "lady", "gate", "portal", "crystal" };
-		Type[] types = { typeof(AvatarGameplayBehaviour), typeof(AvatarLadyBehaviour), typeof(GateBehaviour), typeof(PortalBehaviour), typeof(HeartBehaviour) };
+		if (go.GetComponent<GateBehaviour>() != null)
+			return "gate " + go.GetComponent<GateBehaviour>().State.ToString().ToLower();
+		string[] names = { "avatar", "lady", "portal", "crystal" };
+		Type[] types = { typeof(AvatarGameplayBehaviour), typeof(AvatarLadyBehaviour), typeof(PortalBehaviour), typeof(HeartBehaviour) };
 		for (int i = 0; i < types.Length; i++)
 			if (go.GetComponent(types[i]) != null)
 				return names[i];

@@ -77,7 +77,7 @@ public class StageTests
 		Assert.Contains("colour light off (t1_lightdecor_128x128): 3.5 -1.5", shown);
 		Assert.Contains("fan out 90 reach 9 force 120: 1.5 -3.5", shown);
 		Assert.Contains("fan in 180 reach 9 force 120: 3.5 -3.5", shown);
-		Assert.Contains("gate: 6 -1, 6 -2", shown);
+		Assert.Contains("gate appearing: 6 -1, 6 -2", shown);
 		Assert.Contains("portal: 1.5 -4.5, 5.5 -1.5", shown);
 		Assert.Contains("crystal: 3.5 -4.5", shown);
 		Assert.Contains("decoration leaf: 2 -5", shown);
