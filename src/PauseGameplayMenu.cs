@@ -412,8 +412,12 @@ public class PauseGameplayMenu : MonoBehaviour {
 				HideMenu( true );
 				gameManager.RestartGame( true , true );
 				// A restart into the tutorial or the overview darkens before the cut brightening
-				// reports back, which drops HideMenu's listener: the open handler goes back here.
+				// reports back, which drops HideMenu's listener: its gates, dots and open handler are done here.
 				if ( gameManager.CurrState != GameManager.GameState.STATE_PLAY ) {
+					objectManager.Gates.ForEach ( delegate (GateBehaviour gate ){
+						gate.enabled = true;
+					});
+					dots.renderer.enabled = false;
 					mainButtonClick.OnClicked += OnMenuOpenClicked;
 				}
 			}

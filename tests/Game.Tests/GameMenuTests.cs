@@ -55,11 +55,16 @@ public class GameMenuTests
 		Assert.Contains("scene: scn_menu", menu);
 		Assert.Contains("menu: WorldSelectionMenu", menu);
 
-		// A restart into a tutorial: past it, the button opens the menu again.
-		TestGame.Play(WorldTheme.Theme1, 1);
-		TestGame.Run("tap 480 320", "wait 2", "tap PauseMenu/MainButton", "wait 1.5", "tap PauseMenu/RestartButton", "wait 2");
-		Assert.Contains("state: STATE_TUTORIAL", TestGame.Run());
-		TestGame.Run("tap 480 320", "wait 2", "tap PauseMenu/MainButton", "wait 1.5");
+		// A restart into the overview of a wide level: past it, its gate goes down on its cycle, no dots
+		// stay shown and the button opens the menu again.
+		TestGame.Play(WorldTheme.Theme1, 8);
+		TestGame.Run("tap 480 320", "wait 4", "tap PauseMenu/MainButton", "wait 1.5", "tap PauseMenu/RestartButton", "wait 2");
+		Assert.Contains("state: STATE_INIT", TestGame.Run());
+		Assert.Contains("gate active: 29 -1", TestGame.Run("tap 480 320", "wait 4"));
+		string cycled = TestGame.Run("wait 3");
+		Assert.Contains("gate nonactive: 29 -1", cycled);
+		Assert.DoesNotContain("PauseMenu/Dots", cycled);
+		TestGame.Run("tap PauseMenu/MainButton", "wait 1.5");
 		Assert.True(GameplayManager.gameIsPaused());
 	}
 
