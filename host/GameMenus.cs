@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// scn_game's menus shown over the game, beside the pause and help menus and the summary: the
-/// dialogs, the loading screen, the helpers and stars shops and the instructions. They are the menu scene's menus, in its
+/// dialogs, the loading screen, the helpers, avatars and stars shops and the instructions. They are the menu scene's menus, in its
 /// units, scaled to the HUD camera that shows them (their scripts move them to its middle when
 /// shown, away they wait off screen). Also the sprites the pause and help menus switch to and the
 /// helpers' instruction screens, and the achievement pop-up on a camera of its own.
@@ -42,6 +42,8 @@ public static partial class Scenes
 
 		// The stars shop, which the helpers shop's tab and its "get more stars" lead to (the billing is on Plugins).
 		ShopStars("ShopStarsMenu/", -12000);
+		// The avatars shop, the tab beside them: what it equips or sells changes the level's avatar at once.
+		ShopAvatars("ShopAvatarsMenu/", -14000);
 
 		// The instructions view of the pause and help menus: its pages with the arrows and the counter
 		// (no script opens it; `menu GameInstructions` does).
@@ -53,7 +55,7 @@ public static partial class Scenes
 		Make("GameInstructions", 0, 0, Menu, typeof(GameInstructionsEventCallback));
 
 		float k = 2 * hud.orthographicSize / 320f;
-		foreach (string menu in new[] { "DialogQuestionWindow", "DialogWindowSms", "Loading", "ShopHelpersMenu", "ShopStarsMenu", "GameInstructions" })
+		foreach (string menu in new[] { "DialogQuestionWindow", "DialogWindowSms", "Loading", "ShopHelpersMenu", "ShopStarsMenu", "ShopAvatarsMenu", "GameInstructions" })
 		{
 			GameObject go = Make(menu, 0, 0);
 			go.transform.localScale = new Vector3(k, k, 1);

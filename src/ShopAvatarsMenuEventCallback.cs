@@ -70,6 +70,9 @@ public class ShopAvatarsMenuEventCallback : FlyMeMenuEventCallback
 
     public override void OnLoad()
     {
+        // In game the shop shows only while open, as the helpers and stars shops do.
+        if (IsInGame)
+            gameObject.SetActiveRecursively(true);
         DoStandardInit();
         // Reset so SetNumber treats the centred element as new and reapplies scale and name.
         currentNumber = -1;
@@ -94,6 +97,12 @@ public class ShopAvatarsMenuEventCallback : FlyMeMenuEventCallback
         scroll.UpdateElementPositions();
 
         PluginFactory.GetAnalytics().trackPageView("/Menu/Shop/Avatars");
+    }
+
+    public override void OnUnload()
+    {
+        if (IsInGame)
+            gameObject.SetActiveRecursively(false);
     }
 
     public override bool OnEventEnd(MenuElement element, MenuEvent evt, ActionDelegate listener)

@@ -133,6 +133,24 @@ public class GameMenuTests
 	}
 
 	[Fact]
+	public void TheHelpersShopsAvatarsTabOpensTheAvatarsShopOverTheGameWhichChangesTheLevelsAvatar()
+	{
+		TestGame.Start();
+		TestGame.Play(WorldTheme.Theme1, 2);
+		Stats().CounterLightHelper = 0;
+		TestGame.Run("tap HelpMenu/MainButton", "wait 1.5", "tap HelpMenu/LightButton", "wait 1", "tap DialogQuestionWindow/YesButton", "wait 0.5");
+		string shop = TestGame.Run("tap ShopHelpersMenu/AvatarsButton", "wait 3");
+		Assert.Contains("menu: ShopAvatarsMenu\n", shop);
+
+		string refused = TestGame.Run("tap DialogQuestionWindow/YesButton", "tap ShopAvatarsMenu/NextElementButton", "wait 1", "tap ShopAvatarsMenu/Ekran/Avatar2/Button2");
+		Assert.Contains("Dialog: You do not have enough stars. Do you want to get more?", refused);
+		Stats().CounterStars = Prices.AvatarFly;
+		string bought = TestGame.Run("tap DialogQuestionWindow/NoButton", "tap ShopAvatarsMenu/Ekran/Avatar2/Button2", "tap DialogQuestionWindow/YesButton");
+		Assert.Contains("avatar: 1.5 -3.5 (Fly)", bought);
+		Assert.DoesNotContain("ShopAvatarsMenu", TestGame.Run("tap ShopAvatarsMenu/BackButton", "wait 1"));
+	}
+
+	[Fact]
 	public void TheFirstLostLifeIsGivenBackThroughTheLifeHelperOnce()
 	{
 		TestGame.Start();
