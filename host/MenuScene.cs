@@ -171,15 +171,19 @@ public static partial class Scenes
 		Make(m, 0, 0, Menu, typeof(LevelSelectionMenu)).GetComponent<LevelSelectionMenu>().Theme = WorldTheme.Theme1;
 	}
 
-	/// <summary>A shop: the row of shop buttons (its own one disabled by its script), the back button and the sliding sign.</summary>
+	/// <summary>
+	/// A shop: the row of shop buttons (its own one disabled by its script), the back button and the sliding sign.
+	/// The row leads only to shops the scene holds: a level (a scene without Credits, as the scripts tell) has no worlds shop or lottery.
+	/// </summary>
 	static void Shop(string m, float x)
 	{
 		Make(m, x, 0);
 		MenuScreen(m);
 		BackButton(m);
-		string[] buttons = { "LevelsButton", "HelpersButton", "AvatarsButton", "StarsButton", "LotteryButton" };
+		string[] buttons = made.ContainsKey("Credits") ? new[] { "LevelsButton", "HelpersButton", "AvatarsButton", "StarsButton", "LotteryButton" }
+			: new[] { "HelpersButton", "AvatarsButton", "StarsButton" };
 		for (int i = 0; i < buttons.Length; i++)
-			Animated(m + buttons[i], -120 + 60 * i, 125, "tab_" + buttons[i].Replace("Button", "").ToLower(), 50, 40, 5, Button);
+			Animated(m + buttons[i], 60 * i - 30 * (buttons.Length - 1), 125, "tab_" + buttons[i].Replace("Button", "").ToLower(), 50, 40, 5, Button);
 		Sprite(m + "Sign", -80, 150, "sign_" + m.TrimEnd('/').ToLower(), 120, 40);
 	}
 

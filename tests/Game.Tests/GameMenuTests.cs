@@ -141,6 +141,9 @@ public class GameMenuTests
 		TestGame.Run("tap HelpMenu/MainButton", "wait 1.5", "tap HelpMenu/LightButton", "wait 1", "tap DialogQuestionWindow/YesButton", "wait 0.5");
 		string shop = TestGame.Run("tap ShopHelpersMenu/AvatarsButton", "wait 3");
 		Assert.Contains("menu: ShopAvatarsMenu\n", shop);
+		// Its tabs lead only to the shops of the game scene.
+		Assert.DoesNotContain("LotteryButton", shop);
+		Assert.DoesNotContain("LevelsButton", shop);
 
 		string refused = TestGame.Run("tap DialogQuestionWindow/YesButton", "tap ShopAvatarsMenu/NextElementButton", "wait 1", "tap ShopAvatarsMenu/Ekran/Avatar2/Button2");
 		Assert.Contains("Dialog: You do not have enough stars. Do you want to get more?", refused);
