@@ -360,6 +360,7 @@ public static class GameHost
 		LightWhiteBehaviour white = go.GetComponent<LightWhiteBehaviour>();
 		LightColourBehaviour colour = go.GetComponent<LightColourBehaviour>();
 		FanBehaviour fan = go.GetComponent<FanBehaviour>();
+		GateBehaviour gate = go.GetComponent<GateBehaviour>();
 		if (white != null || colour != null)
 			return (white != null ? "white light" : "colour light") + ((white != null ? white.isActive() : colour.isActive()) ? " on" : " off")
 				+ " (" + SpriteName(go.transform.FindChild("LightDecor").GetComponent<tk2dSprite>()) + ")";
@@ -367,8 +368,8 @@ public static class GameHost
 			return "fan " + fan.getMode().ToString().ToLower() + " " + fan.AngleDirection + " reach " + fan.Distance + " force " + fan.MaxForce;
 		if (go.GetComponent<DecorationBehaviour>() != null)
 			return "decoration " + SpriteName(go.GetComponent<tk2dSprite>());
-		if (go.GetComponent<GateBehaviour>() != null)
-			return "gate " + go.GetComponent<GateBehaviour>().State.ToString().ToLower();
+		if (gate != null)
+			return "gate " + gate.State.ToString().ToLower();
 		string[] names = { "avatar", "lady", "portal", "crystal" };
 		Type[] types = { typeof(AvatarGameplayBehaviour), typeof(AvatarLadyBehaviour), typeof(PortalBehaviour), typeof(HeartBehaviour) };
 		for (int i = 0; i < types.Length; i++)

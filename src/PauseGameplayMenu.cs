@@ -206,6 +206,20 @@ public class PauseGameplayMenu : MonoBehaviour {
 		soundButtonClick.OnHold += this.OnMainButtonHold;
 	}
 	
+	/// <summary>
+	/// The end of a close: the gates run again, the dots go and the main button opens the menu again.
+	/// </summary>
+	private void OnMenuHidden() {
+		objectManager.Gates.ForEach ( delegate (GateBehaviour obj ){
+			obj.enabled = true;
+		});
+		
+		dots.renderer.enabled = false;
+		// The open handler is attached again only when brightening ends, so the menu cannot be
+		// reopened during the close animation.
+		mainButtonClick.OnClicked += OnMenuOpenClicked;
+	}
+	
 	private void HideMenu( bool returnToGame ) {
 
 		if ( Blocked) return;
@@ -220,15 +234,8 @@ public class PauseGameplayMenu : MonoBehaviour {
 				gameplayManager.UnpauseGame ();
 			}
 			
-			objectManager.Gates.ForEach ( delegate (GateBehaviour obj ){
-				obj.enabled = true;
-			});
-			
-			dots.renderer.enabled = false;
 			Debug.Log ( "DODAJE MENU COS" );
-			// The open handler is attached again only when brightening ends, so the menu cannot be
-			// reopened during the close animation.
-			mainButtonClick.OnClicked += OnMenuOpenClicked;
+			OnMenuHidden ();
 		};
 		
 		gameplayManager.Brighten( OnBrightFinished );
@@ -412,13 +419,9 @@ public class PauseGameplayMenu : MonoBehaviour {
 				HideMenu( true );
 				gameManager.RestartGame( true , true );
 				// A restart into the tutorial or the overview darkens before the cut brightening
-				// reports back, which drops HideMenu's listener: its gates, dots and open handler are done here.
+				// reports back, which drops HideMenu's listener: the end of its close is done here.
 				if ( gameManager.CurrState != GameManager.GameState.STATE_PLAY ) {
-					objectManager.Gates.ForEach ( delegate (GateBehaviour gate ){
-						gate.enabled = true;
-					});
-					dots.renderer.enabled = false;
-					mainButtonClick.OnClicked += OnMenuOpenClicked;
+					OnMenuHidden ();
 				}
 			}
 			else {
