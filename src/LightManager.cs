@@ -136,6 +136,10 @@ public class LightManager : MonoBehaviour
 	public void Remove(ILight light)
 	{
 		lights.Remove(light);
+		if (light == activeLight)
+		{
+			activeLight = null;
+		}
 		// The light's GameObject is destroyed as well as unlisted.
 		Destroy(((MonoBehaviour)light).gameObject);
 	}

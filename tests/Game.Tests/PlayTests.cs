@@ -77,6 +77,20 @@ public class PlayTests
 	}
 
 	[Fact]
+	public void ALitLightTakenAwayPullsNoMoreAndAnotherLightComesOn()
+	{
+		TestGame.Start();
+		Custom("avatar 2 9\nlady 26 1\nwhite 20 9\nwhite 2 3\n");
+		Tap(20.5f, -9.5f, "wait 0.5");
+		LightManager lights = TestGame.Find<LightManager>();
+		lights.Remove((ILight)lights.getActiveLight());
+		// The avatar flies on past where the light was, no longer pulled to it.
+		TestGame.Run("wait 3.5");
+		Assert.True(Avatar().x > 22f);
+		Assert.Contains("white light on (t1_lightdecor_128x128): 2.5 -3.5", Tap(2.5f, -3.5f, "wait 0.5"));
+	}
+
+	[Fact]
 	public void AnInstructionHidesOnThePressOrTheReleaseItWaitsFor()
 	{
 		TestGame.Start();
