@@ -207,6 +207,7 @@ public class AvatarLadyBehaviour : MonoBehaviour, IInfluential
 	
 	private void OnHappyAnimationFinished(AnimationEvent e)
 	{
+		State = AvatarLadyState.Normal;
 		externalEyes.renderer.enabled = false;
 	}
 	

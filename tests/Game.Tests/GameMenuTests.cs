@@ -201,6 +201,8 @@ public class GameMenuTests
 		Assert.Contains("sprite Summary/DialogWindow/star3: SUM_star2", counted);
 		Assert.True(TestGame.Playing("BottlePop"));
 		Assert.True(Stats().LevelAvailable[WorldTheme.Theme1][3]);
+		// The lady's happy animation has ended and she is back to her idle one.
+		Assert.Equal(AvatarLadyBehaviour.AvatarLadyState.Normal, TestGame.Find<AvatarLadyBehaviour>().State);
 
 		string again = TestGame.Run("tap Summary/DialogWindow/retry", "wait 2");
 		Assert.Contains("avatar: 1.5 -3.5", again);
