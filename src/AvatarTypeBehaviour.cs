@@ -166,7 +166,9 @@ public class AvatarTypeBehaviour : MonoBehaviour
 	{
 		action = SpecialAction.SetInvisible;
 		// Speed is chosen so the current alpha reaches 0 in the given time, e.g. alpha 0.6 over 2
-		// s gives 0.3 per second; a time of 0 yields infinity and the fade ends in one frame.
+		// s gives 0.3 per second; a time of 0 yields infinity and the fade ends in one frame (the
+		// smallest time keeps an alpha already at 0 from giving 0/0).
+		time = Mathf.Max(time, float.Epsilon);
 		changeAlphaBodySpeed = bodyMaterial.color.a / time;
 		changeAlphaLeftWingSpeed = leftWingsMaterial.color.a / time;
 		changeAlphaRightWingSpeed = rightWingsMaterial.color.a / time;
@@ -183,7 +185,8 @@ public class AvatarTypeBehaviour : MonoBehaviour
 	{
 		action = SpecialAction.SetVisible;
 		// Speed covers only the remaining gap to full opacity, e.g. alpha 0.4 over 2 s gives 0.3
-		// per second.
+		// per second; a time of 0 ends the fade in one frame, as in SetInvisible.
+		time = Mathf.Max(time, float.Epsilon);
 		changeAlphaBodySpeed = (1f - bodyMaterial.color.a) / time;
 		changeAlphaLeftWingSpeed = (1f - leftWingsMaterial.color.a) / time;
 		changeAlphaRightWingSpeed = (1f - rightWingsMaterial.color.a) / time;

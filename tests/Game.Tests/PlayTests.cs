@@ -134,6 +134,13 @@ public class PlayTests
 		Custom("avatar 2 9\nlady 26 1\nwhite 14 9\nwhite 1 15\nportal 8 9 8 15\n");
 		FlyIntoAPortal(14.5f, -9.5f);
 		Assert.Equal(new Vector3(8.5f, -15.5f, 0), Avatar());
+		// A fade in no time on the avatar that is already shown ends at once and says so.
+		AvatarTypeBehaviour type = TestGame.Find<AvatarTypeBehaviour>();
+		bool shown = false;
+		type.SetVisible(() => shown = true, 0);
+		TestGame.Run("frames 2");
+		Assert.True(shown);
+		Assert.False(type.enabled);
 		Assert.Contains("white light off (t1_lightdecor_128x128): 14.5 -9.5", Tap(1.5f, -15.5f, "wait 3"));
 		Assert.Equal(-9.5f, Avatar().y, 1);
 		Assert.True(Avatar().x < 8f);
