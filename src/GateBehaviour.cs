@@ -175,6 +175,7 @@ public class GateBehaviour : MonoBehaviour {
 			case GateState.Nonactive:
 				timeToEnd -= deltaTime;
 				if (timeToEnd < 0) {
+                    collider.enabled = true;
 					State = GateState.Appearing;
 				}
 				

@@ -166,6 +166,11 @@ public class PlayTests
 		Assert.Equal(new Vector3(14.5f, -9.5f, 0), Avatar());
 		Assert.Equal(GateBehaviour.GateState.Active, gate.State);
 		Assert.Equal(1, TestGame.Find<GameplayManager>().CurrLifes);
+
+		// Back from its nonactive time, the gate can be hit again while it appears.
+		while (gate.State != GateBehaviour.GateState.Appearing)
+			TestGame.Run("frames 1");
+		Assert.True(gate.collider.enabled);
 	}
 
 	[Fact]
