@@ -221,7 +221,7 @@ public class AvatarCameraBehaviour : MonoBehaviour {
 	public void Center(ActionDelegate listener, float cameraSpeed) {
 		centerListener = listener;
 		mode = Mode.CameraCenter;
-		storedCameraSpeed = cameraSpeed;
+		storedCameraSpeed = MaxVelocity;
 		MaxVelocity = cameraSpeed;
 	}
 

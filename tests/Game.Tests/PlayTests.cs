@@ -60,6 +60,15 @@ public class PlayTests
 		TestGame.Run("wait 4");
 		Assert.Equal(new Vector3(26.5f, -9.5f, 0), Avatar());
 		Assert.Equal(24.5f, Camera.main.transform.position.x, 1);
+
+		// A centring at its own speed gives the camera its former speed back when it ends.
+		AvatarCameraBehaviour follow = TestGame.Find<AvatarCameraBehaviour>();
+		float speed = follow.MaxVelocity;
+		bool centred = false;
+		follow.Center(() => centred = true, speed / 2);
+		TestGame.Run("wait 1");
+		Assert.True(centred);
+		Assert.Equal(speed, follow.MaxVelocity);
 	}
 
 	[Fact]
