@@ -179,9 +179,9 @@ public class AddLightBehaviour : MonoBehaviour {
 		// Camera pan limits: the level edges inset by half the view, extended by the border values
 		// and shifted by half a tile.
 		minX = cameraBehaviour.MinLevelX + currHorSize - l - 0.5f * tileManager.GetTileWidth();
-		minY = cameraBehaviour.MinLevelY + currOrthSize - u  + 0.5f * tileManager.GetTileHeight(); 
+		minY = cameraBehaviour.MinLevelY + currOrthSize - d  + 0.5f * tileManager.GetTileHeight(); 
 		maxX = cameraBehaviour.MaxLevelX - currHorSize + r - 0.5f * tileManager.GetTileWidth();
-		maxY = cameraBehaviour.MaxLevelY - currOrthSize + d  + 0.5f * tileManager.GetTileHeight();
+		maxY = cameraBehaviour.MaxLevelY - currOrthSize + u  + 0.5f * tileManager.GetTileHeight();
 		
 		
         Debug.Log("minX="+cameraBehaviour.MinLevelX+" ,maxX="+cameraBehaviour.MaxLevelX);
@@ -226,7 +226,7 @@ public class AddLightBehaviour : MonoBehaviour {
     {
         // A swipe touching the border strips around the screen is cancelled and does not pan.
         if (args.Rectangle.xMin < borderLeft || args.Rectangle.xMax > Screen.width - borderRight
-        || args.Rectangle.yMin < borderUp || args.Rectangle.yMax > Screen.height - borderDown)
+        || args.Rectangle.yMin < borderDown || args.Rectangle.yMax > Screen.height - borderUp)
         {
             args.Cancel();
             return false;
@@ -314,11 +314,11 @@ public class AddLightBehaviour : MonoBehaviour {
 				okay = false;
 				Debug.Log ("uuuu "+(cnt++));
 			}
-			if (failCenter.y <= cameraBehaviour.BorderUp) {
+			if (failCenter.y <= cameraBehaviour.BorderDown) {
                 yMag++;
 				okay = false;
 			}
-			if (failCenter.y > Screen.height - cameraBehaviour.BorderDown) {
+			if (failCenter.y > Screen.height - cameraBehaviour.BorderUp) {
                 yMag--;
 				okay = false;
 			}

@@ -163,7 +163,7 @@ public class AvatarCameraBehaviour : MonoBehaviour {
 			
 			Vector3 correctedPositon = new Vector3(
 				Trim (cameraTransform.position.x, MinLevelX + tx - BorderLeftWorld - 0.5f*tileManager.GetTileWidth(), MaxLevelX - tx + BorderRightWorld- 0.5f*tileManager.GetTileWidth()),
-				Trim (cameraTransform.position.y, MinLevelY + ty - BorderUpWorld + 0.5f*tileManager.GetTileHeight(), MaxLevelY - ty + BorderDownWorld+ 0.5f*tileManager.GetTileHeight()),
+				Trim (cameraTransform.position.y, MinLevelY + ty - BorderDownWorld + 0.5f*tileManager.GetTileHeight(), MaxLevelY - ty + BorderUpWorld+ 0.5f*tileManager.GetTileHeight()),
 				cameraTransform.position.z);
 			
 			cameraTransform.position = correctedPositon;

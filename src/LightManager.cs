@@ -217,7 +217,7 @@ public class LightManager : MonoBehaviour
 
 		// Borders are in screen pixels. A tap inside the border margins is ignored.
 		if (pos.x < cameraBehaviour.BorderLeft || pos.x > Screen.width - cameraBehaviour.BorderRight ||
-		    pos.y < cameraBehaviour.BorderUp || pos.y > Screen.height - cameraBehaviour.BorderDown)
+		    pos.y < cameraBehaviour.BorderDown || pos.y > Screen.height - cameraBehaviour.BorderUp)
 		{
 			return clickedLights;
 		}

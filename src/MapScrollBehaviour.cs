@@ -213,9 +213,9 @@ public class MapScrollBehaviour : MonoBehaviour {
 		// border, with half a tile of allowance. If the level is narrower than the view, minX can
 		// exceed maxX, and MoveCamera then returns minX.
 		minX = cameraBehaviour.MinLevelX + orthoWidth - borderLeftWorld - 0.5f * tileManager.GetTileWidth();
-		minY = cameraBehaviour.MinLevelY + orthoSize - borderUpWorld + 0.5f * tileManager.GetTileHeight();
+		minY = cameraBehaviour.MinLevelY + orthoSize - borderDownWorld + 0.5f * tileManager.GetTileHeight();
 		maxX = cameraBehaviour.MaxLevelX - orthoWidth + borderRightWorld - 0.5f * tileManager.GetTileWidth();
-		maxY = cameraBehaviour.MaxLevelY - orthoSize + borderDownWorld + 0.5f * tileManager.GetTileHeight();
+		maxY = cameraBehaviour.MaxLevelY - orthoSize + borderUpWorld + 0.5f * tileManager.GetTileHeight();
 		
 		pauseMenu.Blocked = true;
 		helpMenu.Blocked = true;
@@ -245,8 +245,8 @@ public class MapScrollBehaviour : MonoBehaviour {
 		// inside the visible play area.
 		if (args.Rectangle.xMin < frameBehaviour.BorderLeft ||
 		    args.Rectangle.xMax > Screen.width - frameBehaviour.BorderRight ||
-		    args.Rectangle.yMin < frameBehaviour.BorderUp ||
-		    args.Rectangle.yMax > Screen.height - frameBehaviour.BorderDown) {
+		    args.Rectangle.yMin < frameBehaviour.BorderDown ||
+		    args.Rectangle.yMax > Screen.height - frameBehaviour.BorderUp) {
 
 			args.Cancel();
 			return false;
