@@ -3,8 +3,8 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// Menu character that plays idle, happy and angry animations and pushes the avatar away when it
-/// comes within 4 units.
+/// Menu character that plays idle, happy and angry animations and pulls the avatar toward her when
+/// it comes within 4 units.
 /// </summary>
 public class AvatarLadyBehaviour : MonoBehaviour, IInfluential
 {
@@ -102,7 +102,8 @@ public class AvatarLadyBehaviour : MonoBehaviour, IInfluential
 	{
 		Vector3 diff = transform.position - pos;
 		float dist = diff.magnitude;
-		// Returns a fixed-strength push away from pos inside the radius, and none beyond it.
+		// Returns a fixed-strength pull from pos toward the lady inside the radius, and none beyond
+		// it (with AffectAndIgnoreRest it alone brings the avatar to her).
 		if(dist < DistanceToAffectAvatar)
 		{
 			return AvatarAffectPower * diff.normalized;
