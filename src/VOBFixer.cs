@@ -40,8 +40,11 @@ public class VOBFixer : MonoBehaviour {
 		mf.mesh= newMesh;
 		
 		MeshRenderer ms= newObj.GetComponent<MeshRenderer>() as MeshRenderer;
-		ms.bounds.SetMinMax( new Vector3(-10000,-10000,-10000), new Vector3(10000,10000,10000) );
-		newMesh.bounds.SetMinMax( new Vector3(-10000,-10000,-10000), new Vector3(10000,10000,10000) );
+		// Bounds is a struct, so it is set on a copy and given back; the renderer's bounds (which
+		// cannot be set) follow those of its mesh.
+		Bounds bounds= ms.bounds;
+		bounds.SetMinMax( new Vector3(-10000,-10000,-10000), new Vector3(10000,10000,10000) );
+		newMesh.bounds= bounds;
 		
 		Refresh();
 	}
