@@ -73,6 +73,7 @@ public class HandsBehaviour : MonoBehaviour {
         if (!moveShown) {
             return;
         }
+        moveShown = false;
 
         // The arrows fade over the same 0.3 s, so the hand's callback alone turns all five
         // renderers off afterwards.
@@ -194,13 +195,13 @@ public class HandsBehaviour : MonoBehaviour {
     }
 
     /// <summary>
-    /// Runs at the end of each blink fade-out. A pending hide takes effect here by switching
-    /// renderers off at once, so after HideTapHand the tap hand can stay visible for up to one full
-    /// blink cycle (2 × blinkTime, 1.4 s).
+    /// Runs at the end of each blink fade-out. A pending hide takes effect here by switching the
+    /// tap hand's renderers off at once, so after HideTapHand the tap hand can stay visible for up
+    /// to one full blink cycle (2 × blinkTime, 1.4 s).
     /// </summary>
     private void OnBlinkHidden() {
         if (hideTapAfterBlink) {
-            HideImmediately();
+            OnHiddenTapHand();
         } else {
             transformHelper.AddTransform(tapHand, new TransformHelper.ITransform[] { new TransformHelper.tk2dLinearAplhaTransform(1.0f, blinkTime) });
             transformHelper.AddTransform(tapCircle, OnBlinkShow, new TransformHelper.ITransform[] { new TransformHelper.tk2dLinearAplhaTransform(1.0f, blinkTime) });
