@@ -122,6 +122,7 @@ public class AddLightBehaviour : MonoBehaviour {
     {
         SwipeManager manager = SwipeManager.Instance;
         manager.OnSwipe -= OnSwipe;
+        manager.SwipeCondition -= SwipeCondition;
         manager.Disable();
         moveBehaviour.Stop();
     }

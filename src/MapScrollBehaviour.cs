@@ -232,6 +232,7 @@ public class MapScrollBehaviour : MonoBehaviour {
 
 		var manager = SwipeManager.Instance;
 		manager.OnSwipe -= OnSwipe;
+		manager.SwipeCondition -= SwipeCondition;
 		manager.Disable();
 
 		InputManager inputManager = FindObjectOfType(typeof(InputManager)) as InputManager;
