@@ -32,7 +32,7 @@ public class FanParticleBehaviour : MonoBehaviour {
 			if (particles[i].velocity.magnitude < 0.5f) {
 				Vector3 dir = RandomRotate(direction, angleSpread);
 				dir.Normalize();
-				dir *= 5f;
+				dir *= velocity;
 				
 				particles[i].velocity = dir;
 			}
