@@ -101,6 +101,7 @@ public class GateBehaviour : MonoBehaviour {
         Vector2 UV_3 = new Vector2(u1, v1);
 
         GameObject obj = (GameObject)Instantiate(Resources.Load(PrefabName));
+        obj.name = name;
 
         PrimitiveHelper.CreatePlaneXY(obj, PrimitiveHelper.Direction.Negative, UV_1, UV_3);
 
