@@ -174,7 +174,7 @@ public class HeartEffectBehaviour : MonoBehaviour
 		// Aspect 1 matches the square render texture.
 		gameCamera.aspect = 1;
 		height = gameCamera.orthographicSize;
-		width = (int)(gameCamera.aspect * gameCamera.orthographicSize);
+		width = gameCamera.aspect * gameCamera.orthographicSize;
 		
 		backgroundCamera = CloneCamera(GameObject.Find("BackgroundCamera").camera);
 		backgroundCamera.targetTexture = texture;
