@@ -32,8 +32,9 @@ public class BackgroundCameraBehaviour : MonoBehaviour
 		Vector3 backPos = objBackground.transform.position;
 
 		startPos = new Vector3(backPos.x - (backSize.x / 2), backPos.y + (backSize.y / 2), thisCamera.transform.position.z);
-		// Offsets by the full visible width and height from the plane's top-left corner.
-		startPos += new Vector3(visibleWidth, -visibleHeight, 0);
+		// Offsets by half the visible width and height from the plane's top-left corner, so the
+		// view's top-left corner lies on the plane's.
+		startPos += new Vector3(visibleWidth / 2, -visibleHeight / 2, 0);
 	}
 
 	void Update()
