@@ -623,22 +623,20 @@ public class AvatarGameplayBehaviour : MonoBehaviour {
     }
 
 	private void OnWin(AvatarLadyBehaviour ladyBehaviour){
-        // The summary values, menu, sound and timer stop run even when the win is deferred by a
-        // portal, so they run again when OnWin is called after the portal.
-        summary.storeValues();
-        MainMenuManager.Instance.SetActiveMenu("Summary");
-
-        SoundManager.Instance.PlaySound("Kisses", 0.6f);
-
-        lightManager.disableTimeMeasure();
-
-        // Portal interrupt
+        // Portal interrupt: the win waits for the portal's end, when OnWin is called again, so
+        // the summary values, menu, sound and timer stop below run once.
         if (isInPortal)
         {
             winAfterPortal = true;
             return;
         }
 
+        summary.storeValues();
+        MainMenuManager.Instance.SetActiveMenu("Summary");
+
+        SoundManager.Instance.PlaySound("Kisses", 0.6f);
+
+        lightManager.disableTimeMeasure();
 
         gameplayManager.DisableMenu();
 		// Set lady happy
