@@ -60,6 +60,15 @@ public class PlayTests
 		TestGame.Run("wait 4");
 		Assert.Equal(new Vector3(26.5f, -9.5f, 0), Avatar());
 		Assert.Equal(24.5f, Camera.main.transform.position.x, 1);
+
+		// A centring at its own speed gives the camera its former speed back when it ends.
+		AvatarCameraBehaviour follow = TestGame.Find<AvatarCameraBehaviour>();
+		float speed = follow.MaxVelocity;
+		bool centred = false;
+		follow.Center(() => centred = true, speed / 2);
+		TestGame.Run("wait 1");
+		Assert.True(centred);
+		Assert.Equal(speed, follow.MaxVelocity);
 	}
 
 	[Fact]
@@ -74,6 +83,20 @@ public class PlayTests
 		float x = Avatar().x;
 		TestGame.Run("wait 0.5");
 		Assert.Equal(x + 3f, Avatar().x, 1);
+	}
+
+	[Fact]
+	public void ALitLightTakenAwayPullsNoMoreAndAnotherLightComesOn()
+	{
+		TestGame.Start();
+		Custom("avatar 2 9\nlady 26 1\nwhite 20 9\nwhite 2 3\n");
+		Tap(20.5f, -9.5f, "wait 0.5");
+		LightManager lights = TestGame.Find<LightManager>();
+		lights.Remove((ILight)lights.getActiveLight());
+		// The avatar flies on past where the light was, no longer pulled to it.
+		TestGame.Run("wait 3.5");
+		Assert.True(Avatar().x > 22f);
+		Assert.Contains("white light on (t1_lightdecor_128x128): 2.5 -3.5", Tap(2.5f, -3.5f, "wait 0.5"));
 	}
 
 	[Fact]
@@ -120,6 +143,13 @@ public class PlayTests
 		Custom("avatar 2 9\nlady 26 1\nwhite 14 9\nwhite 1 15\nportal 8 9 8 15\n");
 		FlyIntoAPortal(14.5f, -9.5f);
 		Assert.Equal(new Vector3(8.5f, -15.5f, 0), Avatar());
+		// A fade in no time on the avatar that is already shown ends at once and says so.
+		AvatarTypeBehaviour type = TestGame.Find<AvatarTypeBehaviour>();
+		bool shown = false;
+		type.SetVisible(() => shown = true, 0);
+		TestGame.Run("frames 2");
+		Assert.True(shown);
+		Assert.False(type.enabled);
 		Assert.Contains("white light off (t1_lightdecor_128x128): 14.5 -9.5", Tap(1.5f, -15.5f, "wait 3"));
 		Assert.Equal(-9.5f, Avatar().y, 1);
 		Assert.True(Avatar().x < 8f);
@@ -145,6 +175,11 @@ public class PlayTests
 		Assert.Equal(new Vector3(14.5f, -9.5f, 0), Avatar());
 		Assert.Equal(GateBehaviour.GateState.Active, gate.State);
 		Assert.Equal(1, TestGame.Find<GameplayManager>().CurrLifes);
+
+		// Back from its nonactive time, the gate can be hit again while it appears.
+		while (gate.State != GateBehaviour.GateState.Appearing)
+			TestGame.Run("frames 1");
+		Assert.True(gate.collider.enabled);
 	}
 
 	[Fact]
