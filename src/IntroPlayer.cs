@@ -22,6 +22,8 @@ public class IntroPlayer : MonoBehaviour {
             plugin.RealAwake();
 
             MainMenuManager.Instance.LoadInitMenu();
+            // Once: disabled as Start does when the intro was played before.
+            this.enabled = false;
         }
         else
         {
