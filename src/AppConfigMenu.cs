@@ -89,14 +89,20 @@ public class AppConfigMenu : MonoBehaviour
                     // that gives rows at 10, 70, 130.
                     GUI.Label(new Rect(10, 10 + i * Screen.height / 12, Screen.width / 3, 25), key);
                     // floatValues must already hold the key, which ReadData fills when the menu
-                    // opens. float.Parse throws on an empty or non-numeric field.
-                    floatValues[key] = float.Parse(GUI.TextField(new Rect(Screen.width / 3 + 20, 10 + i * Screen.height / 12, Screen.width / 3, 25), string.Empty + floatValues[key]));
+                    // opens. An empty or non-numeric field keeps the last value.
+                    float value;
+                    if (float.TryParse(GUI.TextField(new Rect(Screen.width / 3 + 20, 10 + i * Screen.height / 12, Screen.width / 3, 25), string.Empty + floatValues[key]), out value)) {
+                        floatValues[key] = value;
+                    }
                     i++;
                 }
                 
                 if (AppConfigController.Instance.intDelegatesGet.ContainsKey(key)) {
                     GUI.Label(new Rect(10, 10 + i * Screen.height / 12, Screen.width / 3, 25), key);
-                    intValues[key] = int.Parse(GUI.TextField(new Rect(Screen.width / 3 + 20, 10 + i * Screen.height / 12, Screen.width / 3, 25), string.Empty + intValues[key]));
+                    int number;
+                    if (int.TryParse(GUI.TextField(new Rect(Screen.width / 3 + 20, 10 + i * Screen.height / 12, Screen.width / 3, 25), string.Empty + intValues[key]), out number)) {
+                        intValues[key] = number;
+                    }
                     i++;
                 }
             }

@@ -47,6 +47,11 @@ public class ToolTests
 		Assert.Equal(Balance, GUI.Shown.Where(s => s.StartsWith("label: ")).Select(s => s.Substring(7)).ToArray());
 		Assert.Contains("gui field: 120", menu);
 		Assert.DoesNotContain("Server Levels", menu);
+		// An emptied field, before a new number is typed, keeps the menu whole and the value.
+		string emptied = TestGame.Run("type");
+		Assert.Contains("gui label: MyIntValue", emptied);
+		Assert.Contains("gui button: Save", emptied);
+		Assert.Contains("gui field: 9\n", TestGame.Run("frames 1"));
 
 		string after = TestGame.Run("type 5", "gui Save", "frames 1");
 		Assert.Equal(5f, Fan().Distance);
