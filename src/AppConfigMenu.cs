@@ -67,8 +67,8 @@ public class AppConfigMenu : MonoBehaviour
 
     
     void OnGUI() {
-        // Only float entries count toward the scroll content height.
-        int size = this.floatValues.Count;
+        // Every row, float or int, counts toward the scroll content height.
+        int size = this.floatValues.Count + this.intValues.Count;
                 
         if (shouldDrawConfigMenu)
         {
@@ -76,7 +76,7 @@ public class AppConfigMenu : MonoBehaviour
             scrollViewVector = GUI.BeginScrollView(
                 new Rect(20, 50, Screen.width-40, Screen.height - 140), 
                 scrollViewVector, 
-                new Rect(0, 0, Screen.width - 60, 50 + size * 55));
+                new Rect(0, 0, Screen.width - 60, 50 + size * Screen.height / 12));
             
             int i = 0;
             
