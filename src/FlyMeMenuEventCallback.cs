@@ -529,7 +529,7 @@ public class FlyMeMenuEventCallback : MenuEventCallback
 	/// <summary>
 	/// While the wrapper overlay is up, Back is swallowed. In the menus, Back goes to
 	/// WorldSelectionMenu, and from there it asks whether to quit using text 35. In game, it
-	/// reopens the gameplay menu.
+	/// closes this menu and gives the game back its HUD, its menus and the input.
 	/// </summary>
 	private bool OnBack ()
 	{ 
@@ -548,7 +548,7 @@ public class FlyMeMenuEventCallback : MenuEventCallback
 			GameplayManager manager = FindObjectOfType (typeof(GameplayManager)) as GameplayManager;
 			manager.EnableGUI ();
 			manager.EnableMenu ();
-			this.MainManager.SetActiveMenu ("DialogQuestionWindow");
+			this.MainManager.CloseMenu (name);
 			HelpGameplayMenu menu = FindObjectOfType (typeof(HelpGameplayMenu)) as HelpGameplayMenu;
 			menu.SetHelpersCountText ();
 			SoundManager.Instance.PlayMusic ("BackgroundMusic");

@@ -198,11 +198,18 @@ public class MainMenuManager : MonoBehaviour
 		Menus[name].EventCallback.OnLoad();
 	}
 
+	/// <summary>
+	/// Takes the menu off the active ones; closing the main active menu leaves none main.
+	/// </summary>
 	public void CloseMenu(string name)
 	{
 		if (activeMenus.Remove(name))
 		{
 			Menus[name].EventCallback.OnUnload();
+		}
+		if (name == activeMainMenu)
+		{
+			activeMainMenu = string.Empty;
 		}
 	}
 

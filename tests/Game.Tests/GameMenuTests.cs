@@ -126,6 +126,8 @@ public class GameMenuTests
 
 		string back = TestGame.Run("tap DialogQuestionWindow/YesButton", "wait 0.5", "tap ShopHelpersMenu/BackButton", "wait 1");
 		Assert.DoesNotContain("ShopHelpersMenu", back);
+		// No menu holds the input then, as while playing: no hidden dialog.
+		Assert.Contains("menu: \n", back);
 		Assert.Contains("text HelpMenu/LightButton/Count/Text: 0", back);
 
 		// Its stars tab opens the stars shop over the game, which goes back to the game too.
