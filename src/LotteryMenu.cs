@@ -406,7 +406,8 @@ public class LotteryMenu : FlyMeMenuEventCallback{
 	}
 	
 	private void OnStartLotteryClicked(ProcedurallyAnimatedButton button, ProcedurallyAnimatedButton.EventType t){
-        if (stats.CounterStars >= Prices.LotteryTicket)
+        // A forced spin costs no stars (StartLottery), so it needs none.
+        if (forced || stats.CounterStars >= Prices.LotteryTicket)
         {
             StartLottery(OnLotteryFinished);
         }

@@ -199,15 +199,17 @@ public class ShopTests
 	[Fact]
 	public void ForcedSpinIsFreeOnceAndTooFewStarsOffersTheStarsShop()
 	{
-		Open("LotteryButton", 1);
+		// The forced spin needs no stars.
+		Open("LotteryButton", 0);
 		LotteryMenu lottery = (LotteryMenu)UnityEngine.Object.FindObjectOfType(typeof(LotteryMenu));
 		lottery.forced = true;
 		UnityEngine.Random.seed = 1;
-		TestGame.Run(Yes, "tap LotteryMenu/TapBackground");
-		Assert.Equal(1, Stats.CounterStars);
+		Assert.DoesNotContain("Dialog:", TestGame.Run(Yes, "tap LotteryMenu/TapBackground"));
+		Assert.Equal(0, Stats.CounterStars);
 		Assert.False(lottery.forced);
 		WaitFor("sprite LotteryMenu/Center");
 		Assert.Contains("text LotteryMenu/TapText2: Price: 1", WaitFor("sprite LotteryMenu/TapBackground: lottery_tap"));
+		Stats.CounterStars = 1;
 		UnityEngine.Random.seed = 1;
 		TestGame.Run("wait 1", "tap LotteryMenu/TapBackground");
 		Assert.Equal(0, Stats.CounterStars);
