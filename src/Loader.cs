@@ -100,6 +100,8 @@ public class Loader : MonoBehaviour {
 		isLoading = true;
 		
 		loadingCamera.enabled = true;
+		loadingBackground.renderer.enabled = true;
+		loadingAnimation.renderer.enabled = true;
 		
 		if(delegateLoaderShow != null)
 			delegateLoaderShow();
