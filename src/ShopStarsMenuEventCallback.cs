@@ -416,20 +416,25 @@ public class ShopStarsMenuEventCallback : FlyMeMenuEventCallback
     private float ParsePrice(string price)
     {
         int position;
-        // Reads the leading run of digits, dots and commas, so "2.99$" gives 2.99. A string that
-        // starts with anything else gives 0.
-        for(position = 0; position<price.Length; ++position)
+        // Skips a currency sign before the digits, then reads the run of digits, dots and commas,
+        // so "2.99$" and "$2.99" give 2.99. A string without digits gives 0.
+        int start = 0;
+        while(start<price.Length && !Char.IsDigit(price[start]))
+        {
+            ++start;
+        }
+        for(position = start; position<price.Length; ++position)
         {
             if(!Char.IsDigit(price[position]) && price[position] != '.' && price[position] != ',')
             {
                 break;
             }
         }
-        if(position == 0)
+        if(position == start)
         {
             return 0.0f;
         }
-        return (float)Convert.ToDouble(price.Substring(0, position));
+        return (float)Convert.ToDouble(price.Substring(start, position - start));
     }
     
     private void OnBuyStars(int index)
