@@ -202,11 +202,11 @@ public class ShopHelpersMenuEventCallback : FlyMeMenuEventCallback
         LanguageItem nameItem = transform.FindChild("HelperName").GetComponent<LanguageItem>();
         tk2dTextMesh price = transform.FindChild("PriceStar/Price").GetComponent<tk2dTextMesh>();
 
+        // Reshown on every settled pack, since the early return hid it between packs.
+        transform.FindChild("PriceStar").renderer.enabled = true;
+
         if (number != currentNumber)
         {
-            // Reshown only on change, since the early return hid it.
-            transform.FindChild("PriceStar").renderer.enabled = true;
-
             if (currentNumber > 0 && currentNumber <= elementsCount)
             {
                 ProcedurallyAnimatedButton previous = Elements["Button" + Convert.ToString(currentNumber)] as ProcedurallyAnimatedButton;

@@ -98,6 +98,8 @@ public class ShopTests
 		string life = TestGame.Run(Yes);
 		Assert.Contains("text ShopHelpersMenu/HelperName: x3 Life", life);
 		Assert.Contains("text ShopHelpersMenu/PriceStar/Price: 2", life);
+		// A drag that settles back on the same pack shows its price star again.
+		Assert.Contains("sprite ShopHelpersMenu/PriceStar: star", TestGame.Run("drag 480 320 220 320", "wait 1"));
 
 		Assert.Contains("Dialog: Buy 3 x Life for 2 stars?", TestGame.Run("tap ShopHelpersMenu/Ekran/Helper1/Button1"));
 		Assert.Contains("text ShopHelpersMenu/StarsCounter/Text: 8", TestGame.Run(Yes));
