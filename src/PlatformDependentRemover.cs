@@ -46,8 +46,9 @@ public class PlatformDependentRemover : MonoBehaviour
         Debug.Log("PROBUJE USUNAC " + name);
         transitionManager = FindObjectOfType(typeof(FlymeTransitionManager)) as FlymeTransitionManager;
 
-        // Only RemoveOnAndroid is checked; RemoveOniOS has no effect in this method.
-        if (RemoveOnAndroid)
+        // Each flag removes the object only on its own platform.
+        if ((RemoveOnAndroid && Application.platform == RuntimePlatform.Android) ||
+            (RemoveOniOS && Application.platform == RuntimePlatform.IPhonePlayer))
         {
             Debug.Log("USUWAM " + name);
             DestroyAndClear(gameObject);

@@ -1,5 +1,5 @@
 // Stand-in for the engine's RuntimePlatform: the platforms the scripts ask about.
 namespace UnityEngine
 {
-	public enum RuntimePlatform { Android = 11 }
+	public enum RuntimePlatform { IPhonePlayer = 8, Android = 11 }
 }
