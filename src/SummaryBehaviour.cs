@@ -54,6 +54,7 @@ public class SummaryBehaviour : FlyMeMenuEventCallback
 
     tk2dSprite[] stars;
     bool[] wasStarUnlocked;
+    // Whether each star has popped in this summary, so its sprite and sound come once.
     bool[] initStars = new bool[3];
     InputManager input;
     StageState stage;
@@ -189,6 +190,7 @@ public class SummaryBehaviour : FlyMeMenuEventCallback
 
     private void InitStars()
     {
+        initStars = new bool[3];
         wasStarUnlocked = new bool[3];
         wasStarUnlocked[0] = this.stage.IsUnlocked(StageState.StarType.STAR_LIFE);
         wasStarUnlocked[1] = this.stage.IsUnlocked(StageState.StarType.STAR_TIME);
@@ -247,8 +249,9 @@ public class SummaryBehaviour : FlyMeMenuEventCallback
         totalLifeTextMesh.text = "/" + Convert.ToString(totalLifes);
         totalLifeTextMesh.Commit();
 
-        if (num == totalLifes)
+        if (num == totalLifes && !initStars[0])
         {
+            initStars[0] = true;
             stars[0].SwitchCollectionAndSprite(stars[0].collection, stars[0].GetSpriteIdByName("SUM_star1"));
             SoundManager.Instance.ForcePlaySound("BottlePop", 0.6f);
 			wasStarUnlocked[0] = true;
@@ -267,8 +270,9 @@ public class SummaryBehaviour : FlyMeMenuEventCallback
         totalTimeTextMesh.text = "/" + MakeTimeString(totalTime);
         totalTimeTextMesh.Commit();
 
-        if (progress == 1.0f && currentTime <= totalTime)
+        if (progress == 1.0f && currentTime <= totalTime && !initStars[1])
         {
+            initStars[1] = true;
             stars[1].SwitchCollectionAndSprite(stars[1].collection, stars[1].GetSpriteIdByName("SUM_star1"));
             SoundManager.Instance.ForcePlaySound("BottlePop", 0.6f);
 			wasStarUnlocked[1] = true;
@@ -287,8 +291,10 @@ public class SummaryBehaviour : FlyMeMenuEventCallback
         totalCrystalsTextMesh.text = "/" + Convert.ToString(allCrystals);
         totalCrystalsTextMesh.Commit();
 
-        if (currentCrystals == allCrystals)
+        // At the end of its count, also on a level without crystals (0 of 0).
+        if (progress == 1.0f && currentCrystals == allCrystals && !initStars[2])
         {
+            initStars[2] = true;
             stars[2].SwitchCollectionAndSprite(stars[2].collection, stars[2].GetSpriteIdByName("SUM_star1"));
             SoundManager.Instance.ForcePlaySound("BottlePop", 0.6f);
 			wasStarUnlocked[2] = true;

@@ -193,15 +193,19 @@ public class GameMenuTests
 		Assert.Contains("text Summary/DialogWindow/scoreValue: 0", start);
 		// The first win's achievement slides in over the game.
 		Assert.Contains("text AchievementCamera/AchievementStars/AchivementName: Lost and found", TestGame.Run("wait 1"));
+		// The lives star pops with its sound during the count.
+		TestGame.Run("wait 1");
+		Assert.True(TestGame.Playing("BottlePop"));
 
-		string counted = TestGame.Run("wait 3");
+		string counted = TestGame.Run("wait 2.3");
 		Assert.Contains("text Summary/DialogWindow/level: 1-2", counted);
 		Assert.Contains("text Summary/DialogWindow/heartsText1: 2", counted);
 		Assert.Contains("text Summary/DialogWindow/timeText1: 0:00", counted);
 		Assert.Contains("text Summary/DialogWindow/scoreValue: 540", counted);
 		Assert.Contains("sprite Summary/DialogWindow/star1: SUM_star1", counted);
 		Assert.Contains("sprite Summary/DialogWindow/star3: SUM_star2", counted);
-		Assert.True(TestGame.Playing("BottlePop"));
+		// Each star popped once: the sound is over soon after the count.
+		Assert.False(TestGame.Playing("BottlePop"));
 		Assert.True(Stats().LevelAvailable[WorldTheme.Theme1][3]);
 
 		string again = TestGame.Run("tap Summary/DialogWindow/retry", "wait 2");
@@ -212,6 +216,20 @@ public class GameMenuTests
 		string next = TestGame.Run("tap Summary/DialogWindow/nextLevel", "wait 1");
 		Assert.Contains("level: 12 x 10", next);
 		Assert.Equal(3, LevelStarter.LevelNumberToLoad);
+	}
+
+	[Fact]
+	public void OnALevelWithoutCrystalsTheCrystalStarComesAtTheEndOfTheCount()
+	{
+		TestGame.Start();
+		TestGame.Play(WorldTheme.Theme1, 2);
+		TestGame.Find<GameManager>().StartGame("time 1 0\nmap\n..........\nend\navatar 1 0\nlady 8 0\n", true);
+		TestGame.Run("frames 2");
+		string start = Meet("lady", 1);
+		Assert.Contains("text Summary/DialogWindow/crystalsText2: /0", start);
+		Assert.Contains("sprite Summary/DialogWindow/star3: SUM_star2", start);
+		Assert.False(TestGame.Playing("BottlePop"));
+		Assert.Contains("sprite Summary/DialogWindow/star3: SUM_star1", TestGame.Run("wait 5"));
 	}
 
 	[Fact]
