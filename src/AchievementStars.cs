@@ -71,14 +71,14 @@ public class AchievementStars : MonoBehaviour {
 		}
 		
 		
-		// At fixed steps, 49 steps rise 1.5 units each (73.5 up), 150 hold, and 50 fall, ending
-		// 1.5 below the start.
+		// At fixed steps, 50 steps rise 1.5 units each (75 up), 150 hold, and 50 fall, ending
+		// where it started.
 		if(showStars && transformCount < 250){
 			transformCount++;
 			
-			if(transformCount < 50){
+			if(transformCount <= 50){
 				transform.Translate(new Vector3(0, 1.5f, 0));
-			}else if(transformCount >= 200){
+			}else if(transformCount > 200){
 				
 				
 				transform.Translate(new Vector3(0, -1.5f, 0));

@@ -227,14 +227,19 @@ public class ShopTests
 	public void AchievementIsGrantedOnceSavedAndReported()
 	{
 		string data = Open("LotteryButton", 0);
+		Transform popup = GameObject.Find("Main Camera/AchievementStars").transform;
+		Vector3 home = popup.localPosition;
 		Social.Reported.Clear();
 		AchievementManager.Instance.OnAchievement(AchievementType.ACHV_TWINKLE);
 		AchievementManager.Instance.OnAchievement(AchievementType.ACHV_TWINKLE);
 		Assert.Equal(3, Stats.CounterStars);
 		Assert.Equal(new[] { "ACHV_TWINKLE" }, Social.Reported);
-		string popup = TestGame.Run("wait 1");
-		Assert.Contains("AchivementName: Twinkle", popup);
-		Assert.Contains("AchivementDescription: Collect all stars in a level.", popup);
+		string shown = TestGame.Run("wait 1");
+		Assert.Contains("AchivementName: Twinkle", shown);
+		Assert.Contains("AchivementDescription: Collect all stars in a level.", shown);
+		// It slides out back to where it came from.
+		TestGame.Run("wait 5");
+		Assert.Equal(home.y, popup.localPosition.y, 3);
 
 		// The platform took no report (nobody signed in): the achievements button reports it again.
 		GameHost.Start(data);
