@@ -90,8 +90,8 @@ public class LifeBehaviour: MonoBehaviour {
 		// remaining 300 gives 60.
 		timer = lastTimer % LifeRechargeTime;
 		// A new recharge starts only when the restored count differs from the count in memory, so
-		// an unchanged state keeps its running timer.
-		if (lifes > 0 && lifes != lostLifes) {
+		// an unchanged state keeps its running timer; none lost stops a running one.
+		if (lifes != lostLifes) {
 			Recharge(lifes, timer);
 		}
 
