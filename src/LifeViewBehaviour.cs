@@ -40,7 +40,10 @@ public class LifeViewBehaviour : MonoBehaviour {
 	void OnDestroy() {
 		Debug.Log("LifeViewBehaviour OnDestroy");
 		// If the view goes away in the middle of the animation, the logic is told so the next
-		// recharge still starts.
+		// recharge still starts. Before Start there is no logic to tell.
+		if (lifeBehaviour == null) {
+			return;
+		}
 		lifeBehaviour.SetView(null);
 
 		if (animate) {
@@ -50,6 +53,9 @@ public class LifeViewBehaviour : MonoBehaviour {
 
 	void OnDisable() {
 		Debug.Log("LifeViewBehaviour OnDisable");
+		if (lifeBehaviour == null) {
+			return;
+		}
 		lifeBehaviour.SetView(null);
 	
 		if (animate) {
