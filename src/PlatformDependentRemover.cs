@@ -83,13 +83,12 @@ public class PlatformDependentRemover : MonoBehaviour
     private void NullInTransitionShareArray(GameObject obj)
     {
         MenuElement element = obj.GetComponent<MenuElement>();
-        if (element == null)
+        // A scene without a FlymeTransitionManager has no shared arrays to clear.
+        if (element == null || transitionManager == null)
         {
             return;
         }
 
-        // Needs transitionManager set by Remove; a scene without a FlymeTransitionManager would
-        // throw here once a MenuElement is present.
         for (int i = 0; i < transitionManager.ElementsToShare.Length; i++)
         {
             if (transitionManager.ElementsToShare[i] == element)
