@@ -84,6 +84,8 @@ public class ButtonBehavior : MenuElement
 			forbidOpen = value;
 			if (forbidOpen)
 			{
+				// Removed first, so setting true twice adds it once.
+				anim.animationEventDelegate -= OnAnimationProgress;
 				anim.animationEventDelegate += OnAnimationProgress;
 			}
 		}
