@@ -98,6 +98,8 @@ public class ShopTests
 		string life = TestGame.Run(Yes);
 		Assert.Contains("text ShopHelpersMenu/HelperName: x3 Life", life);
 		Assert.Contains("text ShopHelpersMenu/PriceStar/Price: 2", life);
+		// A drag that settles back on the same pack shows its price star again.
+		Assert.Contains("sprite ShopHelpersMenu/PriceStar: star", TestGame.Run("drag 480 320 220 320", "wait 1"));
 
 		Assert.Contains("Dialog: Buy 3 x Life for 2 stars?", TestGame.Run("tap ShopHelpersMenu/Ekran/Helper1/Button1"));
 		Assert.Contains("text ShopHelpersMenu/StarsCounter/Text: 8", TestGame.Run(Yes));
@@ -199,15 +201,17 @@ public class ShopTests
 	[Fact]
 	public void ForcedSpinIsFreeOnceAndTooFewStarsOffersTheStarsShop()
 	{
-		Open("LotteryButton", 1);
+		// The forced spin needs no stars.
+		Open("LotteryButton", 0);
 		LotteryMenu lottery = (LotteryMenu)UnityEngine.Object.FindObjectOfType(typeof(LotteryMenu));
 		lottery.forced = true;
 		UnityEngine.Random.seed = 1;
-		TestGame.Run(Yes, "tap LotteryMenu/TapBackground");
-		Assert.Equal(1, Stats.CounterStars);
+		Assert.DoesNotContain("Dialog:", TestGame.Run(Yes, "tap LotteryMenu/TapBackground"));
+		Assert.Equal(0, Stats.CounterStars);
 		Assert.False(lottery.forced);
 		WaitFor("sprite LotteryMenu/Center");
 		Assert.Contains("text LotteryMenu/TapText2: Price: 1", WaitFor("sprite LotteryMenu/TapBackground: lottery_tap"));
+		Stats.CounterStars = 1;
 		UnityEngine.Random.seed = 1;
 		TestGame.Run("wait 1", "tap LotteryMenu/TapBackground");
 		Assert.Equal(0, Stats.CounterStars);
@@ -223,14 +227,19 @@ public class ShopTests
 	public void AchievementIsGrantedOnceSavedAndReported()
 	{
 		string data = Open("LotteryButton", 0);
+		Transform popup = GameObject.Find("Main Camera/AchievementStars").transform;
+		Vector3 home = popup.localPosition;
 		Social.Reported.Clear();
 		AchievementManager.Instance.OnAchievement(AchievementType.ACHV_TWINKLE);
 		AchievementManager.Instance.OnAchievement(AchievementType.ACHV_TWINKLE);
 		Assert.Equal(3, Stats.CounterStars);
 		Assert.Equal(new[] { "ACHV_TWINKLE" }, Social.Reported);
-		string popup = TestGame.Run("wait 1");
-		Assert.Contains("AchivementName: Twinkle", popup);
-		Assert.Contains("AchivementDescription: Collect all stars in a level.", popup);
+		string shown = TestGame.Run("wait 1");
+		Assert.Contains("AchivementName: Twinkle", shown);
+		Assert.Contains("AchivementDescription: Collect all stars in a level.", shown);
+		// It slides out back to where it came from.
+		TestGame.Run("wait 5");
+		Assert.Equal(home.y, popup.localPosition.y, 3);
 
 		// The platform took no report (nobody signed in): the achievements button reports it again.
 		GameHost.Start(data);
