@@ -49,8 +49,9 @@ public class AvatarOptionsMenu : MonoBehaviour {
 
     private void InitCameraGUI()
     {
-        // On the first run the mode label is read from the camera's current state and kept. Later runs
-        // reapply the last choice (or that first mode), and anything other than Static or Center falls back to Normal.
+        // On the first run the mode label is read from the camera's current state and kept. Later
+        // runs reapply the last choice (or that first mode), and anything other than Static or
+        // Center falls back to Normal.
         if (firstRun)
         {
             if (!cameraBehaviour.enabled)
