@@ -82,9 +82,9 @@ public class AvatarGameplayBehaviour : MonoBehaviour {
 		get{ return velocityLimit; }
 		set{
 			velocityLimit = value;
-			// Despite its name this holds the squared limit, so FixedUpdate can compare against
+			// sqrVelocityLimit holds the squared limit, so FixedUpdate can compare against
 			// sqrMagnitude without a square root. Example: a limit of 6 stores 36.
-			sqrtVelocityLimit = velocityLimit * velocityLimit;
+			sqrVelocityLimit = velocityLimit * velocityLimit;
 		}
 	}
 
@@ -131,10 +131,10 @@ public class AvatarGameplayBehaviour : MonoBehaviour {
 	private PortalBehaviour portalToGo;
 	private PortalBehaviour portalToListen;
 	/// <summary>
-	/// Squared speed limit, not a square root; it must be refreshed whenever velocityLimit changes,
+	/// Squared speed limit; it must be refreshed whenever velocityLimit changes,
 	/// which the VelocityLimit setter and Start both do.
 	/// </summary>
-	private float sqrtVelocityLimit;
+	private float sqrVelocityLimit;
 	private bool isInPortal;
 	private bool winAfterPortal;
 	private ParticleTrailBehaviour particleTrailBehaviour;
@@ -201,7 +201,7 @@ public class AvatarGameplayBehaviour : MonoBehaviour {
 
 		// The field initialiser does not set the squared limit, so it is computed here before the
 		// first FixedUpdate.
-		sqrtVelocityLimit = velocityLimit * velocityLimit;
+		sqrVelocityLimit = velocityLimit * velocityLimit;
 
 		SetAnimation();
 
@@ -221,7 +221,7 @@ public class AvatarGameplayBehaviour : MonoBehaviour {
 				velocity += acceleration * deltaTime;
 
 			// Check velocity limit
-			if(velocity.sqrMagnitude > sqrtVelocityLimit){
+			if(velocity.sqrMagnitude > sqrVelocityLimit){
 				// Keeps the direction but caps the speed. Example: with limit 6, a velocity of
 				// (8,6) (length 10) becomes (4.8,3.6).
 				velocity = velocityLimit * velocity.normalized;
