@@ -182,13 +182,13 @@ public class AvatarGameplayBehaviour : MonoBehaviour {
         blood = gameObject.GetComponent<BloodBehaviour>();
 
         // Get managers
-        lightManager = FindObjectOfType<LightManager> () as LightManager;
-		lady = FindObjectOfType<AvatarLadyBehaviour>() as AvatarLadyBehaviour;
-		objectManager = FindObjectOfType<ObjectManager> () as ObjectManager;
-        gameplayManager = FindObjectOfType<GameplayManager>() as GameplayManager;
-        gameManager = FindObjectOfType<GameManager>() as GameManager;
-        stats = FindObjectOfType<StatisticsController>() as StatisticsController;
-        summary = FindObjectOfType<SummaryBehaviour>() as SummaryBehaviour;
+        lightManager = FindObjectOfType<LightManager> ();
+		lady = FindObjectOfType<AvatarLadyBehaviour>();
+		objectManager = FindObjectOfType<ObjectManager> ();
+        gameplayManager = FindObjectOfType<GameplayManager>();
+        gameManager = FindObjectOfType<GameManager>();
+        stats = FindObjectOfType<StatisticsController>();
+        summary = FindObjectOfType<SummaryBehaviour>();
         particleTrailBehaviour = GameObject.Find("ParticleTrail").GetComponent<ParticleTrailBehaviour>();
 
 
@@ -262,7 +262,7 @@ public class AvatarGameplayBehaviour : MonoBehaviour {
 					shouldMoveCameraToSummary = false;
 
                     // HEART TEST
-                    HeartEffectBehaviour effect = FindObjectOfType<HeartEffectBehaviour>() as HeartEffectBehaviour;
+                    HeartEffectBehaviour effect = FindObjectOfType<HeartEffectBehaviour>();
                     effect.OnCameraMovedToSummary();
 				}
 			}
@@ -289,8 +289,8 @@ public class AvatarGameplayBehaviour : MonoBehaviour {
 	    if (Input.GetKeyDown(KeyCode.Escape))
 	    {
             // pause menu
-            PauseGameplayMenu pause = FindObjectOfType<PauseGameplayMenu>() as PauseGameplayMenu;
-            HelpGameplayMenu help = FindObjectOfType<HelpGameplayMenu>() as HelpGameplayMenu;
+            PauseGameplayMenu pause = FindObjectOfType<PauseGameplayMenu>();
+            HelpGameplayMenu help = FindObjectOfType<HelpGameplayMenu>();
             if (!gameplayManager.IsPaused && gameManager.CurrState==GameManager.GameState.STATE_PLAY)
             {
                 Debug.Log("Po prostu uruchamiam pause menu");
@@ -387,7 +387,7 @@ public class AvatarGameplayBehaviour : MonoBehaviour {
         }
 
         // Check if it's portal
-        PortalBehaviour portal = (PortalBehaviour) obj.GetComponent<PortalBehaviour>();
+        PortalBehaviour portal = obj.GetComponent<PortalBehaviour>();
         // A disabled behaviour ignores portals, which stops re-entry while already travelling
         // through one.
         if(portal != null && !portal.IsBlocked && enabled)
@@ -670,7 +670,7 @@ public class AvatarGameplayBehaviour : MonoBehaviour {
 
         // darken
 
-        GameplayManager manager = FindObjectOfType<GameplayManager>() as GameplayManager;
+        GameplayManager manager = FindObjectOfType<GameplayManager>();
         manager.Darken(null);
 	}
 
@@ -703,7 +703,7 @@ public class AvatarGameplayBehaviour : MonoBehaviour {
 
         if (winAfterPortal)
         {
-            AvatarLadyBehaviour lady = FindObjectOfType<AvatarLadyBehaviour>() as AvatarLadyBehaviour;
+            AvatarLadyBehaviour lady = FindObjectOfType<AvatarLadyBehaviour>();
             OnWin(lady);
         }
 
