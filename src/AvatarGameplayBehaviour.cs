@@ -99,7 +99,7 @@ public class AvatarGameplayBehaviour : MonoBehaviour {
 
   	// Properties
 
-	private float velocityLimit = 6f;
+	private float velocityLimit = DEFAULT_VELOCITY_LIMIT;
 
     // Components
 
@@ -153,7 +153,7 @@ public class AvatarGameplayBehaviour : MonoBehaviour {
     /// Glow cycles between 0.5 and 1.5 before lights start, giving intensity from about 0.58 to
     /// 1.75; once lights start it decays from its current value to 0 and the light is switched off.
     /// </summary>
-    private float glowTimer = 1.5f;
+    private float glowTimer = Config.INITIAL_GLOW_TIME;
     private bool glowTimerCountDown = true;
 
     //Gameplay variables
@@ -303,7 +303,7 @@ public class AvatarGameplayBehaviour : MonoBehaviour {
     public void UpdateInitialGlow() {
         if (!lightManager.isStarted()) {
 
-            float deltaTime = Time.deltaTime * 1f;
+            float deltaTime = Time.deltaTime * Config.INITIAL_GLOW_SPEED;
 
             if (glowTimerCountDown)
             {
@@ -315,11 +315,11 @@ public class AvatarGameplayBehaviour : MonoBehaviour {
             }
 
             // Intensity scales linearly with the timer: 1.5 gives 1.75, 0.5 gives about 0.58.
-            light.intensity = glowTimer / 1.5f * 1.75f;
+            light.intensity = glowTimer / Config.INITIAL_GLOW_TIME * 1.75f;
 
             if (glowTimer <= 0.5f)
                 glowTimerCountDown = false;
-            if (glowTimer >= 1.5f)
+            if (glowTimer >= Config.INITIAL_GLOW_TIME)
                 glowTimerCountDown = true;
         }
         else
@@ -327,10 +327,10 @@ public class AvatarGameplayBehaviour : MonoBehaviour {
             
             if (light.enabled)
             {
-                float deltaTime = Time.deltaTime * 1f;
+                float deltaTime = Time.deltaTime * Config.INITIAL_GLOW_SPEED;
 
                 glowTimer -= deltaTime;
-                light.intensity = glowTimer / 1.5f * 1.75f;
+                light.intensity = glowTimer / Config.INITIAL_GLOW_TIME * 1.75f;
 
                 if (glowTimer <= 0)
                     light.enabled = false;
@@ -354,7 +354,7 @@ public class AvatarGameplayBehaviour : MonoBehaviour {
 		SetAnimation();
 		portalToListen = null;
         light.enabled = true;
-        glowTimer = 1.5f;
+        glowTimer = Config.INITIAL_GLOW_TIME;
         glowTimerCountDown = true;
 	}
 
