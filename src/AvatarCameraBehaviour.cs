@@ -111,9 +111,8 @@ public class AvatarCameraBehaviour : MonoBehaviour {
 		else {
 			levelDistance = Mathf.Abs(cameraTransform.position.z - levelPositionZ);
 			
-			// 0.017453292519 turns degrees into radians, and the visible height at a given
-			// distance is 2*d*tan(fov/2).
-			VisibleHeight = 2 * levelDistance * Mathf.Tan(0.5f * 0.017453292519f * controlledCamera.fov);
+			// The visible height at a given distance is 2*d*tan(fov/2).
+			VisibleHeight = 2 * levelDistance * Mathf.Tan(0.5f * Mathf.Deg2Rad * controlledCamera.fov);
 			VisibleWidth = VisibleHeight * controlledCamera.aspect;	
 		}
 		
