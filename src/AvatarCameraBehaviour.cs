@@ -305,13 +305,13 @@ public class AvatarCameraBehaviour : MonoBehaviour {
 	private void SetCameraDistance() {
 		
 		float mainCameraAspect = (float) Screen.width / (float) Screen.height; 
-		float ORTHOGRAPHIC_CAMERA_HEIGHT = 1.5f;
+		float idealAspect = 1.5f;
 		// True for any aspect below about 1.51, not only near 1.5; the orthographic size is scaled
 		// by 1.5/aspect so the visible width stays as it is at 3:2.
-		if (mainCameraAspect - ORTHOGRAPHIC_CAMERA_HEIGHT < 0.01f)
+		if (mainCameraAspect - idealAspect < 0.01f)
 		{
-			float temp = this.controlledCamera.orthographicSize * ORTHOGRAPHIC_CAMERA_HEIGHT;
-			float newSize = temp / mainCameraAspect;
+			float halfWidth = this.controlledCamera.orthographicSize * idealAspect;
+			float newSize = halfWidth / mainCameraAspect;
 			
 			this.controlledCamera.aspect = mainCameraAspect;
 			this.controlledCamera.orthographicSize = newSize;
