@@ -20,8 +20,8 @@ public class FanParticleInBehaviour : MonoBehaviour {
     {
         fan = GetComponent<FanBehaviour>();
 
-        Transform transform = this.transform.Find("FanParticles");
-        emitter = transform.GetComponent<ParticleEmitter>();
+        Transform particles = this.transform.Find("FanParticles");
+        emitter = particles.GetComponent<ParticleEmitter>();
     }
 
     void Start()
@@ -54,10 +54,10 @@ public class FanParticleInBehaviour : MonoBehaviour {
     private void Emit(Vector3 v, int count)
     {
         float angle = 0;
-        float tempAngleSpread = 2 * angleSpread;
+        float arc = 2 * angleSpread;
         // Splits the 2×spread arc into count slots and starts at the middle of the first, e.g.
         // spread 18 with 5 particles gives 36/5 = 7.2° slots starting at 3.6°.
-        float changeAngle = tempAngleSpread / count;
+        float changeAngle = arc / count;
 
         angle += 0.5f*changeAngle;
 
@@ -74,24 +74,24 @@ public class FanParticleInBehaviour : MonoBehaviour {
 
     private void CreateParticle(Vector3 dir, float speed, float angle)
     {
-        Vector3 tempVec;
+        Vector3 rotated;
 
         Vector3 position = Vector3.zero;
-        Vector3 temp = Vector3.zero;
+        Vector3 velocity = Vector3.zero;
                 
         switch(fan.getMode()) {
             case FanBehaviour.FanMode.IN:
                 // IN spawns particles out near the end of the reach and sends them back toward the
                 // fan. OUT spawns at the fan and sends them outward.
-                tempVec = Rotate(dir, angle + 180);
-                position = tempVec + direction;
-                temp = -position.normalized*speed;
+                rotated = Rotate(dir, angle + 180);
+                position = rotated + direction;
+                velocity = -position.normalized*speed;
                 position += transform.position;
                 break;
             case FanBehaviour.FanMode.OUT:
-                tempVec = Rotate(dir, angle);
+                rotated = Rotate(dir, angle);
                 position = transform.position;
-                temp = tempVec.normalized * speed;
+                velocity = rotated.normalized * speed;
                 break;
         }
 
@@ -99,7 +99,7 @@ public class FanParticleInBehaviour : MonoBehaviour {
         // dies.
         float energy = dir.magnitude / speed;
 
-        emitter.Emit(position, temp, emitter.maxSize, energy, Color.white);
+        emitter.Emit(position, velocity, emitter.maxSize, energy, Color.white);
     }
 
     private Vector3 Rotate(Vector3 v, float angle)
