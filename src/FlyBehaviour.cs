@@ -52,10 +52,10 @@ public class FlyBehaviour : MonoBehaviour {
 
     private Vector3 ChangeDirection(Vector3 position, int angle)
 	{
-        Vector3 someVector = center-position;
+        Vector3 newDirection = center-position;
         int randAngle = Random.Range(-angle, angle);
-        someVector = Quaternion.AngleAxis (randAngle, Vector3.forward) * someVector;
-        return someVector.normalized;
+        newDirection = Quaternion.AngleAxis (randAngle, Vector3.forward) * newDirection;
+        return newDirection.normalized;
     }
 
     private bool IsWithinRange(Vector3 position, Vector3 center) {
