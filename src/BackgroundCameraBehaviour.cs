@@ -57,10 +57,9 @@ public class BackgroundCameraBehaviour : MonoBehaviour
 
 	Vector2 GetVisibleAreaSize(float depth)
 	{
-		float distance = depth;
 		// Perspective frustum height at a depth: 2 * d * tan(fov/2); at d = 10 and fov 60 this is
 		// about 11.55.
-		float height = 2.0f * distance * Mathf.Tan(thisCamera.fov * 0.5f * Mathf.Deg2Rad);
+		float height = 2.0f * depth * Mathf.Tan(thisCamera.fov * 0.5f * Mathf.Deg2Rad);
         float width = height * thisCamera.aspect;
         return new Vector2(width, height);
     }
