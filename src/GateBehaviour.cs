@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using Convert = System.Convert;
 using System.Collections.Generic;
 
 /// <summary>
