@@ -91,13 +91,8 @@ public class GateBehaviour : MonoBehaviour {
         
         TileManager tileManager = GameObject.FindObjectOfType(typeof(TileManager)) as TileManager;
 
-        float u1 = 1f;
-        float v1 = 1f;
-        float u0 = 0f;
-        float v0 = 0f;
-
-        Vector2 UV_1 = new Vector2(u0, v0);
-        Vector2 UV_3 = new Vector2(u1, v1);
+        Vector2 UV_1 = new Vector2(0f, 0f);
+        Vector2 UV_3 = new Vector2(1f, 1f);
 
         GameObject obj = (GameObject)Instantiate(Resources.Load(PrefabName));
         obj.name = name;
