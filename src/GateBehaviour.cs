@@ -228,7 +228,7 @@ public class GateBehaviour : MonoBehaviour {
         AppearingTime = 0.3f;
         DisappearingTime = 0.3f;
         ActiveTime = 2f;
-        NonactiveTime = 2f;
+        NonactiveTime = TIME_NONACTIVE;
 
     }
 
