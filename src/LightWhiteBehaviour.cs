@@ -82,13 +82,13 @@ public class LightWhiteBehaviour : MonoBehaviour, IInfluential, ILight
 		// Each switch-on restores the state given to init and refills the full burn time.
 		state = initState;
 		time = TOTAL_TIME;
-		glow.Glow(true, 0.6f);
+		glow.Glow(true, GlowBehaviour.SHOW_TIME);
 		SwitchGraphics();
 	}
 
 	public void turnOff(bool userIntent) {
 		state = LightState.INACTIVE;
-		glow.Glow(false, 0.6f);
+		glow.Glow(false, GlowBehaviour.HIDE_TIME);
 		spriteBulb.transform.rotation = Quaternion.identity;
 		SwitchGraphics();
 	}
