@@ -201,16 +201,16 @@ public class LightManager : MonoBehaviour
 		List<GameObject> clickedLights = new List<GameObject>();
 
 		Ray worldRay = Camera.main.ScreenPointToRay(pos);
-		float distanceToObject2 = Camera.main.far;
+		float worldDistance = Camera.main.far;
 
 		Ray hudRay = hudCamera.ScreenPointToRay(pos);
-		float distanceToObject = hudCamera.far;
+		float hudDistance = hudCamera.far;
 
 		RaycastHit hitInfo;
 
 		// A tap on the pause or help button never reaches the lights.
-		if (pauseMenuButtonCollider.Raycast(hudRay, out hitInfo, distanceToObject) ||
-		    helpMenuButtonCollider.Raycast(hudRay, out hitInfo, distanceToObject))
+		if (pauseMenuButtonCollider.Raycast(hudRay, out hitInfo, hudDistance) ||
+		    helpMenuButtonCollider.Raycast(hudRay, out hitInfo, hudDistance))
 		{
 			return clickedLights;
 		}
@@ -228,7 +228,7 @@ public class LightManager : MonoBehaviour
 			// Each light needs a child named "Bulb" with a collider, or this throws.
 			Collider lightOnColl = mono.transform.FindChild("Bulb").collider;
 			
-			if (lightOnColl.Raycast(worldRay, out hitInfo, distanceToObject2))
+			if (lightOnColl.Raycast(worldRay, out hitInfo, worldDistance))
 			{
 				clickedLights.Add(mono.gameObject);
 			}	
