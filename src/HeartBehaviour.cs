@@ -8,7 +8,7 @@ using UnityEngine;
 public class HeartBehaviour : MonoBehaviour {
 
     private const string PrefabName = "Prefabs/Heart";
-    private const string PrefabName2 = "Prefabs/Diamond";
+    private const string DiamondPrefabName = "Prefabs/Diamond";
 
     public const string DefaultHeartName = "Heart";
     public const float DefaultHeartSize = 8;
@@ -43,7 +43,7 @@ public class HeartBehaviour : MonoBehaviour {
 
     public static GameObject Create(Vector3 position)
     {
-        GameObject heart = Create(PrefabName2, position, DefaultHeartSize);
+        GameObject heart = Create(DiamondPrefabName, position, DefaultHeartSize);
 
         return heart;
     }
