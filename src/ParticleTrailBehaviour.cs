@@ -14,8 +14,8 @@ public class ParticleTrailBehaviour : MonoBehaviour
 	
 	
 	private void Start () {
-		renderer = gameObject.GetComponent<ParticleRenderer>() as ParticleRenderer;
-		emitter = gameObject.GetComponent<ParticleEmitter>() as ParticleEmitter;
+		renderer = gameObject.GetComponent<ParticleRenderer>();
+		emitter = gameObject.GetComponent<ParticleEmitter>();
 	}
 	
 	

@@ -20,7 +20,7 @@ public class VOBFixer : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		//== first, create a "fake" replacement mesh
-		myRenderer= GetComponent<MeshRenderer>() as MeshRenderer;
+		myRenderer= GetComponent<MeshRenderer>();
 		
 		// A single triangle with all three vertices at the origin covers no area, so it draws
 		// nothing visible.
@@ -36,10 +36,10 @@ public class VOBFixer : MonoBehaviour {
 		newObj.AddComponent("MeshFilter");
 		newObj.AddComponent("MeshRenderer");
 		
-		MeshFilter mf= newObj.GetComponent<MeshFilter>() as MeshFilter;
+		MeshFilter mf= newObj.GetComponent<MeshFilter>();
 		mf.mesh= newMesh;
 		
-		MeshRenderer ms= newObj.GetComponent<MeshRenderer>() as MeshRenderer;
+		MeshRenderer ms= newObj.GetComponent<MeshRenderer>();
 		// Bounds is a struct, so it is set on a copy and given back; the renderer's bounds (which
 		// cannot be set) follow those of its mesh.
 		Bounds bounds= ms.bounds;
@@ -61,7 +61,7 @@ public class VOBFixer : MonoBehaviour {
 	public void Refresh() {
 		Material m= myRenderer.sharedMaterial;
 
-		MeshRenderer omr= newObj.GetComponent<MeshRenderer>() as MeshRenderer;
+		MeshRenderer omr= newObj.GetComponent<MeshRenderer>();
 		omr.sharedMaterial= m;
 		omr.material= m;
 	}

@@ -18,7 +18,7 @@ public class VOBFixer2 : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-		myFilter= GetComponent<MeshFilter>() as MeshFilter;
+		myFilter= GetComponent<MeshFilter>();
 	}
 	
 	// Update is called once per frame
@@ -46,7 +46,7 @@ public class VOBFixer2 : MonoBehaviour {
 	}
 
 	public void Refresh() {
-		myFilter= GetComponent<MeshFilter>() as MeshFilter;
+		myFilter= GetComponent<MeshFilter>();
 				
 		// Reading .mesh gives this filter its own mesh instance, which is then copied twice.
 		myMesh= myFilter.mesh;
