@@ -106,8 +106,7 @@ public class MapScrollBehaviour : MonoBehaviour {
 		}
 
 		if (readyToFinish) {
-			float delta = Time.deltaTime;
-			finishTimer -= delta;
+			finishTimer -= Time.deltaTime;
 			if (finishTimer <= 0f) {
 				readyToFinish = false;
 				hands.Hide();
@@ -139,12 +138,12 @@ public class MapScrollBehaviour : MonoBehaviour {
 	//---------------------------------------------------------------------------------------------
 	public Vector3[] GetRectangle(float offX, float offY) {
 		Vector3 center = pos;
-		float stony = 0f;
+		float z = 0f;
 		Vector3[] points = new Vector3[4];
-		points[0] = new Vector3(center.x - areaX + borderLeftWorld + offX , center.y + areaY - borderUpWorld - offY , stony);
-		points[1] = new Vector3(center.x - areaX + borderLeftWorld + offX , center.y - areaY + borderDownWorld + offY, stony);
-		points[2] = new Vector3(center.x + areaX - borderRightWorld - offX , center.y - areaY + borderDownWorld + offY, stony);
-		points[3] = new Vector3(center.x + areaX - borderRightWorld - offX , center.y + areaY - borderUpWorld - offY , stony);
+		points[0] = new Vector3(center.x - areaX + borderLeftWorld + offX , center.y + areaY - borderUpWorld - offY , z);
+		points[1] = new Vector3(center.x - areaX + borderLeftWorld + offX , center.y - areaY + borderDownWorld + offY, z);
+		points[2] = new Vector3(center.x + areaX - borderRightWorld - offX , center.y - areaY + borderDownWorld + offY, z);
+		points[3] = new Vector3(center.x + areaX - borderRightWorld - offX , center.y + areaY - borderUpWorld - offY , z);
 		return points;
 	}
 
