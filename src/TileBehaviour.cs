@@ -143,11 +143,11 @@ public class TileBehaviour : MonoBehaviour {
 	/// iy = 0, ix = 5 gives ux = 0.25, uy = 0.75.
 	/// </summary>
 	public void SetTextureImage(Texture texture, int ix, int iy){
-		float dx = 1f / 4;
-		float dy = 1f / 4;
+		float dx = 1f / TileManager.TEXTURE_AREA_X;
+		float dy = 1f / TileManager.TEXTURE_AREA_Y;
 		
-		float ux = (ix % 4) * dx;
-		float uy = ((4 - iy % 4) - 1) * dy;
+		float ux = (ix % TileManager.TEXTURE_AREA_X) * dx;
+		float uy = ((TileManager.TEXTURE_AREA_Y - iy % TileManager.TEXTURE_AREA_Y) - 1) * dy;
 
 		// Multiplies into the current sprite scale, so calling this twice applies the mirroring
 		// twice.
