@@ -163,11 +163,8 @@ public class TileManager : MonoBehaviour {
 
 		Vector3 tileSize = this.GetTileSize();
 
-		float tileWidth = tileSize.x;
-		float tileHeight = tileSize.y;
-
-		this.tileWidth = tileWidth;
-		this.tileHeight = tileHeight;
+		this.tileWidth = tileSize.x;
+		this.tileHeight = tileSize.y;
 
 		Debug.Log("Tile Size: " + tileSize);
 	}
