@@ -126,16 +126,16 @@ public class MagnesParticleBehaviour : MonoBehaviour
 		
 		// Lifetime equals radius over speed, so particles die as they reach the centre, e.g. 10 /
 		// 8 = 1.25 s.
-		float modVelocity = ParticleScope / ParticleVelocity;
+		float lifetime = ParticleScope / ParticleVelocity;
 		
 		// Keeps the shut-off delay at least as long as the longest-lived particle.
-		if(modVelocity > timeToTurnOff)
-			timeToTurnOff = modVelocity;
+		if(lifetime > timeToTurnOff)
+			timeToTurnOff = lifetime;
 		
 		for(int i = 0; i < ParticlesPerEmission; i++)
 		{
 			Vector3 posMod = new Vector3(Mathf.Cos(currentRadians), Mathf.Sin(currentRadians), 0);
-			emitter.Emit(ParticleScope * posMod, -ParticleVelocity * posMod, emitter.maxSize, modVelocity, ParticleColor);
+			emitter.Emit(ParticleScope * posMod, -ParticleVelocity * posMod, emitter.maxSize, lifetime, ParticleColor);
 			currentRadians += radians;
 		
 		}
