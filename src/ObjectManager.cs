@@ -44,17 +44,17 @@ public class ObjectManager : MonoBehaviour
 
     private void InitBalance()
     {
-          fanOutDistance = 9f;
-          fanOutMaxForce = 120f;
+        fanOutDistance = 9f;
+        fanOutMaxForce = 120f;
 
-          fanInDistance = 9f;
-          fanInMaxForce = 120f;
+        fanInDistance = 9f;
+        fanInMaxForce = 120f;
 
         gateNonActiveTime = GateBehaviour.TIME_NONACTIVE;
 
-            // Only fans already in the list get the new values. Fans added later keep whatever
-            // they were created with.
-            UpdateFans();
+        // Only fans already in the list get the new values. Fans added later keep whatever
+        // they were created with.
+        UpdateFans();
         UpdateGates();
     }
 
