@@ -39,7 +39,7 @@ public class GUIBehaviour : MonoBehaviour
     {
         // Scene lookups by name and path fail with a null reference if the "Avatar" object or any
         // GameUI child is renamed or missing.
-        cameraBehaviour = ((GameObject)GameObject.Find("Avatar")).GetComponent<AvatarCameraBehaviour>();
+        cameraBehaviour = GameObject.Find("Avatar").GetComponent<AvatarCameraBehaviour>();
         gameplayManager = (GameplayManager)FindObjectOfType(typeof(GameplayManager));
         // Placement GUI
         objTextLife = GameObject.Find("GameUI/TextLife");
@@ -49,9 +49,9 @@ public class GUIBehaviour : MonoBehaviour
         textTime = objTextTime.GetComponent<tk2dTextMesh>();
         textDiamonds = objTextDiamonds.GetComponent<tk2dTextMesh>();
 
-        textLifeShadow = ((GameObject)GameObject.Find("GameUI/TextLifeShadow")).GetComponent<tk2dTextMesh>();
-        textTimeShadow = ((GameObject)GameObject.Find("GameUI/TextTimeShadow")).GetComponent<tk2dTextMesh>();
-        textDiamondsShadow = ((GameObject)GameObject.Find("GameUI/TextCrystalsShadow")).GetComponent<tk2dTextMesh>();
+        textLifeShadow = GameObject.Find("GameUI/TextLifeShadow").GetComponent<tk2dTextMesh>();
+        textTimeShadow = GameObject.Find("GameUI/TextTimeShadow").GetComponent<tk2dTextMesh>();
+        textDiamondsShadow = GameObject.Find("GameUI/TextCrystalsShadow").GetComponent<tk2dTextMesh>();
 
         // Handlers are attached here rather than declared inline, so Refresh and GameplayManager
         // must not invoke these delegates before Start has run, or the call throws on a null
@@ -177,7 +177,7 @@ public class GUIBehaviour : MonoBehaviour
     private void PlaceGUI()
     {
         Debug.Log("PlaceGUI");
-        Camera cam = ((GameObject)GameObject.Find("HUD Camera")).GetComponent<Camera>();
+        Camera cam = GameObject.Find("HUD Camera").GetComponent<Camera>();
         Camera HUD = Camera.main;
         // The HUD camera found by name always replaces the main camera assigned just above.
         HUD = cam;
