@@ -150,20 +150,19 @@ public class GUIBehaviour : MonoBehaviour
     }
 
     /// <summary>
-    /// Despite the parameter name, the value is treated as seconds, e.g. 125.7 gives "2:05".
+    /// The value is in seconds, e.g. 125.7 gives "2:05".
     /// Negative input would give negative parts, but CurrTime is clamped at zero.
     /// </summary>
-    private string BuildTime(float timeInMs)
+    private string BuildTime(float timeInSec)
     {
-        float timeInSec = timeInMs;
         int min = (int)(timeInSec / 60.0f);
         int sec = (int)(timeInSec % 60);  
         
-        String splash = ":";
+        String colon = ":";
         StringBuilder str = new StringBuilder();
 
         str.Append(min);
-        str.Append(splash);
+        str.Append(colon);
         // Seconds are padded to two digits so that 65 reads "1:05" and not "1:5".
         if (sec < 10)
         {
