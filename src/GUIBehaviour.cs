@@ -176,10 +176,7 @@ public class GUIBehaviour : MonoBehaviour
     private void PlaceGUI()
     {
         Debug.Log("PlaceGUI");
-        Camera cam = GameObject.Find("HUD Camera").GetComponent<Camera>();
-        Camera HUD = Camera.main;
-        // The HUD camera found by name always replaces the main camera assigned just above.
-        HUD = cam;
+        Camera HUD = GameObject.Find("HUD Camera").GetComponent<Camera>();
 
         float height = HUD.orthographicSize;
         float width = height * HUD.aspect;
@@ -199,7 +196,7 @@ public class GUIBehaviour : MonoBehaviour
             0.0f
         );
 
-        transform.position = new Vector3(pos.x, pos.y, pos.z);
+        transform.position = pos;
     }
     #endregion
 }
