@@ -26,7 +26,7 @@ public class AvatarOptionsMenu : MonoBehaviour {
 	private void Start () {
         gameplayBehaviour = gameObject.GetComponent<AvatarGameplayBehaviour> ();
 		cameraBehaviour = gameObject.GetComponent<AvatarCameraBehaviour> ();
-        addLightBehaviour = FindObjectOfType<AddLightBehaviour>() as AddLightBehaviour;
+        addLightBehaviour = FindObjectOfType<AddLightBehaviour>();
 
         if (cameraGUI)
             InitCameraGUI();
@@ -196,7 +196,7 @@ public class AvatarOptionsMenu : MonoBehaviour {
 		// On the first run nothing is restored, because the statics still hold defaults.
 		if(!firstRun){
 			gameplayBehaviour.DeathEnabled = deathEnabled;
-			AvatarTypeBehaviour typeBeh = FindObjectOfType<AvatarTypeBehaviour>() as AvatarTypeBehaviour;
+			AvatarTypeBehaviour typeBeh = FindObjectOfType<AvatarTypeBehaviour>();
 			typeBeh.Type = avatarType;
 		}
 	}
@@ -207,7 +207,7 @@ public class AvatarOptionsMenu : MonoBehaviour {
 	}
 	
 	private void OnAvatarTypeChanged(){
-        AvatarTypeBehaviour type = FindObjectOfType<AvatarTypeBehaviour>() as AvatarTypeBehaviour;
+        AvatarTypeBehaviour type = FindObjectOfType<AvatarTypeBehaviour>();
         // Cycles through every declared AvatarType and wraps to the first value by position; this
         // assumes the enum values are the consecutive numbers 0 to count-1.
         type.Type = (AvatarType)(((int)type.Type + 1) % System.Enum.GetValues(typeof(AvatarType)).Length);
