@@ -207,10 +207,10 @@ public class AvatarOptionsMenu : MonoBehaviour {
 	}
 	
 	private void OnAvatarTypeChanged(){
-        AvatarTypeBehaviour type = FindObjectOfType<AvatarTypeBehaviour>();
+        AvatarTypeBehaviour typeBeh = FindObjectOfType<AvatarTypeBehaviour>();
         // Cycles through every declared AvatarType and wraps to the first value by position; this
         // assumes the enum values are the consecutive numbers 0 to count-1.
-        type.Type = (AvatarType)(((int)type.Type + 1) % System.Enum.GetValues(typeof(AvatarType)).Length);
-		avatarType = type.Type;
+        typeBeh.Type = (AvatarType)(((int)typeBeh.Type + 1) % System.Enum.GetValues(typeof(AvatarType)).Length);
+		avatarType = typeBeh.Type;
 	}
 }
