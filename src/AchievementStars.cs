@@ -65,7 +65,7 @@ public class AchievementStars : MonoBehaviour {
 		// A new pop-up starts only after the last one has finished, so rewards won together are
 		// shown one by one.
 		if(starsListNum.Count > 0 && !showStars){
-			showAchiv((int)starsListNum[0], (AchievementType)(int)starsListType[0]);
+			showAchiv((int)starsListNum[0], (AchievementType)starsListType[0]);
 			starsListNum.RemoveAt(0);
 			starsListType.RemoveAt(0);
 		}
