@@ -99,14 +99,14 @@ public class DialogWindowManager : MenuEventCallback
 		txt.Commit ();
 		
 		float lineHeight = 50f;
-		// Despite its name this is a scale factor: each counted line adds 0.12 to the window's
-		// height. Example: 3 lines gives 0.36, so the window scale Y is 1.36.
-		float linesNumber = CountLinesInString (text, txt.lineCharacters) * 0.12f;
-		transform.FindChild ("Window").localScale = new Vector3 (2.5f, linesNumber + 1f, 1f);
-		// The window and the buttons are offset by linesNumber * lineHeight / 2 in opposite
+		// A scale factor: each counted line adds 0.12 to the window's height. Example: 3 lines
+		// gives 0.36, so the window scale Y is 1.36.
+		float extraScale = CountLinesInString (text, txt.lineCharacters) * 0.12f;
+		transform.FindChild ("Window").localScale = new Vector3 (2.5f, extraScale + 1f, 1f);
+		// The window and the buttons are offset by extraScale * lineHeight / 2 in opposite
 		// directions, so the window grows both up and down. With 0.36 the window moves up 9 and
 		// the buttons move down 9.
-		transform.FindChild ("Window").localPosition = new Vector3 (-82f, 55f + linesNumber * lineHeight / 2, 1f);
+		transform.FindChild ("Window").localPosition = new Vector3 (-82f, 55f + extraScale * lineHeight / 2, 1f);
 		
 		
 		dialogListener = listener;
@@ -115,10 +115,10 @@ public class DialogWindowManager : MenuEventCallback
 		SetElementEnabled ("NoButton", (buttons & NO) != 0);
 		if ((buttons & YES) != 0) 
 		{
-			transform.FindChild ("YesButton").localPosition = new Vector3 (-60, -30f - linesNumber * lineHeight / 2, 0);
+			transform.FindChild ("YesButton").localPosition = new Vector3 (-60, -30f - extraScale * lineHeight / 2, 0);
 		}
 		if ((buttons & NO) != 0) {
-			transform.FindChild ("NoButton").localPosition = new Vector3 (60, -30f - linesNumber * lineHeight / 2, 0);
+			transform.FindChild ("NoButton").localPosition = new Vector3 (60, -30f - extraScale * lineHeight / 2, 0);
 		}
 	}
 	
