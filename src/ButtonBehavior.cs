@@ -38,12 +38,12 @@ public class ButtonBehavior : MenuElement
 			setFrame(1);
 			buttonActive = true;
 		} else if (e.Type == MenuEventType.Release) {
-			setFrame(0);
+			setFrame(BUTTON_FRAME.FRAME_NORMAL);
 			buttonActive = false;
 		} else if(e.Type == MenuEventType.Move) {
 			if(!withinButtonRegion(e))
 			{
-				setFrame(0);
+				setFrame(BUTTON_FRAME.FRAME_NORMAL);
 				buttonActive = false;
 			}
 		}

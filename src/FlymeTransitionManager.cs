@@ -307,7 +307,7 @@ public class FlymeTransitionManager : MenuTransitionManager
         if (callback != null && callback.DisabledButtonName != null && callback.DisabledButtonName != string.Empty)
         {
             Debug.Log(callback.DisabledButtonName);
-            (callback.Elements[callback.DisabledButtonName] as ButtonBehavior).setFrame(clicked ? 2 : 0);
+            (callback.Elements[callback.DisabledButtonName] as ButtonBehavior).setFrame(clicked ? BUTTON_FRAME.FRAME_DISABLED : BUTTON_FRAME.FRAME_NORMAL);
             callback.Elements[callback.DisabledButtonName].ResponseForEvents = !clicked;
         }
     }
@@ -319,7 +319,7 @@ public class FlymeTransitionManager : MenuTransitionManager
         if (callback != null && MainManager.Menus[menuName].Elements.ContainsKey("BackButton"))
         {
             Debug.Log("ustawiam");
-            (MainManager.Menus[menuName].Elements["BackButton"] as ButtonBehavior).setFrame(clicked ? 2 : 0);
+            (MainManager.Menus[menuName].Elements["BackButton"] as ButtonBehavior).setFrame(clicked ? BUTTON_FRAME.FRAME_DISABLED : BUTTON_FRAME.FRAME_NORMAL);
             MainManager.Menus[menuName].Elements["BackButton"].ResponseForEvents = !clicked;
         }
     }
@@ -334,7 +334,7 @@ public class FlymeTransitionManager : MenuTransitionManager
         FlyMeMenuEventCallback callback = MainManager.Menus[otherMenu].EventCallback as FlyMeMenuEventCallback;
         if (callback != null && callback.DisabledButtonName != null && callback.DisabledButtonName != string.Empty)
         {
-            (MainManager.Menus[menuName].Elements[callback.DisabledButtonName] as ButtonBehavior).setFrame(clicked ? 2 : 0);
+            (MainManager.Menus[menuName].Elements[callback.DisabledButtonName] as ButtonBehavior).setFrame(clicked ? BUTTON_FRAME.FRAME_DISABLED : BUTTON_FRAME.FRAME_NORMAL);
             MainManager.Menus[menuName].Elements[callback.DisabledButtonName].ResponseForEvents = !clicked;
         }
     }
@@ -348,7 +348,7 @@ public class FlymeTransitionManager : MenuTransitionManager
             ButtonBehavior but = element as ButtonBehavior;
             if (but != null)
             {
-                but.setFrame(clicked ? 2 : 0);
+                but.setFrame(clicked ? BUTTON_FRAME.FRAME_DISABLED : BUTTON_FRAME.FRAME_NORMAL);
                 but.ResponseForEvents = !clicked;
             }
         }
