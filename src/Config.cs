@@ -80,7 +80,7 @@ public class Config
 	public const string INDEX_LAST_LOTTERY_SECOND = "LastLotterySecondPlayerPrefs";
 
 	public const string INDEX_LAST_WORLD = "LastWorldPlayerPrefs";
-	public const string INDEL_LAST_LEVEL = "LastLevelPlayerPrefs";
+	public const string INDEX_LAST_LEVEL = "LastLevelPlayerPrefs";
 
 	public const string INDEX_SHOW_RATE = "ShouldShowRatePlayerPrefs";
 	public const string INDEX_SOUND_ENABLED = "SoundEnabledPlayerPrefs";
