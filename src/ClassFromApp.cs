@@ -54,7 +54,6 @@ public class ClassFromApp : MonoBehaviour {
             return;
         }
         
-        float buttonWidth = 80;
         float buttonHeight = Screen.height / 12;
         
         if (!AppConfigController.Instance.IsConfigMenuEnabled()) {

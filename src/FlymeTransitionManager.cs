@@ -240,7 +240,6 @@ public class FlymeTransitionManager : MenuTransitionManager
         TouchMenuManager manager = MainMenuManager.Instance.Menus[name] as TouchMenuManager;
         FlyMeMenuEventCallback callback = manager.EventCallback as FlyMeMenuEventCallback;
         string disabledName = callback == null ? string.Empty : callback.DisabledButtonName;
-        bool isDisabledSet = true;
 
         foreach (MenuElement element in manager.Elements.Values)
         {
