@@ -318,8 +318,8 @@ public class FlyMeMenuEventCallback : MenuEventCallback
 	/// </summary>
 	protected void Wait (float time,ActionDelegate listener)
 	{
-		ITransform transform = new ST.Wait (time);
-		int id = TransformManager.Instance.AddTransform (gameObject, OnTransformWait, new ITransform[] { transform });
+		ITransform wait = new ST.Wait (time);
+		int id = TransformManager.Instance.AddTransform (gameObject, OnTransformWait, new ITransform[] { wait });
 		if (waitListeners == null) {
 			waitListeners = new System.Collections.Generic.Dictionary<int, ActionDelegate> ();
 		}
