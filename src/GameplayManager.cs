@@ -152,12 +152,12 @@ public class GameplayManager : MonoBehaviour
         typeBehaviour = (AvatarTypeBehaviour)FindObjectOfType(typeof(AvatarTypeBehaviour));
         mapScroll = (MapScrollBehaviour)FindObjectOfType(typeof(MapScrollBehaviour));
         stageManager = (StageManager)FindObjectOfType(typeof(StageManager));
-        arrowAvatar = ((GameObject)GameObject.Find("ArrowAvatar")).GetComponent<DirectionBehaviour>();
-        arrowLady = ((GameObject)GameObject.Find("ArrowLady")).GetComponent<DirectionBehaviour>();
-        lightManager = ((GameObject)GameObject.Find("LightManager")).GetComponent<LightManager>();
+        arrowAvatar = GameObject.Find("ArrowAvatar").GetComponent<DirectionBehaviour>();
+        arrowLady = GameObject.Find("ArrowLady").GetComponent<DirectionBehaviour>();
+        lightManager = GameObject.Find("LightManager").GetComponent<LightManager>();
 
-        guiBehaviour = ((GameObject)GameObject.Find("GameUI")).GetComponent<GUIBehaviour>();
-        lifeBehaviour = ((GameObject)GameObject.Find("LifeCharger")).GetComponent<LifeBehaviour>();
+        guiBehaviour = GameObject.Find("GameUI").GetComponent<GUIBehaviour>();
+        lifeBehaviour = GameObject.Find("LifeCharger").GetComponent<LifeBehaviour>();
 
         DarkenTime = 0.9f;
         DarkenLimit = 0.5f;
