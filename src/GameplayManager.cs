@@ -187,7 +187,7 @@ public class GameplayManager : MonoBehaviour
         if (Input.GetKeyDown(KeyCode.Escape))
         {
             PauseGameplayMenu pauseMenu = (PauseGameplayMenu)FindObjectOfType(typeof(PauseGameplayMenu));
-            HelpGameplayMenu hepMenu = (HelpGameplayMenu)FindObjectOfType(typeof(HelpGameplayMenu));
+            HelpGameplayMenu helpMenu = (HelpGameplayMenu)FindObjectOfType(typeof(HelpGameplayMenu));
             GameManager gameManager = (GameManager)FindObjectOfType(typeof(GameManager));
 
             // Escape only closes a menu that is already open while the game is paused in play
@@ -199,9 +199,9 @@ public class GameplayManager : MonoBehaviour
                 {
                     pauseMenu.OnMenuCloseClicked(null);
                 }
-                else if (hepMenu.IsOpen)
+                else if (helpMenu.IsOpen)
                 {
-                    hepMenu.OnMenuCloseClicked(null);
+                    helpMenu.OnMenuCloseClicked(null);
                 }
             }
         }
@@ -587,10 +587,10 @@ public class GameplayManager : MonoBehaviour
     {
         Vector3 localScale = button.transform.localScale;
 
-        TransformHelper.LinearSizeTransform a = new TransformHelper.LinearSizeTransform(0.8f*localScale, 0.1f);
-        TransformHelper.LinearSizeTransform s = new TransformHelper.LinearSizeTransform(localScale, 0.1f);
+        TransformHelper.LinearSizeTransform shrink = new TransformHelper.LinearSizeTransform(0.8f*localScale, 0.1f);
+        TransformHelper.LinearSizeTransform restore = new TransformHelper.LinearSizeTransform(localScale, 0.1f);
 
-        transformHelper.AddTransform(button, listener, a, s);
+        transformHelper.AddTransform(button, listener, shrink, restore);
     }
 
     public void AnimateButtonHide(GameObject button, Vector3 initSize, Vector3 dest  )
