@@ -283,7 +283,7 @@ public class GameplayManager : MonoBehaviour
     public void SetTotalTime(int min, int sec)
     {
         // Stored in seconds, e.g. 2 min 30 s becomes 150.
-        totalTime= min * 60 + sec;;
+        totalTime= min * 60 + sec;
     }
 
     public int Score
@@ -603,9 +603,7 @@ public class GameplayManager : MonoBehaviour
         TransformHelper.ITransform sizeTransform = new TransformHelper.LinearSizeTransform( initSize, Vector3.zero, animationPeriod);
         transformHelper.AddTransform(button, sizeTransform);
 
-        Vector3 destination = dest;
-
-        TransformHelper.ITransform posTransform = new TransformHelper.LinearPositionTransform(destination, animationPeriod);
+        TransformHelper.ITransform posTransform = new TransformHelper.LinearPositionTransform(dest, animationPeriod);
         transformHelper.AddTransform(button, posTransform);
     }
 
