@@ -102,7 +102,7 @@ public class LevelSelectionMenu : FlyMeMenuEventCallback
 			
 			// Label reads "world-level", both numbered from 1, for example "2-5".
 			string text = Convert.ToString(1+LevelOrder.ThemeToNumber(Theme))+"-"+Convert.ToString(levelCount+1);
-			tk2dTextMesh textMesh = button.transform.FindChild("Text").GetComponent<tk2dTextMesh>() as tk2dTextMesh;
+			tk2dTextMesh textMesh = button.transform.FindChild("Text").GetComponent<tk2dTextMesh>();
 			
 			textMesh.text = text;
 			textMesh.Commit();

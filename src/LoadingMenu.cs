@@ -46,26 +46,26 @@ public class LoadingMenu : MenuEventCallback{
 		};
 		
 		if (Elements.ContainsKey("Diodes")){
-			(Elements["Diodes"] as MenuElement).gameObject.SetActiveRecursively(false);
+			Elements["Diodes"].gameObject.SetActiveRecursively(false);
 		}
         
 		if (Elements.ContainsKey("ButtonLanguage")){
-			(Elements["ButtonLanguage"] as MenuElement).gameObject.SetActiveRecursively(false);
+			Elements["ButtonLanguage"].gameObject.SetActiveRecursively(false);
 		}
 		
 		if (Elements.ContainsKey("ButtonSound")){
-			(Elements["ButtonSound"] as MenuElement).gameObject.SetActiveRecursively(false);
+			Elements["ButtonSound"].gameObject.SetActiveRecursively(false);
 		}
 		
 		if (Elements.ContainsKey("StarsCounter")){
-			(Elements["StarsCounter"] as MenuElement).gameObject.SetActiveRecursively(false);
+			Elements["StarsCounter"].gameObject.SetActiveRecursively(false);
 		}
 		
 		if (Elements.ContainsKey("ScreenBlinds2")){
-			(Elements["ScreenBlinds2"] as MenuElement).gameObject.SetActiveRecursively(false);
+			Elements["ScreenBlinds2"].gameObject.SetActiveRecursively(false);
 		}
 		
-		LanguageItem hintItem = this.transform.FindChild("Hint").GetComponent<LanguageItem>() as LanguageItem;
+		LanguageItem hintItem = this.transform.FindChild("Hint").GetComponent<LanguageItem>();
 		// Next's upper bound is exclusive, so every entry, including the last, can be drawn.
 		hintItem.id = hints[random.Next(0, hints.Length)];
 		hintItem.Translate();

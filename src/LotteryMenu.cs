@@ -72,10 +72,10 @@ public class LotteryMenu : FlyMeMenuEventCallback{
 	private tk2dSprite star;
 	
 	public override void Initialize(){
-		tapText = this.transform.FindChild("TapText").GetComponent<tk2dTextMesh>() as tk2dTextMesh;
-        tapText2 = this.transform.FindChild("TapText2").GetComponent<tk2dTextMesh>() as tk2dTextMesh;
-        priceText = this.transform.FindChild("Price").GetComponent<tk2dTextMesh>() as tk2dTextMesh;
-		star = this.transform.FindChild("PriceStar").GetComponent<tk2dSprite>() as tk2dSprite;
+		tapText = this.transform.FindChild("TapText").GetComponent<tk2dTextMesh>();
+        tapText2 = this.transform.FindChild("TapText2").GetComponent<tk2dTextMesh>();
+        priceText = this.transform.FindChild("Price").GetComponent<tk2dTextMesh>();
+		star = this.transform.FindChild("PriceStar").GetComponent<tk2dSprite>();
 		
 		tapBackground = Elements["TapBackground"] as ProcedurallyAnimatedButton;
 		tapBackground.OnClick += OnStartLotteryClicked;
@@ -630,7 +630,7 @@ public class LotteryMenu : FlyMeMenuEventCallback{
 		
 		for(int i=0;i<8;i++)
 		{
-			GameObject diode = transform.FindChild("Diodes/Diode"+Convert.ToString(i+1)).gameObject as GameObject;
+			GameObject diode = transform.FindChild("Diodes/Diode"+Convert.ToString(i+1)).gameObject;
 			if(i == position)
 			{
 				diode.active = true;
