@@ -141,20 +141,19 @@ public class LevelSelectionMenu : FlyMeMenuEventCallback
 		
 		ScrollableWindow window = Elements["Ekran"] as ScrollableWindow;
 		
-		int d = Convert.ToInt32(button.name[button.name.Length-1] - '0');
 		// A tap on a button that is not centred scrolls it to the centre instead of loading the
 		// level.
-		if (d-1 == window.ActiveElementNumber)
+		if (level-1 == window.ActiveElementNumber)
 		{
 			if(IsLevelUnblocked(world, level))
             {
                 LoadLevel(Theme, level);
-								PluginFactory.GetAnalytics().trackPageView("/Game/World" + (LevelOrder.ThemeToNumber(Theme) + 1) + "/Level" + level);
+                PluginFactory.GetAnalytics().trackPageView("/Game/World" + (LevelOrder.ThemeToNumber(Theme) + 1) + "/Level" + level);
             }else{
 				SoundManager.Instance.PlaySound("Fail");
 			}
 		}else{
-			window.MoveToNumber(d-1);
+			window.MoveToNumber(level-1);
 		}
 	}
 	
@@ -261,8 +260,6 @@ public class LevelSelectionMenu : FlyMeMenuEventCallback
     }
 		
 	private int GetInitElementNumber(){
-		
-		StageMemory stageMemory = (StageMemory)GameObject.FindObjectOfType(typeof(StageMemory));
 		
 		for(int level = 7;level>=0; level--){
 			if (IsLevelUnblocked(0, level)){
