@@ -468,17 +468,17 @@ public class LotteryMenu : FlyMeMenuEventCallback{
             if (listener != null)
             {
 				int[] result = new int[fieldsCount];
-				bool values = true;
+				bool identity = true;
 				
 				for(int i=0;i<fieldsCount;i++){
 					result[i] = results[i]%6;
 					
 					// identity is true only when all three reels show the same symbol.
 					if(result[i] != result[0])
-						values = false;
+						identity = false;
 				}
 				
-				listener(result, values);
+				listener(result, identity);
             }
         }
 
@@ -513,7 +513,7 @@ public class LotteryMenu : FlyMeMenuEventCallback{
 			times[i] = minTime+UnityEngine.Random.value*(maxTime-minTime);
 		}
 		
-		results = new int[3];
+		results = new int[fieldsCount];
 		
 		float testValue = UnityEngine.Random.value;
 		
