@@ -122,7 +122,7 @@ public class LifeViewBehaviour : MonoBehaviour {
 		switch (animStep) {
 		case 0:
 		case 2:
-			float scale = 1 + (SCALE_TIME - timer) * DELTA_SCALE / SCALE_TIME;
+			float scale = MIN_SCALE + (SCALE_TIME - timer) * DELTA_SCALE / SCALE_TIME;
 			transform.localScale = new Vector3(scale, scale, 1);
 			break;
 		case 1:
