@@ -51,8 +51,7 @@ public class LocalGUI : MonoBehaviour
 
         if (showContent)
         {
-            string[] list = LEVEL_NAMES;
-            DrawContent(list);
+            DrawContent(LEVEL_NAMES);
         }
     }
  
@@ -65,7 +64,7 @@ public class LocalGUI : MonoBehaviour
            if (GUI.Button(new Rect(150, (Screen.height / 10) + (i * Screen.height / 10), 100.0f, 30.0f), fileNames[i]))
            {
               // Start game
-              string path = "Levels/Test/" + fileNames[i];
+              string path = CATALOG + "/" + fileNames[i];
               // Passes false here, while RemoteGUI passes true for downloaded files.
               gameManager.StartGame(path, false);
               showContent = false;
