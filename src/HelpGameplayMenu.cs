@@ -180,9 +180,9 @@ public class HelpGameplayMenu : MonoBehaviour
     {
         if (forceMode == ForceAddLifeMode.FirstArrowShown)
         {  
-            ComplexTransform pt = TransformManager.Instance.ComplexTransforms["Hand1"];
+            ComplexTransform handTransform = TransformManager.Instance.ComplexTransforms["Hand1"];
             TransformExecutor arrowExecutor = new TransformExecutor();
-            arrowExecutor.Run(hand1, pt, AnimateFirstHand);
+            arrowExecutor.Run(hand1, handTransform, AnimateFirstHand);
         }
     }
     
@@ -194,10 +194,10 @@ public class HelpGameplayMenu : MonoBehaviour
     {
         if (forceMode == ForceAddLifeMode.SecondArrowShown)
         { 
-            ComplexTransform pt = TransformManager.Instance.ComplexTransforms["Hand2"];
+            ComplexTransform handTransform = TransformManager.Instance.ComplexTransforms["Hand2"];
 
             secondHandExecutor = new TransformExecutor();
-            secondHandExecutor.Run(hand2, pt, AnimateSecondHand);
+            secondHandExecutor.Run(hand2, handTransform, AnimateSecondHand);
         }
         
     }
@@ -257,8 +257,8 @@ public class HelpGameplayMenu : MonoBehaviour
         
         float cameraSize = usedCamera.orthographicSize;
         float cameraWidth = usedCamera.orthographicSize * usedCamera.aspect;
-        float mB_Size = 0.6f * cameraWidth;
-        mainButtonScale = new Vector3(mB_Size, mB_Size, 0.1f);
+        float buttonSize = 0.6f * cameraWidth;
+        mainButtonScale = new Vector3(buttonSize, buttonSize, 0.1f);
         otherButtonScale = mainButtonScale;
         
         mainButton.transform.localScale = mainButtonScale;
@@ -270,7 +270,7 @@ public class HelpGameplayMenu : MonoBehaviour
                                         
         // All three helper angles are 0, so the rest positions coincide. The show and hide
         // animations below give each button its own angle.
-        distance = 0.55f * mB_Size;
+        distance = 0.55f * buttonSize;
         const float angle0 = 0f;
         const float angle3 = 135f * Mathf.PI / 180f;
         float MagnesAngle = angle0;
@@ -641,7 +641,7 @@ public class HelpGameplayMenu : MonoBehaviour
         
         // The tap hand position is calculated before the light is placed.
         HandsBehaviour handBehaviour = FindObjectOfType(typeof(HandsBehaviour)) as HandsBehaviour;
-        handBehaviour .CalculateTapHandPosition();
+        handBehaviour.CalculateTapHandPosition();
         
         Blocked = true;
         gameplayManager.AnimateButtonClick(lightButton, ad);
@@ -871,11 +871,11 @@ public class HelpGameplayMenu : MonoBehaviour
     private void SetButtonColors()
     {
         tk2dSprite magnesSprite = magnesButton.GetComponent<tk2dSprite>();
-        string name = (allowUseMagnes ? "HM_magnes" : "HM_magnes_black");
-        magnesSprite.spriteId = magnesSprite.GetSpriteIdByName(name);
+        string spriteName = (allowUseMagnes ? "HM_magnes" : "HM_magnes_black");
+        magnesSprite.spriteId = magnesSprite.GetSpriteIdByName(spriteName);
         
         tk2dSprite lifeSprite = lifeButton.GetComponent<tk2dSprite>();
-        name = (gameplayManager.CurrLifes < gameplayManager.TotalLifes ? "HM_lifes" : "HM_lifes_black");
-        lifeSprite.spriteId = lifeSprite.GetSpriteIdByName(name);
+        spriteName = (gameplayManager.CurrLifes < gameplayManager.TotalLifes ? "HM_lifes" : "HM_lifes_black");
+        lifeSprite.spriteId = lifeSprite.GetSpriteIdByName(spriteName);
     }
 }
