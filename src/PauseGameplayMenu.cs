@@ -186,8 +186,8 @@ public class PauseGameplayMenu : MonoBehaviour {
 
 		// The main button sits at 92% of the half-width to the left and 87% of the half-height up
 		// from the camera centre. x and y are both 0 here, so the multipliers are 1.
-		mainButtonPosition = new Vector3 (((Component)usedCamera).transform.position.x - 0.92f * (1 - x) * width, 
-		                                  ((Component)usedCamera).transform.position.y + 0.87f * (1 - y) * height, 0);;
+		mainButtonPosition = new Vector3 (usedCamera.transform.position.x - 0.92f * (1 - x) * width, 
+		                                  usedCamera.transform.position.y + 0.87f * (1 - y) * height, 0);
 
 		restartButtonPosition = mainButtonPosition + distance * new Vector3 (Mathf.Cos (b), Mathf.Sin (b), 0.1f);
 		soundButtonPosition = mainButtonPosition + distance * new Vector3 (Mathf.Cos (a), Mathf.Sin (a), 0.1f);
