@@ -177,10 +177,10 @@ public class PauseGameplayMenu : MonoBehaviour {
 
 		// The resting positions all point straight up (π/2), so the hidden buttons sit stacked
 		// above the main button before they fan out.
-		float a = Mathf.PI / 2;
-		float b = Mathf.PI / 2;
-		float c = Mathf.PI / 2;
-		float d = - Mathf.PI / 4;
+		float soundAngle = Mathf.PI / 2;
+		float restartAngle = Mathf.PI / 2;
+		float menuAngle = Mathf.PI / 2;
+		float dotsAngle = - Mathf.PI / 4;
 		float x = 0;
 		float y = 0;
 
@@ -189,10 +189,10 @@ public class PauseGameplayMenu : MonoBehaviour {
 		mainButtonPosition = new Vector3 (usedCamera.transform.position.x - 0.92f * (1 - x) * width, 
 		                                  usedCamera.transform.position.y + 0.87f * (1 - y) * height, 0);
 
-		restartButtonPosition = mainButtonPosition + distance * new Vector3 (Mathf.Cos (b), Mathf.Sin (b), 0.1f);
-		soundButtonPosition = mainButtonPosition + distance * new Vector3 (Mathf.Cos (a), Mathf.Sin (a), 0.1f);
-		menuButtonPosition = mainButtonPosition + distance * new Vector3 (Mathf.Cos (c), Mathf.Sin (c), 0.1f);
-		dotsPosition = mainButtonPosition + 0.25f * distance * new Vector3 (Mathf.Cos (d), Mathf.Sin (d), 0.1f);
+		restartButtonPosition = mainButtonPosition + distance * new Vector3 (Mathf.Cos (restartAngle), Mathf.Sin (restartAngle), 0.1f);
+		soundButtonPosition = mainButtonPosition + distance * new Vector3 (Mathf.Cos (soundAngle), Mathf.Sin (soundAngle), 0.1f);
+		menuButtonPosition = mainButtonPosition + distance * new Vector3 (Mathf.Cos (menuAngle), Mathf.Sin (menuAngle), 0.1f);
+		dotsPosition = mainButtonPosition + 0.25f * distance * new Vector3 (Mathf.Cos (dotsAngle), Mathf.Sin (dotsAngle), 0.1f);
 		
 		mainButton.transform.position = mainButtonPosition;
 		soundButton.transform.position = soundButtonPosition;
