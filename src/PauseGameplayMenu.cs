@@ -241,14 +241,14 @@ public class PauseGameplayMenu : MonoBehaviour {
 		gameplayManager.Brighten( OnBrightFinished );
 		
 		Vector3 virtualScale = mainButtonScale;
-		Vector3 virtualRot = 0.6f * mainButtonScale;
-		Vector3 virtual2Scale = virtualScale;
+		Vector3 shrunkScale = 0.6f * mainButtonScale;
+		Vector3 finalScale = virtualScale;
 		
 		mainButton.transform.localScale = mainButtonScale;
 		mainButton.transform.position = mainButtonPosition;
 		
-		TransformHelper.ITransform transform1 = new TransformHelper.LinearSizeTransform(virtualRot, 0.1f);
-		TransformHelper.ITransform transform2 = new TransformHelper.LinearSizeTransform(virtual2Scale, 0.2f);
+		TransformHelper.ITransform transform1 = new TransformHelper.LinearSizeTransform(shrunkScale, 0.1f);
+		TransformHelper.ITransform transform2 = new TransformHelper.LinearSizeTransform(finalScale, 0.2f);
 		TransformHelper.ITransform transformEmpty = new TransformHelper.EmptyTransform(1f);
 
 		transformHelper.AddTransform(mainButton, transform1, transform2, transformEmpty );
@@ -312,22 +312,22 @@ public class PauseGameplayMenu : MonoBehaviour {
 		
 		// criar 2 transformacoes
 		Vector3 virtualScale = mainButtonScale;
-		Vector3 virtualRot = 0.7f * virtualScale;
-		Vector3 virtual2Scale = 1.2f * virtualScale;
+		Vector3 shrunkScale = 0.7f * virtualScale;
+		Vector3 finalScale = 1.2f * virtualScale;
 		
 		mainButton.transform.localScale = mainButtonScale;
 		
-		TransformHelper.ITransform transform1 = new TransformHelper.LinearSizeTransform(virtualRot, 0.1f);
-		TransformHelper.ITransform transform2 = new TransformHelper.LinearSizeTransform(virtual2Scale, 0.2f);
+		TransformHelper.ITransform transform1 = new TransformHelper.LinearSizeTransform(shrunkScale, 0.1f);
+		TransformHelper.ITransform transform2 = new TransformHelper.LinearSizeTransform(finalScale, 0.2f);
 		transformHelper.AddTransform(mainButton, transform1, transform2);
 		
 		soundButton.transform.position = soundButtonPosition;
 		restartButton.transform.position = restartButtonPosition;
 		menuButton.transform.position = menuButtonPosition;
 		
-		soundButton.transform.localScale = virtual2Scale;
-		restartButton.transform.localScale = virtual2Scale;
-		menuButton.transform.localScale = virtual2Scale;
+		soundButton.transform.localScale = finalScale;
+		restartButton.transform.localScale = finalScale;
+		menuButton.transform.localScale = finalScale;
 		
 		// animar botao de som
 		gameplayManager.AnimateButtonShow(soundButton, mainButtonPosition, distance, Mathf.PI / 2, - Mathf.PI / 18);
