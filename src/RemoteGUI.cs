@@ -32,10 +32,10 @@ public class RemoteGUI : MonoBehaviour
         // Recorded before the download, so it holds the path even if the download throws.
         lastPath = path;
  
-        // StartGame gets the path DownloadFile returns, not the selected one.
-        string loadApplicationFrom = ServerFileList.Instance.DownloadFile(path);
+        // StartGame gets the level text DownloadFile returns, not the selected path.
+        string levelData = ServerFileList.Instance.DownloadFile(path);
  
-        gameManager.StartGame(loadApplicationFrom, true);
+        gameManager.StartGame(levelData, true);
     }
     
     private void OnListDismissed() {
