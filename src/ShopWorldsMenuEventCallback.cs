@@ -180,8 +180,8 @@ public class ShopWorldsMenuEventCallback : FlyMeMenuEventCallback
 		// icons are cleared.
 		if (newCurrentNumber <= 0 || newCurrentNumber > elementsCount)
 		{
-            tk2dTextMesh nameMesh = (tk2dTextMesh)transform.FindChild("WorldName").GetComponent<tk2dTextMesh>();
-            tk2dTextMesh priceMesh = (tk2dTextMesh)transform.FindChild("PriceStar/Price").GetComponent<tk2dTextMesh>();
+            tk2dTextMesh nameMesh = transform.FindChild("WorldName").GetComponent<tk2dTextMesh>();
+            tk2dTextMesh priceMesh = transform.FindChild("PriceStar/Price").GetComponent<tk2dTextMesh>();
             priceMesh.text = String.Empty;
             priceMesh.Commit();
 			
@@ -194,8 +194,8 @@ public class ShopWorldsMenuEventCallback : FlyMeMenuEventCallback
             return;
         }
 		
-        LanguageItem name = (LanguageItem)transform.FindChild("WorldName").GetComponent<LanguageItem>();
-        tk2dTextMesh price = (tk2dTextMesh)transform.FindChild("PriceStar/Price").GetComponent<tk2dTextMesh>();
+        LanguageItem name = transform.FindChild("WorldName").GetComponent<LanguageItem>();
+        tk2dTextMesh price = transform.FindChild("PriceStar/Price").GetComponent<tk2dTextMesh>();
         {
             currentNumber = newCurrentNumber;
             if (currentNumber > 0 && currentNumber <= elementsCount)
