@@ -154,20 +154,20 @@ public class ShopWorldsMenuEventCallback : FlyMeMenuEventCallback
         if (button.name == "PreviousElementButton")
         {
 			ScrollableWindow window = (ScrollableWindow)Elements["Ekran"];
-            int activeNumber2 = window.ActiveElementNumber;
-            if (activeNumber2 > 0)
+            int activeNumber = window.ActiveElementNumber;
+            if (activeNumber > 0)
             {
-                window.MoveToNumber(activeNumber2 - 1);
+                window.MoveToNumber(activeNumber - 1);
             }
             return;
         }
         if (button.name == "NextElementButton")
         {
             ScrollableWindow window = (ScrollableWindow)Elements["Ekran"];
-            int activeNumber3 = window.ActiveElementNumber;
-            if (activeNumber3 < elementsCount)
+            int activeNumber = window.ActiveElementNumber;
+            if (activeNumber < elementsCount)
             {
-                window.MoveToNumber(activeNumber3 + 1);
+                window.MoveToNumber(activeNumber + 1);
             }
             return;
         }
