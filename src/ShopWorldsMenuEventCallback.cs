@@ -223,11 +223,11 @@ public class ShopWorldsMenuEventCallback : FlyMeMenuEventCallback
         ScrollableWindow window = (ScrollableWindow)Elements["Ekran"];
         // Same mapping as in the star shop: the return value is 1-based, and -1 means the window
         // is between elements.
-        float dummyNumber = window.Position * (window.Elements.Length - 1);
-        float actualNumber = Mathf.Round(dummyNumber);
+        float position = window.Position * (window.Elements.Length - 1);
+        float rounded = Mathf.Round(position);
 
-        if (Mathf.Abs(dummyNumber - actualNumber) < 0.35f)
-            return 1 + (int)actualNumber;
+        if (Mathf.Abs(position - rounded) < 0.35f)
+            return 1 + (int)rounded;
 
         return -1;
     }
