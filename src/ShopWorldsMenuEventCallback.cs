@@ -117,8 +117,8 @@ public class ShopWorldsMenuEventCallback : FlyMeMenuEventCallback
 				}
 				else
 				{
-					LevelSelectionMenu lsm = (LevelSelectionMenu)Menus["LevelSelectionMenu"].EventCallback;
-					lsm.Theme = LevelOrder.NumberToTheme(window.ActiveElementNumber);
+					LevelSelectionMenu levelSelection = (LevelSelectionMenu)Menus["LevelSelectionMenu"].EventCallback;
+					levelSelection.Theme = LevelOrder.NumberToTheme(window.ActiveElementNumber);
 					SoundManager.Instance.PlaySound("Press");
 					return TransitionManager.ChangeMenu("LevelSelectionMenu", OnMenuChanged);
 				}
