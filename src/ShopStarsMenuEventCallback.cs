@@ -238,8 +238,8 @@ public class ShopStarsMenuEventCallback : FlyMeMenuEventCallback
 		int newCurrentNumber = CalculateCurrentNumber();
 		if (newCurrentNumber != currentNumber)
 		{
-            tk2dTextMesh name = (tk2dTextMesh)transform.FindChild("HelperName").GetComponent<tk2dTextMesh>();
-            tk2dTextMesh price = (tk2dTextMesh)transform.FindChild("Price").GetComponent<tk2dTextMesh>();
+            tk2dTextMesh name = transform.FindChild("HelperName").GetComponent<tk2dTextMesh>();
+            tk2dTextMesh price = transform.FindChild("Price").GetComponent<tk2dTextMesh>();
             // Restores the normal scale on the button that was previously highlighted.
             if (currentNumber > 0 && currentNumber <= elementsCount)
             {
@@ -397,8 +397,8 @@ public class ShopStarsMenuEventCallback : FlyMeMenuEventCallback
         for(int i=0; i<elementsCount; ++i)
         {
             string iStr = Convert.ToString(i+1);
-            tk2dTextMesh text = (tk2dTextMesh)transform.FindChild("Ekran/Star"+iStr+"/Button"+iStr+"/Count").GetComponent<tk2dTextMesh>();
-            text.text = Convert.ToString("+"+counts[i]);
+            tk2dTextMesh text = transform.FindChild("Ekran/Star"+iStr+"/Button"+iStr+"/Count").GetComponent<tk2dTextMesh>();
+            text.text = "+"+counts[i];
             text.Commit();
         }
     }
