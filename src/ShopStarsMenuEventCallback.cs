@@ -200,19 +200,19 @@ public class ShopStarsMenuEventCallback : FlyMeMenuEventCallback
 
         if (button.name == "PreviousElementButton")
         {
-            int activeNumber2 = window.ActiveElementNumber;
-            if (activeNumber2 > 0)
+            int activeNumber = window.ActiveElementNumber;
+            if (activeNumber > 0)
             {
-                window.MoveToNumber(activeNumber2 - 1);
+                window.MoveToNumber(activeNumber - 1);
             }
             return;
         }
         if (button.name == "NextElementButton")
         {
-            int activeNumber3 = window.ActiveElementNumber;
-            if (activeNumber3 < elementsCount)
+            int activeNumber = window.ActiveElementNumber;
+            if (activeNumber < elementsCount)
             {
-                window.MoveToNumber(activeNumber3 + 1);
+                window.MoveToNumber(activeNumber + 1);
             }
             return;
         }
