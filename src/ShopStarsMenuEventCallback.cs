@@ -290,13 +290,13 @@ public class ShopStarsMenuEventCallback : FlyMeMenuEventCallback
         ScrollableWindow window = (ScrollableWindow)Elements["Ekran"];
         // Maps Position from 0..1 onto element indices. Example: with 5 elements, Position 0.5
         // gives 2.0, so the method returns 3.
-        float dummyNumber = window.Position * (window.Elements.Length - 1);
-        float actualNumber = Mathf.Round(dummyNumber);
+        float position = window.Position * (window.Elements.Length - 1);
+        float rounded = Mathf.Round(position);
 
         // Within 0.35 of a whole index the element counts as current; between two elements the
         // method returns -1 and no label is updated.
-        if (Mathf.Abs(dummyNumber - actualNumber) < 0.35f)
-            return 1 + (int)actualNumber;
+        if (Mathf.Abs(position - rounded) < 0.35f)
+            return 1 + (int)rounded;
 
         return -1;
     }
