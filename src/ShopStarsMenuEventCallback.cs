@@ -473,7 +473,7 @@ public class ShopStarsMenuEventCallback : FlyMeMenuEventCallback
     /// Run through the Scheduler a short time after the dialog click instead of starting Tapjoy
     /// directly.
     /// </summary>
-    private static ActionDelegate bk = delegate
+    private static ActionDelegate startTapjoy = delegate
     {
         TapjoyController t = (TapjoyController)FindObjectOfType(typeof(TapjoyController));
         t.startTapjoy();
@@ -483,7 +483,7 @@ public class ShopStarsMenuEventCallback : FlyMeMenuEventCallback
     {
         if (button == 1)
         {
-            Scheduler.Instance.AddTask(0.1f,bk);
+            Scheduler.Instance.AddTask(0.1f,startTapjoy);
         }
     }
 
