@@ -275,8 +275,8 @@ public class ShopHelpersMenuEventCallback : FlyMeMenuEventCallback
         // Assumes eight children Diodes/Diode1..Diode8; a missing one throws.
         for (int i = 1; i <= 8; ++i)
         {
-            Transform diodes = transform.Find("Diodes/Diode" + i);
-            diodes.gameObject.active = false;
+            Transform diode = transform.Find("Diodes/Diode" + i);
+            diode.gameObject.active = false;
         }
     }
 
