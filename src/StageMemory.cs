@@ -99,9 +99,8 @@ public class StageMemory : MonoBehaviour {
 	//---------------------------------------------------------------------------------------------
 	public void Load() {
 		Debug.Log("Load StageMemory");
-		string output = PlayerPrefs.GetString("2");
-		char splitChar = ';';
-		string[] input = output.Split(splitChar);
+		string saved = PlayerPrefs.GetString("2");
+		string[] input = saved.Split(';');
 		int numValues = 5;
 		int onStage = 0;
 		// Each stage takes five ';'-separated fields. The input length minus one skips the empty
@@ -109,14 +108,14 @@ public class StageMemory : MonoBehaviour {
 		// piece, so 11 entries. If there is no saved data, the split gives a single empty entry
 		// and the loop does not run.
 		for (int i = 0; i < input.Length - 1; i += numValues) {
-			string values = input[i+0];
-			string stars = input[i+1];
-			string lightbulbs = input[i+2];
-			string hours = input[i+3];
-			string fingerprints = input[i+4];
+			string finished = input[i+0];
+			string lifeStar = input[i+1];
+			string timeStar = input[i+2];
+			string diamondStar = input[i+3];
+			string score = input[i+4];
 			// Flat index 9 maps to theme index 1, stage index 1.
 			StageState s = stageStates[onStage / NUM_STAGES][onStage % NUM_STAGES];
-			s.BuildFromString(values, stars, lightbulbs, hours, fingerprints);
+			s.BuildFromString(finished, lifeStar, timeStar, diamondStar, score);
 			onStage++;
 		}
 	}

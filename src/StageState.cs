@@ -133,8 +133,7 @@ public class StageState
     /// </summary>
     public void BuildFromString(string str)
     {
-        char sc = ';';
-        String[] values = str.Split(sc);
+        String[] values = str.Split(';');
 
         finished = BoolFromString(values[0]);
         for (int i = 0; i<NUM_STARS; i++) {
@@ -143,15 +142,15 @@ public class StageState
         score = int.Parse(values[4]);
     }
 
-    public void BuildFromString(string s1, string s2, string s3, string s4, string scoreString)
+    public void BuildFromString(string finishedString, string lifeStarString, string timeStarString, string diamondStarString, string scoreString)
     {
         StringBuilder sb = new StringBuilder();
         String semicolon = ";";
         
-        sb.Append(s1).Append(semicolon);
-        sb.Append(s2).Append(semicolon);
-        sb.Append(s3).Append(semicolon);
-        sb.Append(s4).Append(semicolon);
+        sb.Append(finishedString).Append(semicolon);
+        sb.Append(lifeStarString).Append(semicolon);
+        sb.Append(timeStarString).Append(semicolon);
+        sb.Append(diamondStarString).Append(semicolon);
         sb.Append(scoreString).Append(semicolon);
 
         BuildFromString(sb.ToString());
