@@ -27,7 +27,7 @@ public class SummaryBehaviour : FlyMeMenuEventCallback
     private GameObject helpMenu;
 
     private StatisticsController stats;
-    private StageMemory ssm;
+    private StageMemory stageMemory;
 
     private bool shouldAnimate;
 
@@ -73,7 +73,7 @@ public class SummaryBehaviour : FlyMeMenuEventCallback
     public void Awake()
     {
         stats = FindObjectOfType(typeof(StatisticsController)) as StatisticsController;
-        ssm = FindObjectOfType(typeof(StageMemory)) as StageMemory;
+        stageMemory = FindObjectOfType(typeof(StageMemory)) as StageMemory;
         gameplayManager = FindObjectOfType(typeof(GameplayManager)) as GameplayManager;
         gameManager = FindObjectOfType(typeof(GameManager)) as GameManager;
 
@@ -106,11 +106,11 @@ public class SummaryBehaviour : FlyMeMenuEventCallback
         progress = 0f;
         shouldAnimate = true;
 
-        WorldTheme wtheme;
-        int num;
-        if (LevelOrder.GetNextLevel(WorldManager.Instance.CurrTheme, gameManager.CurrentLevelNumber, out wtheme, out num)) 
+        WorldTheme nextTheme;
+        int nextLevel;
+        if (LevelOrder.GetNextLevel(WorldManager.Instance.CurrTheme, gameManager.CurrentLevelNumber, out nextTheme, out nextLevel)) 
         {
-            stats.LevelAvailable[wtheme][num] = true;
+            stats.LevelAvailable[nextTheme][nextLevel] = true;
             stats.NotifySave();
         }
         input.delegateOnPressEnded += OnRelease;
@@ -125,8 +125,8 @@ public class SummaryBehaviour : FlyMeMenuEventCallback
             helpMenu = GameObject.Find("HelpMenu").gameObject;
         }
 
-        StageMemory ssm = FindObjectOfType(typeof(StageMemory)) as StageMemory;
-        stage = ssm.GetStage((int)WorldManager.Instance.CurrTheme, gameManager.CurrentLevelNumber);
+        StageMemory stageMemory = FindObjectOfType(typeof(StageMemory)) as StageMemory;
+        stage = stageMemory.GetStage((int)WorldManager.Instance.CurrTheme, gameManager.CurrentLevelNumber);
 
         score = gameplayManager.Score;
         restTime = gameplayManager.CurrTime;
@@ -233,23 +233,23 @@ public class SummaryBehaviour : FlyMeMenuEventCallback
 		SetScore(Mathf.Max(0f, Mathf.Min(1f, progress / AnimatingTime)), last);
     }
 
-	private void SetScore(float process, bool last) 
+	private void SetScore(float progress, bool last) 
 	{
-		score = (int)(gameplayManager.Score * process);
+		score = (int)(gameplayManager.Score * progress);
 		scoreTextMesh.text = Convert.ToString(score);
 		scoreTextMesh.Commit();
 	}
 
     private void SetLifes(float progress, bool last)
     {
-        int num = (int)(restLifes * progress);
-        restLifeTextMesh.text = Convert.ToString(num);
+        int currentLifes = (int)(restLifes * progress);
+        restLifeTextMesh.text = Convert.ToString(currentLifes);
         restLifeTextMesh.Commit();
 
         totalLifeTextMesh.text = "/" + Convert.ToString(totalLifes);
         totalLifeTextMesh.Commit();
 
-        if (num == totalLifes && !initStars[0])
+        if (currentLifes == totalLifes && !initStars[0])
         {
             initStars[0] = true;
             stars[0].SwitchCollectionAndSprite(stars[0].collection, stars[0].GetSpriteIdByName("SUM_star1"));
@@ -257,7 +257,7 @@ public class SummaryBehaviour : FlyMeMenuEventCallback
 			wasStarUnlocked[0] = true;
         }
 
-        restLifeTextMesh.color = last && num < totalLifes ? Color.red : Color.white;
+        restLifeTextMesh.color = last && currentLifes < totalLifes ? Color.red : Color.white;
     }
 
     private void SetTime(float progress, bool last)
