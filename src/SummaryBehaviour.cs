@@ -211,8 +211,8 @@ public class SummaryBehaviour : FlyMeMenuEventCallback
             DoAnimate(false);
 
             progress += Time.deltaTime;
-            progress = Mathf.Min(3f, progress);
-            if (progress == 3)
+            progress = Mathf.Min(AnimatingTime, progress);
+            if (progress == AnimatingTime)
             {
                 input.delegateOnPressEnded -= OnRelease;
                 DoAnimate(true);
@@ -457,8 +457,7 @@ public class SummaryBehaviour : FlyMeMenuEventCallback
     {
         if (button == 1)
         {
-            String url = String.Empty;
-            url = "market://details?id=com.ralvavex.tapdelight";
+            String url = "market://details?id=com.ralvavex.tapdelight";
 
             Application.OpenURL(url);
 
