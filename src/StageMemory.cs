@@ -14,7 +14,7 @@ public class StageMemory : MonoBehaviour {
 	
 	void Start () {
 		// Six themes of NUM_STAGES each. Save and Load expect exactly this layout.
-		stageStates = CreateStageStates(6, NUM_STAGES);
+		stageStates = CreateStageStates(WorldManager.NUM_WORLDS, NUM_STAGES);
 		Load();
 	}
 	
