@@ -74,7 +74,7 @@ public class SplashMenu : MenuEventCallback
     }
 	
 	//Handling transform finish
-	private void OnTransformFinished(TransformExecutor executor, bool cancaled)
+	private void OnTransformFinished(TransformExecutor executor, bool canceled)
 	{
 		// Restarts the animation for as long as the splash is the destination, giving an endless
 		// loop; it stops once animate is false.

@@ -5,7 +5,7 @@ using UnityEngine;
 /// </summary>
 public class TransformExecutor
 {
-	public delegate void ExecuteDelegate(TransformExecutor executor, bool cancaled);
+	public delegate void ExecuteDelegate(TransformExecutor executor, bool canceled);
 
 	private int id = -1;
 	private ExecuteDelegate finishedDelegate;
