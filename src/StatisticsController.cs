@@ -386,7 +386,7 @@ public class StatisticsController : MonoBehaviour {
             for (int i = 1; i <= LevelCount; i++)
             {
                 // Produces keys like "WorldsPlayerPrefs2L3" for world 2, level 3.
-                string name = "WorldsPlayerPrefs" + Convert.ToString((int)theme+"L"+i);
+                string name = "WorldsPlayerPrefs" + (int)theme + "L" + i;
                 int val =  PlayerPrefs.GetInt(name);
                 levelsTemp.Add(i, val == 5);
             }
@@ -401,7 +401,7 @@ public class StatisticsController : MonoBehaviour {
             {
                 bool[] arrayTemp = new bool[3];
                 // Star keys add "S" and the star index, for example "WorldsPlayerPrefs2L3S0".
-                string name = "WorldsPlayerPrefs" + Convert.ToString((int)theme + "L" + i + "S");
+                string name = "WorldsPlayerPrefs" + (int)theme + "L" + i + "S";
                 arrayTemp[0] = PlayerPrefs.GetInt(name+"0",0) == 5;
                 arrayTemp[1] = PlayerPrefs.GetInt(name+"1",0) == 5;
                 arrayTemp[2] = PlayerPrefs.GetInt(name+"2",0) == 5;
@@ -488,7 +488,7 @@ public class StatisticsController : MonoBehaviour {
         {
             foreach (int key in levels[theme].Keys)
             {
-                string name = "WorldsPlayerPrefs" + Convert.ToString((int)theme + "L" + key);
+                string name = "WorldsPlayerPrefs" + (int)theme + "L" + key;
                 PlayerPrefs.SetInt(name, (levels[theme][key]) ? 5 : 0);
             }
         }
@@ -497,7 +497,7 @@ public class StatisticsController : MonoBehaviour {
         {
             foreach (var pair in levelStars[theme])
             {
-                string name = "WorldsPlayerPrefs" + Convert.ToString((int)theme + "L" + pair.Key + "S");
+                string name = "WorldsPlayerPrefs" + (int)theme + "L" + pair.Key + "S";
                 PlayerPrefs.SetInt(name + "0", (pair.Value[0]) ? 5 : 0);
                 PlayerPrefs.SetInt(name + "1", (pair.Value[1]) ? 5 : 0);
                 PlayerPrefs.SetInt(name + "2", (pair.Value[2]) ? 5 : 0);
