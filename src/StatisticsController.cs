@@ -221,12 +221,12 @@ public class StatisticsController : MonoBehaviour {
         // Builds the levels from the keys in worlds, so UnblockWorlds has to run before this.
         foreach (WorldTheme theme in worlds.Keys)
         {
-            Dictionary<int, bool> levelsTemp = new Dictionary<int, bool>();
+            Dictionary<int, bool> themeLevels = new Dictionary<int, bool>();
             for (int i = 1; i <= LevelCount; i++)
             {
-                levelsTemp.Add(i, true);
+                themeLevels.Add(i, true);
             }
-            levels.Add(theme, levelsTemp);
+            levels.Add(theme, themeLevels);
         }
         NotifySave();
     }
@@ -285,27 +285,27 @@ public class StatisticsController : MonoBehaviour {
         levels = new Dictionary<WorldTheme, Dictionary<int, bool>>();
         foreach (WorldTheme theme in worlds.Keys)
         {
-            Dictionary<int, bool> levelsTemp = new Dictionary<int, bool>();
+            Dictionary<int, bool> themeLevels = new Dictionary<int, bool>();
             for (int i = 1; i <= LevelCount; i++)
             {
-                levelsTemp.Add(i, theme==WorldTheme.Theme1&&i==1);
+                themeLevels.Add(i, theme==WorldTheme.Theme1&&i==1);
             }
-            levels.Add(theme, levelsTemp);
+            levels.Add(theme, themeLevels);
         }
 
         levelStars = new Dictionary<WorldTheme, Dictionary<int, bool[]>>();
         foreach (WorldTheme theme in worlds.Keys)
         {
-            Dictionary<int, bool[]> levelsTemp = new Dictionary<int, bool[]>();
+            Dictionary<int, bool[]> themeStars = new Dictionary<int, bool[]>();
             for (int i = 1; i <= LevelCount; i++)
             {
-                bool[] arrayTemp = new bool[3];
-                arrayTemp[0] = false;
-                arrayTemp[1] = false;
-                arrayTemp[2] = false;
-                levelsTemp.Add(i, arrayTemp);                
+                bool[] stars = new bool[3];
+                stars[0] = false;
+                stars[1] = false;
+                stars[2] = false;
+                themeStars.Add(i, stars);                
             }
-            levelStars.Add(theme, levelsTemp);
+            levelStars.Add(theme, themeStars);
         }
 
         // Starts from this date so that the first lottery check sees a long time gone by.
@@ -382,32 +382,32 @@ public class StatisticsController : MonoBehaviour {
         levels = new Dictionary<WorldTheme, Dictionary<int, bool>>();
         foreach (WorldTheme theme in worlds.Keys)
         {
-            Dictionary<int, bool> levelsTemp = new Dictionary<int, bool>();
+            Dictionary<int, bool> themeLevels = new Dictionary<int, bool>();
             for (int i = 1; i <= LevelCount; i++)
             {
                 // Produces keys like "WorldsPlayerPrefs2L3" for world 2, level 3.
                 string name = "WorldsPlayerPrefs" + (int)theme + "L" + i;
                 int val =  PlayerPrefs.GetInt(name);
-                levelsTemp.Add(i, val == 5);
+                themeLevels.Add(i, val == 5);
             }
-            levels.Add(theme, levelsTemp);
+            levels.Add(theme, themeLevels);
         }
 
         levelStars = new Dictionary<WorldTheme, Dictionary<int, bool[]>>();
         foreach (WorldTheme theme in worlds.Keys)
         {
-            Dictionary<int, bool[]> levelsTemp = new Dictionary<int, bool[]>();
+            Dictionary<int, bool[]> themeStars = new Dictionary<int, bool[]>();
             for (int i = 1; i <= LevelCount; i++)
             {
-                bool[] arrayTemp = new bool[3];
+                bool[] stars = new bool[3];
                 // Star keys add "S" and the star index, for example "WorldsPlayerPrefs2L3S0".
                 string name = "WorldsPlayerPrefs" + (int)theme + "L" + i + "S";
-                arrayTemp[0] = PlayerPrefs.GetInt(name+"0",0) == 5;
-                arrayTemp[1] = PlayerPrefs.GetInt(name+"1",0) == 5;
-                arrayTemp[2] = PlayerPrefs.GetInt(name+"2",0) == 5;
-                levelsTemp.Add(i, arrayTemp);
+                stars[0] = PlayerPrefs.GetInt(name+"0",0) == 5;
+                stars[1] = PlayerPrefs.GetInt(name+"1",0) == 5;
+                stars[2] = PlayerPrefs.GetInt(name+"2",0) == 5;
+                themeStars.Add(i, stars);
             }
-            levelStars.Add(theme, levelsTemp);
+            levelStars.Add(theme, themeStars);
         }   
 
         int year   = PlayerPrefs.GetInt("LastLotteryYearPlayerPrefs", 1970);
