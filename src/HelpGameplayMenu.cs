@@ -176,7 +176,7 @@ public class HelpGameplayMenu : MonoBehaviour
     /// Reruns itself as its own completion callback, so the hand loops for as long as forceMode
     /// stays FirstArrowShown. Changing the mode ends the loop after the current pass.
     /// </summary>
-    private void AnimateFirstHand(TransformExecutor executor, bool cancaled)
+    private void AnimateFirstHand(TransformExecutor executor, bool canceled)
     {
         if (forceMode == ForceAddLifeMode.FirstArrowShown)
         {  
@@ -190,7 +190,7 @@ public class HelpGameplayMenu : MonoBehaviour
     /// Loops like AnimateFirstHand. The executor is kept so OnAddLifeClicked can cancel the loop
     /// once the life is added.
     /// </summary>
-    private void AnimateSecondHand(TransformExecutor executor, bool cancaled)
+    private void AnimateSecondHand(TransformExecutor executor, bool canceled)
     {
         if (forceMode == ForceAddLifeMode.SecondArrowShown)
         { 
@@ -672,7 +672,7 @@ public class HelpGameplayMenu : MonoBehaviour
         
         // The helper is charged only when the heart reaches the life icon, not when the player
         // taps.
-        TransformExecutor.ExecuteDelegate onLifeEffectFinished = delegate (TransformExecutor executor, bool cancaled)
+        TransformExecutor.ExecuteDelegate onLifeEffectFinished = delegate (TransformExecutor executor, bool canceled)
         {
             stats.CounterLifeHelper -= 1;
             stats.WasLifeUsed = true;
