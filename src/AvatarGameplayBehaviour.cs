@@ -290,7 +290,6 @@ public class AvatarGameplayBehaviour : MonoBehaviour {
 	    {
             // pause menu
             PauseGameplayMenu pause = FindObjectOfType<PauseGameplayMenu>();
-            HelpGameplayMenu help = FindObjectOfType<HelpGameplayMenu>();
             if (!gameplayManager.IsPaused && gameManager.CurrState==GameManager.GameState.STATE_PLAY)
             {
                 Debug.Log("Po prostu uruchamiam pause menu");

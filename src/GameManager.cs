@@ -156,8 +156,6 @@ public class GameManager : MonoBehaviour {
     void PreparePlayState() {
         Debug.Log("PreparePlayState");
         gameplayManager.UnpauseGame();
-        GameObject avatar = GameObject.Find("Avatar");
-        GameObject avatarLady = GameObject.Find("AvatarLady");        
         
         arrowAvatar.HideArrow();
         arrowAvatar.gameObject.active = false;

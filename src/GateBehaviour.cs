@@ -89,7 +89,6 @@ public class GateBehaviour : MonoBehaviour {
 
 	public static GameObject Create(string name, Vector3 position, Vector3 size) {
         
-        TileManager tileManager = GameObject.FindObjectOfType(typeof(TileManager)) as TileManager;
 
         Vector2 UV_1 = new Vector2(0f, 0f);
         Vector2 UV_3 = new Vector2(1f, 1f);
